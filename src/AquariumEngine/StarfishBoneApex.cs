@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AquariumEngine
+{
+	public class StarfishBoneApex : StarfishBone
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using CalbeVio.Ads.Banner;
+
+namespace CalbeVio.Ads.Banner
+{
+    /// <summary>
+    /// Takes no arguments, so handlers learn neither banner type nor result.
+    /// </summary>
+    public delegate void OnBannerOpenedDelegate();
+}

@@ -1,0 +1,7 @@
+namespace CalbeVio.Ads.Rewards
+{
+	/// <summary>
+	/// Takes no arguments, so the reward amount is not passed here.
+	/// </summary>
+	public delegate void OnRewardClosedDelegate();
+}

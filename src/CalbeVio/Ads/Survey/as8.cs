@@ -1,0 +1,7 @@
+namespace CalbeVio.Ads.Survey
+{
+    /// <summary>
+    /// Takes no arguments, so handlers do not learn the survey type.
+    /// </summary>
+    public delegate void OnSurveyOpenedDelegate();
+}

@@ -1,0 +1,7 @@
+namespace CalbeVio.Multiplayer.Game
+{
+	/// <summary>
+	/// Takes no arguments, so the handler gets no participant list.
+	/// </summary>
+	public delegate void OnAllPlayersOfflineDelegate();
+}

@@ -1,0 +1,10 @@
+using CalbeVio.Extension;
+using CalbeVio.Logging;
+using UnityEngine;
+
+namespace CalbeVio.Social.Facebook
+{
+	public class FacebookUtil
+	{ 
+	}
+}
