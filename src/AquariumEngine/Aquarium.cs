@@ -1,5 +1,4 @@
 using CalbeVio;
-using ES2Internal;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -796,6 +795,30 @@ namespace AquariumEngine {
                     }
                 }
             }
+            return false;
+        }
+
+        /// <summary>
+        /// A free spot for a new decoration: a random turn about Y and a position that keeps the
+        /// turned place circles inside the tank and clear of every decoration's circles. False
+        /// when 50 tries find none.
+        /// </summary>
+        public bool GetAvailableDecoPosition(DecorationPrototype prototype, out Vector3 position, out float rotation) {
+            List<Circle2> circles = new List<Circle2>();
+            for (int i = 0; i < 50; i++) {
+                rotation = UnityEngine.Random.Range(0f, 360f);
+                Rect rect = prototype.GetPlacementRect(rotation);
+                position = new Vector3(UnityEngine.Random.Range(-rect.xMin, dimension.x - rect.xMax), 0f, UnityEngine.Random.Range(-rect.yMin, dimension.z - rect.yMax));
+                circles.Clear();
+                foreach (Circle2 circle in prototype.placeCircles) {
+                    circles.Add(Circle2.RotateAroundOriginYAndTranslate(circle, rotation, new Vector2(position.x, position.z)));
+                }
+                if (!allDecorations.Exists(deco => deco.CheckPlacementCollision(circles, 0f))) {
+                    return true;
+                }
+            }
+            position = Vector3.zero;
+            rotation = 0f;
             return false;
         }
 

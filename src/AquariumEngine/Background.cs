@@ -80,7 +80,7 @@ namespace AquariumEngine
 		/// </summary>
 		public Material GetBorderMaterial()
 		{
-			if (prototype.type == BackgroundType.Texture)
+			if (prototype.type == BackgroundType.Image)
 			{
 				if (_borderMaterial == null)
 				{
@@ -139,7 +139,7 @@ namespace AquariumEngine
 			component.myRenderer.receiveShadows = false;
 			component.myRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
-			if (prototype.type == BackgroundType.Texture)
+			if (prototype.type == BackgroundType.Image)
 			{
 				component.myMaterial = new Material(GameManager.Instance.BackgroundBaseMaterial);
 				component.myMaterial.mainTexture = prototype.texture;
@@ -153,7 +153,7 @@ namespace AquariumEngine
 
 			// Only texture backdrops get a mirror strip. It starts hidden until ShowMirror(true)
 			// is called.
-			if (prototype.type == BackgroundType.Texture)
+			if (prototype.type == BackgroundType.Image)
 			{
 				component.mirrorGO = new GameObject("Mirror");
 				component.mirrorGO.transform.parent = backgroundObject.transform;
@@ -268,7 +268,7 @@ namespace AquariumEngine
 			float v2;
 			float v1;
 
-			if (prototype.type == BackgroundType.Texture)
+			if (prototype.type == BackgroundType.Image)
 			{
 				// A texture holds two backdrops stacked vertically. Bottom uses v 0 to 0.5, and
 				// any other placement uses v 0.5 to 1.

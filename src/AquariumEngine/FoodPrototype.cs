@@ -26,7 +26,7 @@ namespace AquariumEngine
             myMeshFilter.sharedMesh = meshes[meshIdx % meshes.Length];
             switch (foodType)
             {
-                case FoodType.Flake:
+                case FoodType.Default:
                     // Only flakes override saturation; other types keep the prefab value.
                     component.foodSaturationValue = 0.1f;
                     break;

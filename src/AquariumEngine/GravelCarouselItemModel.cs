@@ -1,7 +1,5 @@
 using CalbeVio.MyLake3D.UI;
-using CalbeVio.Tags;
 using CalbeVio.UI.Scrolling;
-using CalbeVio.Util;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

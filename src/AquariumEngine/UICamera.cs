@@ -1,4 +1,3 @@
-using CalbeVio.Tags;
 using UnityEngine;
 
 namespace AquariumEngine

@@ -7,7 +7,6 @@ using CalbeVio.UI;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.Scrolling;
 using CalbeVio.UI.Slider;
-using CalbeVio.UI.Keys;
 using CalbeVio.MyLake3D.UI;
 using CalbeVio.MyLake3D.UI.Joystick.Binding;
 
@@ -69,7 +68,7 @@ public class UIConnection : UnityEngine.MonoBehaviour {
 	static bool isClick(MoveInfo mvInfo) {
 		bool isClick = false;
 		if (mvInfo.Direction == lastDirection) {
-			if (mvInfo.MoveMode == MoveInfo.MoveModes.ManualClick || mvInfo.MoveMode == MoveInfo.MoveModes.AdditionalManualClickOrAutoAdditionalClick) {
+			if (mvInfo.MoveMode == MoveInfo.MoveModes.FirstClick || mvInfo.MoveMode == MoveInfo.MoveModes.AdditionalManualClickOrAutoAdditionalClick) {
 				// Abs keeps the check working on the first call, when lastClickTime is still zero.
 				if (UnityEngine.Mathf.Abs(lastClickTime - UnityEngine.Time.realtimeSinceStartup) > 1.0f) {
 					isClick = true;

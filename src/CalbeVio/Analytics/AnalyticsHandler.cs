@@ -217,7 +217,7 @@ namespace CalbeVio.Analytics
         /// <param name="action">Action.</param>
         /// <param name="label">Label.</param>
         /// <param name="value">Value.</param>
-        public void LogEvent(string category, string action, string label, long value)
+        public void LogEvent(string category, string action, string label, long value = 0)
         {
             if (this.AnalyticsObject != null)
             {

@@ -1,7 +1,6 @@
 namespace CalbeVio.Billing
 {
     using CalbeVio.Target;
-    using UnityEngine.Scripting;
 
     /// <summary>
     /// Billing by other app settings.

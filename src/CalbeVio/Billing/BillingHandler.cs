@@ -298,13 +298,13 @@ namespace CalbeVio.Billing
             {
 				// A receipt that is not a JSON object makes the cast throw, which is reported as a
 				// purchase error below.
-				var receiptParsed = (Dictionary<string, object>)MiniJSON.jsonDecode(receipt);
+				var receiptParsed = (Dictionary<string, object>)MiniJSON.Json.Deserialize(receipt);
 				
 				string innerJson = string.Empty;
 				if (receiptParsed != null)
 					innerJson = receiptParsed.getString("json", string.Empty);
 				
-				var innerParsed = (Dictionary<string, object>)MiniJSON.jsonDecode(innerJson);
+				var innerParsed = (Dictionary<string, object>)MiniJSON.Json.Deserialize(innerJson);
 				if (innerParsed != null)
 					transactionId = innerParsed.getString("orderId", string.Empty);
 				

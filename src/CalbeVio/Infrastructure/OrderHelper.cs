@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CalbeVio.Logging;
 using CalbeVio.Logging.Extensions;
-using CalbeVio.UniqueRandom;
 
 namespace CalbeVio.Infrastructure
 {

@@ -3,7 +3,6 @@ using CalbeVio.Logging;
 using CalbeVio.Singleton;
 using CalbeVio.UI;
 using CalbeVio.UI.Joystick;
-using CalbeVio.UI.LayoutGroups;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -102,7 +101,7 @@ namespace CalbeVio.Joystick
 
             NextJoystickCheck = now + SECONDS_CHECK_JOYSTICK;
 
-            var names = Input.GetJoystickNames();
+            var names = UnityEngine.Input.GetJoystickNames();
             var extected = false;
             // Any mode other than Always and IfConnected leaves the expected value false.
             if (Settings.JoystickMode == JoystickMode.Always)
@@ -157,12 +156,12 @@ namespace CalbeVio.Joystick
 
             // BackPressed lets a held button trigger only one simulated back press until it is
             // released.
-            if (Input.GetButton(BackButtonName) && !BackPressed)
+            if (UnityEngine.Input.GetButton(BackButtonName) && !BackPressed)
             {
                 BackPressed = true;
                 BackKeyHandler.Instance.SimulateBackKeyPress();
             }
-            else if (!Input.GetButton(BackButtonName))
+            else if (!UnityEngine.Input.GetButton(BackButtonName))
             {
                 BackPressed = false; // to be able to capture it once again
             }

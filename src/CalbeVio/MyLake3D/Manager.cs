@@ -317,7 +317,7 @@ namespace CalbeVio.MyLake3D
         void ShowInterstitial()
         {
             var fullscreen = this.InterstitialSettings.GetNextAvailableFullscreen();
-            if (!WindowOpen && fullscreen.HasFullscreen())
+            if (!WindowOpen && fullscreen != null && fullscreen.HasFullscreen())
             {
                 ObscuredBool premiumVersion = UIInterface.GetBindingPremiumVersion().DataValue;
                 bool teaserShown = false;
@@ -1051,12 +1051,12 @@ namespace CalbeVio.MyLake3D
                 UIInterface.SetBackgroundsForCustomizeBackground(backgrounds);
                 UIInterface.SetInitialBackgroundForCustomizeBackground(background11);
 
-                EventManager.Instance.AddListener("ActionPointerDown", (buttonName) =>
+                EventManager.Instance.AddListener("ActionPointerDown", (string buttonName) =>
                     {
                         Debug.Log("Down BB2: " + buttonName);
                     });
 
-                EventManager.Instance.AddListener("ActionPressed", (buttonName) =>
+                EventManager.Instance.AddListener("ActionPressed", (string buttonName) =>
                     {
                         Debug.Log("Pressed BB2: " + buttonName);
                         if (buttonName.Equals("CustomizeDecoExit"))
@@ -1202,7 +1202,7 @@ namespace CalbeVio.MyLake3D
         /// </summary>
         void WireMoreGames()
         {
-            EventManager.Instance.AddListener("ActionPressed", (action) =>
+            EventManager.Instance.AddListener("ActionPressed", (string action) =>
                 {
                     if (OptionSettingsMoreGames.Equals(action))
                     {
@@ -1622,7 +1622,7 @@ namespace CalbeVio.MyLake3D
         {
             var submitKey = UIManager.Instance.StandaloneInputModule.submitButton;
             // key pressed at all?
-            if (!Input.GetButton(submitKey))
+            if (!UnityEngine.Input.GetButton(submitKey))
             {
                 return;
             }
@@ -1866,7 +1866,7 @@ namespace CalbeVio.MyLake3D
             };
 
             // Only these button names produce click events. Any other action is ignored here.
-            EventManager.Instance.AddListener("ActionPressed", (arg0) =>
+            EventManager.Instance.AddListener("ActionPressed", (string arg0) =>
             {
                 if ("InteractKnock".Equals(arg0))
                 {

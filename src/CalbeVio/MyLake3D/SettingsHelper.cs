@@ -111,11 +111,11 @@ namespace CalbeVio.MyLake3D
 		/// and ignore new passwords or own types. Analytics settings are created first because
 		/// persistence needs the analytics object.
 		/// </summary>
-		public static PersistenceSettings GetPersistenceSettings (string passwordFileSystem, string passwordPlayerPrefs, List<OwnTypeData> ownTypes = null)
+		public static PersistenceSettings GetPersistenceSettings (string encryptPasswordFileSystem, string encryptPasswordPlayerPrefs = "", List<OwnTypeData> ownTypeDatas = null)
 		{
 			if (PersistenceSettings == null) 
 			{
-				PersistenceSettings = new PersistenceSettings (GetAnalyticsSettings ().GetAnalytics (), passwordFileSystem, ownTypes, passwordPlayerPrefs);
+				PersistenceSettings = new PersistenceSettings (GetAnalyticsSettings ().GetAnalytics (), encryptPasswordFileSystem, ownTypeDatas, encryptPasswordPlayerPrefs);
 				PersistenceSettings.Init ();	
 			}
 			return PersistenceSettings;
@@ -270,9 +270,9 @@ namespace CalbeVio.MyLake3D
 				ApplicationConfiguration appConfig = GetApplicationConfiguration ();
 				ExternalSettingsConfiguration extSettingsConfig = GetExternalSettingsConfiguration (onPersistExternalSettings);
 				NotificationConfiguration notConfig = GetNotificationConfiguration (onPersistNotification, onNotificationEnteredFinishedState, priorities);
-				// Live is chosen only when both isUS and secured hold; since they are equal here,
+				// Own (live) is chosen only when both isUS and secured hold; since they are equal here,
 				// the server and the protocol always change together.
-				NetworkSettings = new NetworkSettings (appConfig, extSettingsConfig, notConfig, isUS && secured ? Servers.Live : Servers.Test, secured ? Protocols.Https : Protocols.Http);
+				NetworkSettings = new NetworkSettings (appConfig, extSettingsConfig, notConfig, isUS && secured ? Servers.Own : Servers.Test, secured ? Protocols.Https : Protocols.Http);
 				NetworkSettings.Init ();	
 			}
 			return NetworkSettings;
@@ -286,7 +286,7 @@ namespace CalbeVio.MyLake3D
 		private static PubNativeSettings GetPubNativeSettings (int adCount)
 		{
 			if (PubNativeSettings == null) {
-				PubNativeSettings = new PubNativeSettings (appToken: "YOUR_PUBNATIVE_APP_TOKEN", placementId: "YOUR_PUBNATIVE_PLACEMENT_ID", adCount: adCount, maxRetryCount: 10, initialDelayInSeconds: 5, intervalInSeconds: 180, expirationInSeconds: 240, maxInterstitialRetryCount: 10, initialDelayInSecondsInterstitial: 5, initialDelayInSecondsIAP: 5);
+				PubNativeSettings = new PubNativeSettings (appTokenAndroidGP: "YOUR_PUBNATIVE_APP_TOKEN", appTokenIOS: "YOUR_PUBNATIVE_PLACEMENT_ID", adCount: adCount, imageReloadInSeconds: 10, imageReloadTries: 5, recacheAdsInSeconds: 180, invalidateAdsInSeconds: 240, adReloadWhenErrorInSeconds: 10, impressionRetryInSeconds: 5, impressionRetryTries: 5);
 			}
 			return PubNativeSettings;
 		}
@@ -414,12 +414,12 @@ namespace CalbeVio.MyLake3D
 				string interstitialIosVideoAdUnitId = "YOUR_ADMOB_VIDEO_AD_UNIT_ID";
 				string interstitialTvosFullAdUnitId = "YOUR_ADMOB_TVOS_INTERSTITIAL_AD_UNIT_ID";
 
-				AdMobSettings = new AdMobSettings (bannerFullAdUnitId, 
-					bannerSmartAdUnitId, 
-					interstitialFullAdUnitId, 
+				AdMobSettings = new AdMobSettings (interstitialFullAdUnitId, 
 					interstitialVideoAdUnitId, 
 					interstitialIosVideoAdUnitId, 
-					interstitialTvosFullAdUnitId); 
+					bannerFullAdUnitId, 
+					bannerSmartAdUnitId, 
+					bannerSmartAdUnitId); 
 			}
 			return AdMobSettings;
 		}

@@ -28,7 +28,7 @@ namespace CalbeVio.MyLake3D {
 
             GameObject go = new GameObject("text", typeof(RectTransform));
 
-            Text text = go.AddComponent<Text>();
+            UnityEngine.UI.Text text = go.AddComponent<UnityEngine.UI.Text>();
             text.font = Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
             text.transform.SetParent(carouselItem.RectTransform, false);
             text.fontSize = 40;

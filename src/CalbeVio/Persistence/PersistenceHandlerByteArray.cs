@@ -1,5 +1,3 @@
-using CalbeVio.Base;
-using CalbeVio.Extension;
 using CalbeVio.Logging;
 using CalbeVio.Persistence.Helper;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using CalbeVio.Base;
-using CalbeVio.Extension;
 using CalbeVio.Logging;
 using CalbeVio.Persistence.Helper;
 using UnityEngine;

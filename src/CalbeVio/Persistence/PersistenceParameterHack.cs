@@ -26,7 +26,7 @@ namespace CalbeVio.Persistence
 			operationIdentifierDic[parameterNumber] = parameterValue;
 		}
 
-		public static object GetParameter(object operationIdentifier, int parameterNumber)
+		public static object GetParameter(object operationIdentifier, int parameterNumber = 0)
 		{
 			Dictionary<int, object> operationIdentifierDic;
 			if (!Parameters.TryGetValue(operationIdentifier, out operationIdentifierDic))

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CalbeVio.Analytics;
-using CalbeVio.Base;
-using CalbeVio.Extension;
 using CalbeVio.Logging;
 using CalbeVio.Persistence.OwnType;
 

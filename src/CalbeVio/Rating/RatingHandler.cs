@@ -1,5 +1,4 @@
 using System.Collections;
-using CalbeVio.Base;
 using CalbeVio.ForeignApp;
 using CalbeVio.Singleton;
 using CalbeVio.Target;

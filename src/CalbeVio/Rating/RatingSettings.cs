@@ -1,4 +1,3 @@
-using CalbeVio.Base;
 using CalbeVio.Target;
 using UnityEngine;
 using CalbeVio.Logging;

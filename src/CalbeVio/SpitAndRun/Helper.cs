@@ -313,8 +313,8 @@ namespace CalbeVio.SpitAndRun
                     application,
                     externalSettings,
                     notification,
-                    isChinese? Servers.Specified : Servers.Automatic,
-                    isChinese? Protocols.Unsecure : Protocols.Secure
+                    isChinese? Servers.Own : Servers.Google,
+                    isChinese? Protocols.Http : Protocols.Https
                     );
                 NetworkSettings.Init();
             }
@@ -686,15 +686,12 @@ namespace CalbeVio.SpitAndRun
                     itemDefinitions,
                     networkSettings.GetNetwork(),
                     GetAnalyticsSettings().GetAnalytics(),
-                    congratulationAllowed: true,
-                    pollingAllowed: true,
-                    delegateMaxDeliveryAttempts: () => GetIAPMaxDeliveryAttempts(networkSettings.GetNetwork().GetExternalSettings()),
-                    delegateDeliveryAttemptsInterval: () => GetIAPDeliveryAttemptsInterval(networkSettings.GetNetwork().GetExternalSettings()),
-                    delegateVerify: () => GetIAPVerify(networkSettings.GetNetwork().ExternalSettingsHandler),
+                    maxValidationTries: () => GetIAPMaxDeliveryAttempts(networkSettings.GetNetwork().GetExternalSettings()),
+                    validationIntervalInSeconds: () => GetIAPDeliveryAttemptsInterval(networkSettings.GetNetwork().GetExternalSettings()),
+                    doVerification: () => GetIAPVerify(networkSettings.GetNetwork().ExternalSettingsHandler),
                     googlePlaySettings: new GooglePlayBillingSettings(GOOGLEPLAY_KEY, googlePlayMapping),
                     amazonSettings: new AmazonBillingSettings(amazonMapping),
                     iOSSettings: new IOSBillingSettings(PACKAGE_IOS, iOSMapping),
-                    microsoftSettings: null,
                     onInitialized: onInitialized,
                     onSucceeded: onSucceeded,
                     onSucceededButPotentiallyCracked: onSucceededButPotentiallyCracked,
@@ -1236,7 +1233,7 @@ namespace CalbeVio.SpitAndRun
                     subject,
                     onGetInternalState,
                     onPersistRequested,
-                    registeredSupportResolutions
+                    registeredSupportResolutions ?? new List<SupportResolution>(0)
                     );
                 SupportSettings.Init();
             }

@@ -5,7 +5,6 @@ using CalbeVio.Singleton;
 using CalbeVio.UI.Text;
 using CalbeVio.UI.Window;
 using CalbeVio.UI.Window.Dialog;
-using CalbeVio.Utility;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -82,21 +81,21 @@ namespace CalbeVio.UI
         {
             // Fields are written on the template dialog before copying, so each call replaces the
             // values left by the previous call.
-            YesNoCancelDialog.DialogDetails.Title.BindingSpecification.Type = TextBindingTypes.FormatString;
+            YesNoCancelDialog.DialogDetails.Title.BindingSpecification.Type = TextBindingTypes.Format;
             YesNoCancelDialog.DialogDetails.Title.BindingSpecification.Value = title;
 
             YesNoCancelDialog.DialogDetails.Icon = icon;
 
-            YesNoCancelDialog.DialogDetails.Message.BindingSpecification.Type = TextBindingTypes.FormatString;
+            YesNoCancelDialog.DialogDetails.Message.BindingSpecification.Type = TextBindingTypes.Format;
             YesNoCancelDialog.DialogDetails.Message.BindingSpecification.Value = message;
 
-            YesNoCancelDialog.DialogDetails.Button.Title.BindingSpecification.Type = TextBindingTypes.FormatString;
+            YesNoCancelDialog.DialogDetails.Button.Title.BindingSpecification.Type = TextBindingTypes.Format;
             YesNoCancelDialog.DialogDetails.Button.Title.BindingSpecification.Value = button1Text;
 
-            YesNoCancelDialog.YesNoCancelDialogDetails.Button2.Title.BindingSpecification.Type = TextBindingTypes.FormatString;
+            YesNoCancelDialog.YesNoCancelDialogDetails.Button2.Title.BindingSpecification.Type = TextBindingTypes.Format;
             YesNoCancelDialog.YesNoCancelDialogDetails.Button2.Title.BindingSpecification.Value = button2Text;
 
-            YesNoCancelDialog.YesNoCancelDialogDetails.Button3.Title.BindingSpecification.Type = TextBindingTypes.FormatString;
+            YesNoCancelDialog.YesNoCancelDialogDetails.Button3.Title.BindingSpecification.Type = TextBindingTypes.Format;
             YesNoCancelDialog.YesNoCancelDialogDetails.Button3.Title.BindingSpecification.Value = button3Text;
 
             // The copy is wired below, leaving the template without listeners.
@@ -107,6 +106,7 @@ namespace CalbeVio.UI
                 // A new event replaces the copy's close action so listeners from the template or
                 // serialized data do not fire.
                 result.DialogDetails.Close.Action = new UnityEngine.Events.UnityEvent();
+                result.DialogDetails.Close.Action.AddListener(() => { Instance.CloseCurrentWindow(); });
                 result.DialogDetails.Close.Action.AddListener(closeAction);
             }
 

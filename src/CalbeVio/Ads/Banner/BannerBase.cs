@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CalbeVio.Component;
 
 using CalbeVio.Logging;
 using CalbeVio.Threading;

@@ -3,7 +3,6 @@ using System.Collections;
 
 using System;
 
-using CalbeVio.Component;
 
 using CalbeVio.Ads.Multipurpose.AdMob;
 using CalbeVio.Ads.Multipurpose.AmazonAds;

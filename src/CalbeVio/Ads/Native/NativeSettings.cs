@@ -2,7 +2,6 @@ using CalbeVio.Ads;
 using CalbeVio.Ads.Native.PubNative;
 using CalbeVio.Ads.Native.InHouseAds;
 using CalbeVio.Logging;
-using RDG;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Native

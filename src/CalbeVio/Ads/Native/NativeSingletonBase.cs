@@ -1,7 +1,6 @@
 using CalbeVio.Logging;
 using CalbeVio.Singleton;
 using CalbeVio.Target;
-using RDG;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Native

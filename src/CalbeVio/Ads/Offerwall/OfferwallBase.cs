@@ -1,5 +1,4 @@
 using CalbeVio.Logging;
-using CalbeVio.Time;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Offerwall

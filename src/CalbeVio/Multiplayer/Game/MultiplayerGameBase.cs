@@ -191,7 +191,7 @@ namespace CalbeVio.Multiplayer.Game
             bool isOnline;
             if (ParticipantsOnlineStatus.TryGetValue(sender.Identifier, out isOnline))
             {
-                return isOnline;
+                return !isOnline;
             }
             return true;
         }

@@ -15,9 +15,9 @@ namespace CalbeVio.MyLake3D.Ads
     {
         #region Inspector
         [SerializeField]
-        protected Text Title;
+        protected UnityEngine.UI.Text Title;
         [SerializeField]
-        protected Text Description;
+        protected UnityEngine.UI.Text Description;
         [SerializeField]
         protected Image Image;
         [SerializeField]

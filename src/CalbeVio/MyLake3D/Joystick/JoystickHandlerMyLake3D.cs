@@ -24,7 +24,7 @@ namespace CalbeVio.MyLake3D.Joystick {
 					// Reset the flag so this reselection happens only once per request.
 					UIInterface.GetBindingOptionSelected("CustomizeDeco").AsWritable().DataValue = false;
 					EventSystem.current.SetSelectedGameObject(Singleton<UIManager>.Instance.JoystickSetupObject.InitialSelection);
-				} else if (UIInterface.GetBindingOpenerState().DataValue == OpenerState.Closed) {
+				} else if ((UI.Button.OpenerStates)UIInterface.GetBindingOpenerState().DataValue == UI.Button.OpenerStates.OpenerHidden) {
 					EventSystem.current.SetSelectedGameObject(Singleton<UIManager>.Instance.JoystickSetupObject.InitialSelection);
 				}
 			}

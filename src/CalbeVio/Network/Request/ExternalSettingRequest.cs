@@ -1,5 +1,4 @@
 using System;
-using Crystal;
 using System.Collections.Generic;
 using CalbeVio.Logging;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Crystal;
 using System.Collections.Generic;
 using System.Text;
 using CalbeVio.Logging;

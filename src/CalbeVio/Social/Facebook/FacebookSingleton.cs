@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalbeVio.Base;
-using CalbeVio.Coroutine;
-using CalbeVio.Extension;
 using CalbeVio.Logging;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;

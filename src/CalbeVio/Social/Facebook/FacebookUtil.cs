@@ -1,4 +1,3 @@
-using CalbeVio.Extension;
 using CalbeVio.Logging;
 using UnityEngine;
 

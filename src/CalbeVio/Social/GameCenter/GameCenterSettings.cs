@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalbeVio.Base;
 using CalbeVio.Logging;
 using CalbeVio.Target;
 

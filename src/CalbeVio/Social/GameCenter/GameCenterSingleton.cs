@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using CalbeVio.Base;
 using CalbeVio.Logging;
 using CalbeVio.Target;
-using CalbeVio.Extension;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

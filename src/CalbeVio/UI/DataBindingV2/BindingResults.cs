@@ -8,6 +8,8 @@ namespace CalbeVio.UI.DataBindingV2
         /// </summary>
         BindingExists,
         NoBindingName,
-        BindingExistsOfOtherType
+        BindingExistsOfOtherType,
+        BindingNotFound,
+        WritingNotPermitted
     }
 }

@@ -11,7 +11,7 @@ namespace CalbeVio.UI.Elements
 	/// A Button whose pointer clicks go to Click(). Because OnPointerClick is overridden, the base
 	/// Button click handling does not run.
 	/// </summary>
-	public class ClickCatcherAsButtonBase : Button, IPointerClickHandler
+	public class ClickCatcherAsButtonBase : UnityEngine.UI.Button, IPointerClickHandler
 	{
 		protected virtual void Click()
 		{
@@ -30,7 +30,7 @@ namespace CalbeVio.UI.Elements
 			// Only done in play mode, so the editor does not add components while it runs Start.
 			if (Application.isPlaying)
 			{
-				gameObject.AddComponent<Text>();
+				gameObject.AddComponent<UnityEngine.UI.Text>();
 			}
 		}
 

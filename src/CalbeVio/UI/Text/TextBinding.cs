@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.Singleton;
-using ES2Types;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UnityEngine;
 

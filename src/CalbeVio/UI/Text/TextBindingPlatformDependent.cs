@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Text;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.Singleton;
-using ES2Types;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace CalbeVio.UI.Text

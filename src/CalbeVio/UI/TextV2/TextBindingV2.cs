@@ -2,12 +2,8 @@ using System;
 using System.Text;
 using CalbeVio.UI.DataBindingV2;
 using CalbeVio.Singleton;
-using ES2Types;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UnityEngine;
-using CalbeVio.Constants;
-using CalbeVio.Assertions;
 using CalbeVio.UI.GeneralV2;
 
 namespace CalbeVio.UI.TextV2

@@ -1,14 +1,6 @@
 using System;
 
-using CalbeVio.Multitouch;
-using CalbeVio.Rendering;
-using CalbeVio.UI.DirectionLayouting;
-using CalbeVio.UI.DirectionLayouting.Presentation;
-using CalbeVio.Utils;
 
-using TouchScript.Events;
-using TouchScript.Gestures;
-using TouchScript.Utils;
 
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using CalbeVio.Component;
 
 using CalbeVio.Ads.Multipurpose.AdMob;
 

@@ -1,4 +1,3 @@
-using CalbeVio.Component;
 using CalbeVio.Logging;
 
 using CalbeVio.Singleton;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CalbeVio.Component;
 
 using CalbeVio.Ads.Multipurpose.IAd;
 

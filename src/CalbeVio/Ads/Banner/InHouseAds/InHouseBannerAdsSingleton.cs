@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Target;
 using CalbeVio.Singleton;

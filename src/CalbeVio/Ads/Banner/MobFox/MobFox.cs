@@ -1,13 +1,9 @@
 using JetBrains.Annotations;
 
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Ads;
 using CalbeVio.Ads.Banner;
-using CalbeVio.Collections;
 using CalbeVio.Singleton;
-using CalbeVio.Time;
-using CalbeVio.Utilities;
 
 namespace CalbeVio.Ads.Banner.MobFox
 {

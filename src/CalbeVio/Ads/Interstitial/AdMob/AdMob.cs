@@ -2,15 +2,11 @@ using System;
 using JetBrains.Annotations;
 
 using CalbeVio.Ads.Multipurpose.AdMob;
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Ads;
 using CalbeVio.Ads.Interstitial;
-using CalbeVio.Collections;
 using CalbeVio.Singleton;
 using CalbeVio.Threading;
-using CalbeVio.Time;
-using CalbeVio.Utilities;
 
 namespace CalbeVio.Ads.Interstitial.AdMob
 {

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using JetBrains.Annotations;
 
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Target;
 using CalbeVio.Singleton;

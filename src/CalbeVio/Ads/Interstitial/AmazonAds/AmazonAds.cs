@@ -4,13 +4,9 @@ using JetBrains.Annotations;
 using com.amazon.mas.cpt.ads;
 
 using CalbeVio.Ads.Multipurpose.AmazonAds;
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Ads;
-using CalbeVio.Collections;
 using CalbeVio.Singleton;
-using CalbeVio.Time;
-using CalbeVio.Utilities;
 
 using CalbeVio.Ads.Interstitial;
 

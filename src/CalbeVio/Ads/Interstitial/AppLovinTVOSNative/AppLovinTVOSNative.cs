@@ -1,14 +1,9 @@
 using JetBrains.Annotations;
 
-using CalbeVio.Ads.Multipurpose.AppLovinTVOS;
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Ads;
 using CalbeVio.Ads.Interstitial;
-using CalbeVio.Collections;
 using CalbeVio.Singleton;
-using CalbeVio.Time;
-using CalbeVio.Utilities;
 
 namespace CalbeVio.Ads.Interstitial.AppLovinTVOSNative
 {

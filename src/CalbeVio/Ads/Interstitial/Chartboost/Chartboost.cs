@@ -3,14 +3,10 @@ using JetBrains.Annotations;
 using ChartboostSDK;
 
 using CalbeVio.Ads.Multipurpose.Chartboost;
-using CalbeVio.Debugging;
 using CalbeVio.Logging;
 using CalbeVio.Ads;
 using CalbeVio.Ads.Interstitial;
-using CalbeVio.Collections;
 using CalbeVio.Singleton;
-using CalbeVio.Time;
-using CalbeVio.Utilities;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Interstitial.Chartboost

@@ -1,6 +1,4 @@
 using System;
-using CalbeVio.Ads.Multipurpose.PubNative;
-using PubNativeAPI.Model;
 using UnityEngine;
 using CalbeVio.Singleton;
 using CalbeVio.ForeignApp;

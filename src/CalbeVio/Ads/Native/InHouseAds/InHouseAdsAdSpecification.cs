@@ -1,4 +1,3 @@
-using PubNativeAPI.Model;
 using UnityEngine;
 using System;
 

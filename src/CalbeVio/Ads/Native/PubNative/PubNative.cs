@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using CalbeVio.Infrastructure;
 using CalbeVio.Logging;
 using CalbeVio.Network;
-using CalbeVio.Operation;
 using CalbeVio.Target;
 using CalbeVio.Threading;
-using RDG;
 using UnityEngine;
 using MiniJSON;
 

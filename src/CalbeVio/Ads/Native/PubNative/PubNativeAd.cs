@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CalbeVio.Logging;
-using CalbeVio.Operation;
 using CalbeVio.Threading;
-using RDG;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Native.PubNative

@@ -4,7 +4,6 @@ using CalbeVio.Singleton;
 using CalbeVio.Target;
 using CalbeVio.Threading;
 using MiniJSON;
-using RDG;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Native.PubNative {

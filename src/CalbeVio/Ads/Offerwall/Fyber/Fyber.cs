@@ -2,10 +2,8 @@ using CalbeVio.Ads.Offerwall;
 using CalbeVio.Ads.Offerwall.Fyber;
 using CalbeVio.Infrastructure;
 using CalbeVio.Logging;
-using CalbeVio.Operation;
 using CalbeVio.Target;
 using CalbeVio.Threading;
-using RDG;
 using UnityEngine;
 
 namespace CalbeVio.Ads.Offerwall.Fyber

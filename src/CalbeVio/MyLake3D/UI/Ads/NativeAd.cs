@@ -11,15 +11,15 @@ namespace CalbeVio.MyLake3D.UI.Ads
     public class NativeAd : MonoBehaviour 
     {
         [SerializeField]
-        protected Text Title;
+        protected UnityEngine.UI.Text Title;
         [SerializeField]
-        protected Text Description;
+        protected UnityEngine.UI.Text Description;
         [SerializeField]
         protected Image Image;
         [SerializeField]
         protected UnityEngine.UI.Button Button;
         [SerializeField]
-        protected Text CTA;
+        protected UnityEngine.UI.Text CTA;
 
         [SerializeField]
         protected NativeAdType AdType;

@@ -20,7 +20,7 @@ namespace CalbeVio.MyLake3D.UI.Button
         [SerializeField] protected bool IgnoreIsSelected = false;
         [SerializeField] protected bool AllowsDeselection;
         [SerializeField] protected string BubbleButton2Type = "None";
-        [SerializeField] protected Window WindowToOpen;
+        [SerializeField] protected CalbeVio.UI.Window.Window WindowToOpen;
 
         [SerializeField] protected string RequiredBubbleButton2Type = "None";
 

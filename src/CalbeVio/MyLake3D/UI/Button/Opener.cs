@@ -1,12 +1,9 @@
 using CalbeVio.Logging;
-using CalbeVio.MyLake3D.Props;
 using CalbeVio.Singleton;
-using CalbeVio.Support.Extensions;
 using CalbeVio.Target;
 using CalbeVio.UI;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.Events;
-using CalbeVio.UI.UIProps;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,6 @@
-using CalbeVio.MyLake3D.Input;
 using CalbeVio.Singleton;
 using CalbeVio.UI;
 using CalbeVio.UI.DataBinding;
-using CalbeVio.UI.Interface;
 using CalbeVio.MyLake3D.UI.Button;
 using CalbeVio.UI.Elements;
 using UnityEngine;

@@ -13,7 +13,7 @@ namespace CalbeVio.MyLake3D.UI.Elements
     public class CustomizeSelectedDeco : MonoBehaviour
     {
         [SerializeField]
-        private Text NameText;
+        private UnityEngine.UI.Text NameText;
 
         [SerializeField]
         private GroupedButton ContentGroupedButton;

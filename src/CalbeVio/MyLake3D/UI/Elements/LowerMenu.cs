@@ -1,11 +1,6 @@
 using CalbeVio.Logging;
-using CalbeVio.MyLake3D.Boot;
-using CalbeVio.MyLake3D.Progressing;
 using CalbeVio.MyLake3D.UI.Button;
 using CalbeVio.Singleton;
-using CalbeVio.Support.CSharp;
-using CalbeVio.Support.MoEvents;
-using CalbeVio.Support.Unity.UI.UIElements;
 using CalbeVio.UI;
 using CalbeVio.UI.DataBinding;
 using UnityEngine;

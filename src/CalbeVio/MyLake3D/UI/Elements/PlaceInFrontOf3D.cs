@@ -1,14 +1,7 @@
-using CalbeVio.MyLake3D.Progressing;
 using CalbeVio.MyLake3D.UI.General;
 using CalbeVio.Singleton;
-using CalbeVio.Support.Unity.UI.UIElements;
 using CalbeVio.UI.DataBinding;
-using CalbeVio.UI.Interface;
-using CalbeVio.UI.Interface.States;
-using CalbeVio.UI.UIProps;
-using CalbeVio.UI.Views;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace CalbeVio.MyLake3D.UI.Elements

@@ -1,4 +1,3 @@
-using CalbeVio.MyLake3D.Progressing;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.General;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalbeVio.MyLake3D.UI.Group.Scrolled;
 using CalbeVio.Singleton;
 using CalbeVio.UI;
 using CalbeVio.UI.Scrolling;

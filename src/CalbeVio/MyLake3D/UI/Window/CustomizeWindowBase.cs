@@ -178,8 +178,8 @@ namespace CalbeVio.MyLake3D.UI.Window
             EventManager em = Singleton<EventManager>.Instance;
             if (em != null)
             {
-                em.AddListener("WindowManager.CoversScreenStart.NonFirst", OtherWindowCoversWholeScreen);
-                em.AddListener("WindowManager.CoversScreenEnd.NonFirst", OtherWindowNotCoversWholeScreen);
+                em.AddListener("WindowManager.CoversScreenStart.NonFirst", (UnityEngine.Events.UnityAction<object>)OtherWindowCoversWholeScreen);
+                em.AddListener("WindowManager.CoversScreenEnd.NonFirst", (UnityEngine.Events.UnityAction<object>)OtherWindowNotCoversWholeScreen);
             }
         }
 
@@ -224,8 +224,8 @@ namespace CalbeVio.MyLake3D.UI.Window
             EventManager em = Singleton<EventManager>.Instance; 
             if (em != null)
             {
-                em.RemoveListener("WindowManager.CoversScreenStart.NonFirst", OtherWindowCoversWholeScreen);
-                em.RemoveListener("WindowManager.CoversScreenEnd.NonFirst", OtherWindowNotCoversWholeScreen);
+                em.RemoveListener("WindowManager.CoversScreenStart.NonFirst", (UnityEngine.Events.UnityAction<object>)OtherWindowCoversWholeScreen);
+                em.RemoveListener("WindowManager.CoversScreenEnd.NonFirst", (UnityEngine.Events.UnityAction<object>)OtherWindowNotCoversWholeScreen);
             }
 
             UIManager uimanager = Singleton<UIManager>.Instance;

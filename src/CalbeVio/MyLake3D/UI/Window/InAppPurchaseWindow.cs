@@ -1,4 +1,3 @@
-using CalbeVio.MyLake3D.Data.Settings;
 using CalbeVio.MyLake3D.UI.Button;
 using CalbeVio.MyLake3D.UI.Joystick;
 using CalbeVio.Singleton;

@@ -75,6 +75,7 @@ namespace CalbeVio.Network.Notification.Internal
                     }
                     else
                     {
+                        TexturePicture = www.texture;
                         if (Logging.Logging.IsDebugging)
                         {
                             Logging.Logging.Info(this, "LoadPicture: " + UrlPicture + "-->" + TexturePicture);

@@ -1,5 +1,4 @@
 using CalbeVio.UI.DataBinding;
-using CalbeVio.UI.UIProps;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,211 @@
+// The typed commands that drive the running game: frames, clicks, touches, keys, pause, a text view of the screen, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using AquariumEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using UWindow = CalbeVio.UI.Window.Window;
+
+namespace Host
+{
+    /// <summary>
+    /// Reads one command a line. Input commands run the frames they need (a tap is a frame touched and a frame
+    /// released); `frames N` runs N more. Errors are printed and the session goes on, as the game goes on after a script
+    /// error.
+    /// </summary>
+    public class Commands
+    {
+        public const string Help =
+            "frames N | click NAME | tap X Y | pan X Y DX DY | pinch X Y FACTOR | key NAME | pause | resume | screen | quit";
+
+        readonly TextWriter Out;
+        public bool Quitted { get; private set; }
+
+        public Commands(TextWriter output) { Out = output; }
+
+        /// <summary>Runs commands until `quit` or the end of input; at the end of input the game quits as well.</summary>
+        public void Run(TextReader input)
+        {
+            string line;
+            while (!Quitted && (line = input.ReadLine()) != null) Execute(line);
+            if (!Quitted) Execute("quit");
+        }
+
+        /// <summary>Runs one command line; false once the game has quit.</summary>
+        public bool Execute(string line)
+        {
+            var a = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return !Quitted;
+            try
+            {
+                switch (a[0].ToLowerInvariant())
+                {
+                    case "frames": EngineDriver.Frames(a.Length > 1 ? int.Parse(a[1]) : 1); break;
+                    case "click": Click(string.Join(" ", a.Skip(1))); break;
+                    case "tap": Tap(F(a[1]), F(a[2])); break;
+                    case "pan": Pan(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
+                    case "pinch": Pinch(F(a[1]), F(a[2]), F(a[3])); break;
+                    case "key": EngineDriver.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineDriver.Frames(2); break;
+                    case "pause": EngineDriver.Pause(true); break;
+                    case "resume": EngineDriver.Pause(false); break;
+                    case "screen": Out.Write(Screen()); break;
+                    case "quit": EngineDriver.Quit(); Quitted = true; Out.WriteLine("quit"); break;
+                    case "help": Out.WriteLine(Help); break;
+                    default: Out.WriteLine("unknown command: " + a[0] + " (" + Help + ")"); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException)
+            {
+                Out.WriteLine("bad command: " + line + " (" + Help + ")");
+            }
+            catch (Exception e)
+            {
+                Out.WriteLine("error: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+            }
+            Out.Flush();
+            return !Quitted;
+        }
+
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>The active object of that name, the UI's first (the latest opened window's wins), then any.</summary>
+        public static GameObject FindActive(string name)
+        {
+            GameObject found = null;
+            foreach (var go in EngineDriver.AllObjects)
+                if (go.name == name && go.activeInHierarchy && (found == null || go.transform is RectTransform || !(found.transform is RectTransform)))
+                    found = go;
+            return found;
+        }
+
+        void Click(string name)
+        {
+            var go = FindActive(name);
+            if (go == null) { Out.WriteLine("no active object named " + name); return; }
+            EngineDriver.Click(go);
+            EngineDriver.Frame();
+        }
+
+        static Touch T(int finger, Vector2 position, Vector2 delta, TouchPhase phase)
+        {
+            return new Touch { fingerId = finger, position = position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = EngineDriver.FrameDelta };
+        }
+
+        /// <summary>Finger down for a frame, up the next.</summary>
+        static void Tap(float x, float y)
+        {
+            var p = new Vector2(x, y);
+            EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Began));
+            EngineDriver.Frame();
+            EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Ended));
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+        }
+
+        const int Steps = 10;
+
+        /// <summary>Finger down at (x, y), moved by (dx, dy) over ten frames, lifted.</summary>
+        static void Pan(float x, float y, float dx, float dy)
+        {
+            var p = new Vector2(x, y);
+            var step = new Vector2(dx, dy) / Steps;
+            EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Began));
+            EngineDriver.Frame();
+            for (int i = 0; i < Steps; i++)
+            {
+                p += step;
+                EngineDriver.SetTouches(T(0, p, step, TouchPhase.Moved));
+                EngineDriver.Frame();
+            }
+            EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Ended));
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+        }
+
+        /// <summary>Two fingers 200 px apart around (x, y), spread to factor times that distance over ten frames, lifted.</summary>
+        static void Pinch(float x, float y, float factor)
+        {
+            var c = new Vector2(x, y);
+            float d = 100f, step = d * (factor - 1) / Steps;
+            EngineDriver.SetTouches(T(0, c - new Vector2(d, 0), Vector2.zero, TouchPhase.Began), T(1, c + new Vector2(d, 0), Vector2.zero, TouchPhase.Began));
+            EngineDriver.Frame();
+            for (int i = 0; i < Steps; i++)
+            {
+                d += step;
+                EngineDriver.SetTouches(T(0, c - new Vector2(d, 0), new Vector2(-step, 0), TouchPhase.Moved), T(1, c + new Vector2(d, 0), new Vector2(step, 0), TouchPhase.Moved));
+                EngineDriver.Frame();
+            }
+            EngineDriver.SetTouches(T(0, c - new Vector2(d, 0), Vector2.zero, TouchPhase.Ended), T(1, c + new Vector2(d, 0), Vector2.zero, TouchPhase.Ended));
+            EngineDriver.Frame();
+            EngineDriver.Frame();
+        }
+
+        /// <summary>A text stand-in for the renderer: the open windows, the visible UI with its texts and states, the tank.</summary>
+        public static string Screen()
+        {
+            var s = new StringBuilder();
+            s.AppendLine("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s, frame " + Time.frameCount);
+            var windows = UnityEngine.Object.FindObjectsOfType<UWindow>();
+            s.AppendLine("windows: " + (windows.Length == 0 ? "none" : string.Join(", ", windows.Select(w => w.name))));
+            s.AppendLine("ui:");
+            if (Scene.Canvas) UI(Scene.Canvas.transform, 1, s);
+            Aquarium(s);
+            return s.ToString();
+        }
+
+        static void UI(Transform t, int depth, StringBuilder s)
+        {
+            foreach (Transform child in t)
+            {
+                var go = child.gameObject;
+                // UI only: the 3D previews inside carousel items are the renderer's, not text.
+                if (!go.activeInHierarchy || !(child is RectTransform)) continue;
+                var line = new StringBuilder();
+                var text = go.GetComponent<Text>();
+                if (text != null && !string.IsNullOrEmpty(text.text) && go.name != "Label") line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
+                var label = child.Find("Label");
+                if (label != null && label.GetComponent<Text>() != null) line.Append(" [" + label.GetComponent<Text>().text + "]");
+                var toggle = go.GetComponent<Toggle>();
+                if (toggle != null) line.Append(toggle.isOn ? " on" : " off");
+                var slider = go.GetComponent<Slider>();
+                if (slider != null) line.Append(" = " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+                var animator = go.GetComponent<Animator>();
+                if (animator != null && go.GetComponent<UWindow>() == null)
+                    foreach (var state in new[] { "Shown", "Opened", "Selected" })
+                        if (animator.GetBool(state)) line.Append(" (" + state.ToLowerInvariant() + ")");
+                if (go.name == "Label") continue;
+                s.Append(new string(' ', 2 * depth)).Append(go.name).Append(line).AppendLine();
+                UI(child, depth + 1, s);
+            }
+        }
+
+        static void Aquarium(StringBuilder s)
+        {
+            var aq = AquariumEngine.Aquarium.currentAquarium;
+            var gm = Scene.GameManager;
+            if (aq == null || gm == null) { s.AppendLine("aquarium: none"); return; }
+            var creatures = UnityEngine.Object.FindObjectsOfType<Creature>();
+            var decorations = UnityEngine.Object.FindObjectsOfType<Decoration>();
+            s.AppendLine("aquarium: tank " + (gm.aquariumIndex + 1) + (gm.isPremiumVersion ? ", premium" : ", free"));
+            s.AppendLine("  fish " + creatures.Length + Kinds(creatures.Select(c => c.prototype == null ? "?" : c.prototype.name)));
+            s.AppendLine("  decorations " + decorations.Length + Kinds(decorations.Select(d => d.prototype == null ? "?" : d.prototype.name)));
+            s.AppendLine("  gravel " + (aq.gravel != null && aq.gravel.prototype != null ? aq.gravel.prototype.name : "none")
+                + ", background " + (aq.background != null && aq.background.prototype != null ? aq.background.prototype.name : "none"));
+            string camera = aq.fishCamMode ? "fish" : aq.followCamMode ? "fish eye" : aq.autoCamMode ? "auto" : "free";
+            s.AppendLine("  night " + OnOff(aq.nightMode) + ", camera " + camera + ", feed " + OnOff(aq.feedMode) + ", knock " + OnOff(aq.knockMode)
+                + ", edit decorations " + OnOff(aq.editDecoMode) + ", food " + UnityEngine.Object.FindObjectsOfType<Food>().Length);
+        }
+
+        static string OnOff(bool on) { return on ? "on" : "off"; }
+
+        static string Kinds(IEnumerable<string> names)
+        {
+            var groups = names.GroupBy(n => n).Select(g => g.Key + " x" + g.Count()).ToList();
+            return groups.Count == 0 ? "" : ": " + string.Join(", ", groups);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CalbeVio.Ads.Interstitial
+{
+	public interface IFullscreenAndMoreGamesInterstitialSingleton : IFullscreenInterstitialSingleton, IMoreGamesSingleton
+	{
+	}
+}

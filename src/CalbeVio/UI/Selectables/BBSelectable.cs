@@ -1,0 +1,6 @@
+namespace CalbeVio.UI.Selectables
+{
+	public class BBSelectable : UnityEngine.UI.Selectable
+	{
+	}
+}

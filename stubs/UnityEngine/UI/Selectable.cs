@@ -1,0 +1,340 @@
+// Stands in for UnityEngine.UI's graphics and controls: Graphic, Image, Text, Selectable with navigation, Button, Toggle,
+// Slider, InputField. Nothing is drawn; state, events and navigation behave as in Unity.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Material m_Material;
+        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] bool m_RaycastTarget = true;
+
+        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] Sprite m_Sprite;
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] Font m_Font;
+        [SerializeField] int m_FontSize = 14;
+        [SerializeField] protected string m_Text = string.Empty;
+
+        public Font font { get { return m_Font; } set { m_Font = value; } }
+        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
+    }
+
+    [Serializable]
+    public struct Navigation
+    {
+        [Flags]
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+
+        [SerializeField] Mode m_Mode;
+        [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
+
+        public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
+        public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
+        public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
+        public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
+        public Selectable selectOnRight { get { return m_SelectOnRight; } set { m_SelectOnRight = value; } }
+        public static Navigation defaultNavigation { get { return new Navigation { m_Mode = Mode.Automatic }; } }
+    }
+
+    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+        static readonly List<Selectable> s_Selectables = new List<Selectable>();
+        /// <summary>The enabled Selectables.</summary>
+        public static List<Selectable> allSelectables { get { return s_Selectables; } }
+
+        [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
+        [SerializeField] Transition m_Transition = Transition.ColorTint;
+        [SerializeField] Graphic m_TargetGraphic;
+        [SerializeField] bool m_Interactable = true;
+        [NonSerialized] bool m_PointerInside, m_PointerDown, m_HasSelection;
+
+        public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
+        public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
+        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        protected bool isPointerInside { get { return m_PointerInside; } }
+        protected bool isPointerDown { get { return m_PointerDown; } }
+        protected bool hasSelection { get { return m_HasSelection; } }
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set
+            {
+                m_Interactable = value;
+                var es = EventSystem.current;
+                if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
+            }
+        }
+
+        /// <summary>Interactable itself and allowed by every CanvasGroup above it.</summary>
+        public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Allows(transform, g => g.interactable); }
+
+        protected override void Awake()
+        {
+            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            s_Selectables.Add(this);
+            var es = EventSystem.current;
+            if (es != null && es.currentSelectedGameObject == gameObject) m_HasSelection = true;
+        }
+
+        protected override void OnDisable()
+        {
+            s_Selectables.Remove(this);
+            m_PointerInside = m_PointerDown = m_HasSelection = false;
+            base.OnDisable();
+        }
+
+        // ---- navigation
+
+        /// <summary>The best enabled, interactable Selectable in that direction, by the rule Unity uses (dot over squared distance).</summary>
+        public Selectable FindSelectable(Vector3 dir)
+        {
+            dir = dir.normalized;
+            var rt = transform as RectTransform;
+            Vector3 edge = Vector3.zero;
+            if (rt != null)
+            {
+                var r = rt.rect;
+                var d = new Vector2(dir.x, dir.y);
+                if (d != Vector2.zero) d /= Mathf.Max(Mathf.Abs(d.x), Mathf.Abs(d.y));
+                edge = r.center + Vector2.Scale(r.size, d * 0.5f);
+            }
+            var pos = transform.TransformPoint(edge);
+            float maxScore = float.NegativeInfinity;
+            Selectable best = null;
+            foreach (var sel in s_Selectables)
+            {
+                if (sel == this || sel == null) continue;
+                if (!sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
+                var srt = sel.transform as RectTransform;
+                var center = srt != null ? (Vector3)srt.rect.center : Vector3.zero;
+                var v = sel.transform.TransformPoint(center) - pos;
+                float dot = Vector3.Dot(dir, v);
+                if (dot <= 0) continue;
+                float score = dot / v.sqrMagnitude;
+                if (score > maxScore) { maxScore = score; best = sel; }
+            }
+            return best;
+        }
+
+        Selectable Find(Selectable explicitTarget, Navigation.Mode axis, Vector3 dir)
+        {
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
+            return (m_Navigation.mode & axis) != 0 ? FindSelectable(transform.rotation * dir) : null;
+        }
+
+        public virtual Selectable FindSelectableOnLeft() { return Find(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left); }
+        public virtual Selectable FindSelectableOnRight() { return Find(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right); }
+        public virtual Selectable FindSelectableOnUp() { return Find(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up); }
+        public virtual Selectable FindSelectableOnDown() { return Find(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down); }
+
+        void Navigate(AxisEventData eventData, Selectable sel)
+        {
+            if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
+        }
+
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Right: Navigate(eventData, FindSelectableOnRight()); break;
+                case MoveDirection.Up: Navigate(eventData, FindSelectableOnUp()); break;
+                case MoveDirection.Left: Navigate(eventData, FindSelectableOnLeft()); break;
+                case MoveDirection.Down: Navigate(eventData, FindSelectableOnDown()); break;
+            }
+        }
+
+        // ---- pointer and selection
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+            m_PointerDown = true;
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            m_PointerDown = false;
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { m_PointerInside = true; }
+        public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; }
+        public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; }
+        public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; }
+
+        public virtual void Select()
+        {
+            var es = EventSystem.current;
+            if (es == null || es.alreadySelecting) return;
+            es.SetSelectedGameObject(gameObject);
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] bool m_IsOn;
+
+        /// <summary>Setting a different value sends onValueChanged.</summary>
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        void InternalToggle()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            InternalToggle();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
+    }
+
+    /// <summary>Left to right: Left and Right moves step the value (a tenth of the range, or 1 for whole numbers).</summary>
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
+        [SerializeField] bool m_WholeNumbers;
+        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
+        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
+        public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
+
+        float ClampValue(float input)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            return m_WholeNumbers ? Mathf.Round(v) : v;
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float v = ClampValue(input);
+            if (m_Value == v) return;
+            m_Value = v;
+            if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+
+        float stepSize { get { return m_WholeNumbers ? 1 : (m_MaxValue - m_MinValue) * 0.1f; } }
+
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) { base.OnMove(eventData); return; }
+            if (eventData.moveDir == MoveDirection.Left && FindSelectableOnLeft() == null) Set(value - stepSize, true);
+            else if (eventData.moveDir == MoveDirection.Right && FindSelectableOnRight() == null) Set(value + stepSize, true);
+            else base.OnMove(eventData);
+        }
+
+        public override Selectable FindSelectableOnLeft() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft(); }
+        public override Selectable FindSelectableOnRight() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight(); }
+    }
+
+    /// <summary>No keyboard editing here: text is set by code; onEndEdit is sent when the edit ends (DeactivateInputField).</summary>
+    public class InputField : Selectable
+    {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] protected string m_Text = string.Empty;
+        [SerializeField] int m_CharacterLimit;
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                value = value ?? string.Empty;
+                if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
+                if (m_Text == value) return;
+                m_Text = value;
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+
+        public void DeactivateInputField() { m_OnEndEdit.Invoke(m_Text); }
+    }
+}
