@@ -55,8 +55,13 @@ namespace Host
             Scene.Build(testing);
             if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null && Scene.GameManager != null)
             {
-                var list = (List<AquaPersister>)Scene.Get(Scene.GameManager, "aquaData");
-                foreach (var a in list) Console.WriteLine("DBG tank fishes=" + a.fishes.Count + " decos=" + a.decorations.Count + " gravel=" + a.gravel.protUniqueId + " ids=" + string.Join(",", a.fishes.ConvertAll(f => f.protUniqueId)));
+                var ps = (PersistenceSettings)Scene.Get(Scene.GameManager, "persistenceSettings");
+                var handler = ps.GetPersistenceByteArray();
+                Console.WriteLine("DBG bytes=" + Scene.GameManager.defaultGame.bytes.Length);
+                Console.WriteLine("DBG inject=" + handler.InjectBytes(Scene.GameManager.defaultGame.bytes));
+                GamePersister back;
+                var r2 = handler.LoadOwnType("save", "x", out back);
+                Console.WriteLine("DBG load=" + r2.IsSuccess + " " + r2.Error + " tanks=" + (back == null ? "null" : "" + back.aquariums));
             }
         }
 
@@ -91,6 +96,14 @@ namespace Host
             var result = handler.SaveOwnType(name("_fileName"), name("_fileTag"), game);
             if (!result.IsSuccess) throw new InvalidOperationException("saving the default game failed");
             var bytes = handler.ExtractBytes();
+            if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null)
+            {
+                handler.InjectBytes(File.ReadAllBytes(file));
+                GamePersister back;
+                var r2 = handler.LoadOwnType("save", "x", out back);
+                Console.WriteLine("DBG load=" + r2.IsSuccess + " " + r2.Error + " tanks=" + (back == null ? "null" : "" + back.aquariums));
+                return;
+            }
             File.WriteAllBytes(file, bytes);
             Console.WriteLine("wrote " + bytes.Length + " bytes to " + file);
         }

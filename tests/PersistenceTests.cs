@@ -28,10 +28,15 @@ public class PersistenceTests : IDisposable
         typeof(GameManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, go.AddComponent<GameManager>());
     }
 
-    /// <summary>Settings registered as the game registers its records; the handlers' Start injects the own types into ES2.</summary>
-    static PersistenceSettings Settings(string passwordFileSystem = "", string passwordPlayerPrefs = "")
+    /// <summary>With the game's records registered as the game registers them; the handlers' Start injects them into ES2.</summary>
+    static PersistenceSettings GameSettings(string passwordFileSystem = "")
     {
-        var ownTypes = new List<OwnTypeData> { new DecoPersister(), new AquaPersister(), new BackgroundPersister(), new GravelPersister(), new CreaturePersister(), new GamePersister() };
+        UnwokenGameManager();
+        return Settings(passwordFileSystem, "", new List<OwnTypeData> { new DecoPersister(), new AquaPersister(), new BackgroundPersister(), new GravelPersister(), new CreaturePersister(), new GamePersister() });
+    }
+
+    static PersistenceSettings Settings(string passwordFileSystem, string passwordPlayerPrefs, List<OwnTypeData> ownTypes = null)
+    {
         var settings = new PersistenceSettings(null, passwordFileSystem, ownTypes, passwordPlayerPrefs);
         settings.Init();
         EngineDriver.Frame();
@@ -55,8 +60,7 @@ public class PersistenceTests : IDisposable
     [InlineData("secret")]
     public void GameRecord_SavesThroughEs2_AndLoadsBackEqual(string password)
     {
-        UnwokenGameManager();
-        var handler = Settings(password).GetPersistenceFileSystem();
+        var handler = GameSettings(password).GetPersistenceFileSystem();
         var game = Game();
 
         Assert.True(handler.SaveOwnType("save", "x", game).IsSuccess);
@@ -68,8 +72,7 @@ public class PersistenceTests : IDisposable
     [Fact]
     public void NestedRecords_ReadTheVersionGamePersisterStored_ThroughTheByteArray()
     {
-        UnwokenGameManager();
-        var handler = Settings().GetPersistenceByteArray();
+        var handler = GameSettings().GetPersistenceByteArray();
         var game = Game();
         Assert.True(handler.SaveOwnType("save", "x", game).IsSuccess);
         var bytes = handler.ExtractBytes();
@@ -87,7 +90,7 @@ public class PersistenceTests : IDisposable
     [InlineData("pass")]
     public void PlayerPrefsHandler_WritesItsBlobOnEndSave_AndReadsItBackAfterARestart(string password)
     {
-        var handler = Settings(passwordPlayerPrefs: password).GetPersistencePlayerPrefs();
+        var handler = Settings("", password).GetPersistencePlayerPrefs();
         var lists = new List<List<string>> { new List<string> { "a", "b" }, new List<string>() };
         Assert.True(handler.StartSave());
         handler.SaveInt("f", "i", 42);
@@ -97,7 +100,7 @@ public class PersistenceTests : IDisposable
 
         EngineDriver.Reset();
         EngineDriver.SetDataPath(dir);
-        handler = Settings(passwordPlayerPrefs: password).GetPersistencePlayerPrefs();
+        handler = Settings("", password).GetPersistencePlayerPrefs();
         Assert.True(handler.StartLoad());
         int i;
         List<List<string>> l;
