@@ -66,6 +66,8 @@ namespace Host
             {
                 Out.WriteLine("error: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
             }
+            // Application.Quit (the exit dialog's yes) ends the game as Unity's player does.
+            if (!Quitted && EngineDriver.QuitRequested) Execute("quit");
             Out.Flush();
             return !Quitted;
         }
@@ -95,10 +97,24 @@ namespace Host
             return new Touch { fingerId = finger, position = position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = EngineDriver.FrameDelta };
         }
 
+        /// <summary>
+        /// A touch on the free screen reaches the UI too, as Unity's input module hands it on: there it lands on the
+        /// click catcher behind the menu, which a tap clicks and which clears the selection. Touches on the UI's
+        /// buttons are `click NAME`.
+        /// </summary>
+        static void FreeScreen(bool click)
+        {
+            var catcher = FindActive("ClickCatcher");
+            if (catcher == null) return;
+            if (click) EngineDriver.Click(catcher);
+            else if (UnityEngine.EventSystems.EventSystem.current != null) UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+        }
+
         /// <summary>Finger down for a frame, up the next.</summary>
         static void Tap(float x, float y)
         {
             var p = new Vector2(x, y);
+            FreeScreen(true);
             EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Began));
             EngineDriver.Frame();
             EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Ended));
@@ -113,6 +129,7 @@ namespace Host
         {
             var p = new Vector2(x, y);
             var step = new Vector2(dx, dy) / Steps;
+            FreeScreen(false);
             EngineDriver.SetTouches(T(0, p, Vector2.zero, TouchPhase.Began));
             EngineDriver.Frame();
             for (int i = 0; i < Steps; i++)
@@ -131,6 +148,7 @@ namespace Host
         {
             var c = new Vector2(x, y);
             float d = 100f, step = d * (factor - 1) / Steps;
+            FreeScreen(false);
             EngineDriver.SetTouches(T(0, c - new Vector2(d, 0), Vector2.zero, TouchPhase.Began), T(1, c + new Vector2(d, 0), Vector2.zero, TouchPhase.Began));
             EngineDriver.Frame();
             for (int i = 0; i < Steps; i++)

@@ -53,16 +53,6 @@ namespace Host
             Directory.CreateDirectory(dataDir);
             EngineDriver.SetDataPath(Path.GetFullPath(dataDir));
             Scene.Build(testing);
-            if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null && Scene.GameManager != null)
-            {
-                var ps = (PersistenceSettings)Scene.Get(Scene.GameManager, "persistenceSettings");
-                var handler = ps.GetPersistenceByteArray();
-                Console.WriteLine("DBG bytes=" + Scene.GameManager.defaultGame.bytes.Length);
-                Console.WriteLine("DBG inject=" + handler.InjectBytes(Scene.GameManager.defaultGame.bytes));
-                GamePersister back;
-                var r2 = handler.LoadOwnType("save", "x", out back);
-                Console.WriteLine("DBG load=" + r2.IsSuccess + " " + r2.Error + " tanks=" + (back == null ? "null" : "" + back.aquariums));
-            }
         }
 
         public static void Stop()
@@ -96,14 +86,6 @@ namespace Host
             var result = handler.SaveOwnType(name("_fileName"), name("_fileTag"), game);
             if (!result.IsSuccess) throw new InvalidOperationException("saving the default game failed");
             var bytes = handler.ExtractBytes();
-            if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null)
-            {
-                handler.InjectBytes(File.ReadAllBytes(file));
-                GamePersister back;
-                var r2 = handler.LoadOwnType("save", "x", out back);
-                Console.WriteLine("DBG load=" + r2.IsSuccess + " " + r2.Error + " tanks=" + (back == null ? "null" : "" + back.aquariums));
-                return;
-            }
             File.WriteAllBytes(file, bytes);
             Console.WriteLine("wrote " + bytes.Length + " bytes to " + file);
         }

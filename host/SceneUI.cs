@@ -60,7 +60,8 @@ namespace Host
             // Behind everything: a tap on the free screen folds the menu to the opener.
             var catcher = Scene.Child("ClickCatcher", Canvas, true, 1920, 1080);
             catcher.AddComponent<Image>();
-            catcher.AddComponent<ClickCatcherAsButton>();
+            // Not a navigation stop: a touch on it clears the selection (which would block the aquarium's touches).
+            catcher.AddComponent<ClickCatcherAsButton>().navigation = new Navigation { mode = Navigation.Mode.None };
 
             // Windows the menu opens: templates, inactive under the Canvas; each open clones one.
             var fish = Customize<CustomizeFishWindow>("CustomizeFishWindow", "{0}: {1} in the tank, {2} fish in all",
@@ -127,11 +128,7 @@ namespace Host
         }
 
         /// <summary>Scene wiring of a UnityEvent (a persistent call, which Instantiate carries over to the clone).</summary>
-        static void Wire(UnityEventBase ev, Delegate call)
-        {
-            typeof(UnityEventBase).GetMethod("AddPersistentListener", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(ev, new object[] { call, false, null });
-        }
+        static void Wire(UnityEventBase ev, Delegate call) { EngineDriver.AddPersistentListener(ev, call); }
 
         static UText Text(string name, Transform parent, string text = "")
         {

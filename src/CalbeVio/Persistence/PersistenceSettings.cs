@@ -102,6 +102,8 @@ namespace CalbeVio.Persistence
 				GetPersistenceFileSystem().RegisterSettings(this);
 				GetPersistencePlayerPrefs().RegisterSettings(this);
 				GetPersistenceByteArray().RegisterSettings(this);
+				// The file system's own registration waits for its Start, after the first scene's Awake loads.
+				GetPersistenceFileSystem().InjectOwnTypes();
 			}
 		}
 
