@@ -20,7 +20,7 @@ namespace Host
     public class Commands
     {
         public const string Help =
-            "frames N | click NAME | tap X Y | pan X Y DX DY | pinch X Y FACTOR | key NAME | pause | resume | screen | quit";
+            "frames N | click NAME | hold NAME N | slide NAME VALUE | tap X Y | pan X Y DX DY | pinch X Y FACTOR | drag NAME DX DY | screensize W H | key NAME | pause | resume | screen | quit";
 
         readonly TextWriter Out;
         public bool Quitted { get; private set; }
@@ -46,10 +46,14 @@ namespace Host
                 {
                     case "frames": EngineDriver.Frames(a.Length > 1 ? int.Parse(a[1]) : 1); break;
                     case "click": Click(string.Join(" ", a.Skip(1))); break;
+                    case "hold": Hold(a[1], int.Parse(a[2])); break;
+                    case "slide": Slide(a[1], F(a[2])); break;
                     case "tap": Tap(F(a[1]), F(a[2])); break;
                     case "pan": Pan(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
                     case "pinch": Pinch(F(a[1]), F(a[2]), F(a[3])); break;
-                    case "key": EngineDriver.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineDriver.Frames(2); break;
+                    case "drag": Drag(string.Join(" ", a.Skip(1).Take(a.Length - 3)), F(a[a.Length - 2]), F(a[a.Length - 1])); break;
+                    case "screensize": EngineDriver.SetScreenSize(int.Parse(a[1]), int.Parse(a[2])); EngineDriver.Frames(2); break;
+                    case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
                     case "pause": EngineDriver.Pause(true); break;
                     case "resume": EngineDriver.Pause(false); break;
                     case "screen": Out.Write(Screen()); break;
@@ -72,6 +76,16 @@ namespace Host
             return !Quitted;
         }
 
+        /// <summary>A key press; the arrow keys also move the UI selection (a slider's value), as Unity's input module
+        /// reads them as its axes.</summary>
+        static void Key(KeyCode key)
+        {
+            EngineDriver.PressKey(key);
+            int arrow = Array.IndexOf(new[] { KeyCode.LeftArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow }, key);
+            if (arrow >= 0) EngineDriver.Move((UnityEngine.EventSystems.MoveDirection)arrow);
+            EngineDriver.Frames(2);
+        }
+
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
         /// <summary>The active object of that name, the UI's first (the latest opened window's wins), then any.</summary>
@@ -89,6 +103,30 @@ namespace Host
             var go = FindActive(name);
             if (go == null) { Out.WriteLine("no active object named " + name); return; }
             EngineDriver.Click(go);
+            EngineDriver.Frame();
+        }
+
+        /// <summary>Presses the UI object, holds it down for n frames, releases it (no click: the press was held).</summary>
+        void Hold(string name, int frames)
+        {
+            var go = FindActive(name);
+            if (go == null) { Out.WriteLine("no active object named " + name); return; }
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left };
+            UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            EngineDriver.Frames(frames);
+            UnityEngine.EventSystems.ExecuteEvents.ExecuteHierarchy(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerExitHandler);
+            EngineDriver.Frame();
+        }
+
+        /// <summary>Drags the slider's handle to the value, as a finger does (onValueChanged fires).</summary>
+        void Slide(string name, float value)
+        {
+            var go = FindActive(name);
+            var slider = go != null ? go.GetComponent<Slider>() : null;
+            if (slider == null) { Out.WriteLine("no active slider named " + name); return; }
+            slider.value = value;
             EngineDriver.Frame();
         }
 
@@ -162,6 +200,29 @@ namespace Host
             EngineDriver.Frame();
         }
 
+        /// <summary>A finger drag on a UI object (a carousel, a scroll list) by DX DY over ten frames, then lifted: the drag
+        /// events Unity's input module sends to the object's drag handler.</summary>
+        void Drag(string name, float dx, float dy)
+        {
+            var go = FindActive(name);
+            if (go == null) { Out.WriteLine("no active object named " + name); return; }
+            var target = UnityEngine.EventSystems.ExecuteEvents.GetEventHandler<UnityEngine.EventSystems.IDragHandler>(go);
+            var rt = (RectTransform)go.transform;
+            var p = (Vector2)rt.TransformPoint(rt.rect.center);
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = p, pressPosition = p };
+            UnityEngine.EventSystems.ExecuteEvents.Execute(target, data, UnityEngine.EventSystems.ExecuteEvents.initializePotentialDrag);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(target, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+            for (int i = 0; i < Steps; i++)
+            {
+                data.delta = new Vector2(dx, dy) / Steps;
+                data.position += data.delta;
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target, data, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
+                EngineDriver.Frame();
+            }
+            UnityEngine.EventSystems.ExecuteEvents.Execute(target, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+            EngineDriver.Frame();
+        }
+
         /// <summary>A text stand-in for the renderer: the open windows, the visible UI with its texts and states, the tank.</summary>
         public static string Screen()
         {
@@ -169,6 +230,10 @@ namespace Host
             s.AppendLine("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s, frame " + Time.frameCount);
             var windows = UnityEngine.Object.FindObjectsOfType<UWindow>();
             s.AppendLine("windows: " + (windows.Length == 0 ? "none" : string.Join(", ", windows.Select(w => w.name))));
+            var banners = UnityEngine.Object.FindObjectsOfType<CalbeVio.Ads.Banner.BannerBase>().Where(b => b.IsBannerOpen()).Select(b => b.GetType().Name).ToList();
+            var joystick = Scene.UIManager != null ? Scene.UIManager.JoystickSettings : null;
+            s.AppendLine("banner: " + (banners.Count == 0 ? "none" : string.Join(", ", banners)) + ", screen " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height
+                + (joystick == null ? "" : ", joystick " + joystick.JoystickMode + (joystick.GetJoystick().HasJoysticks ? " connected" : " none")));
             s.AppendLine("ui:");
             if (Scene.Canvas) UI(Scene.Canvas.transform, 1, s);
             Aquarium(s);
@@ -191,6 +256,8 @@ namespace Host
                 if (toggle != null) line.Append(toggle.isOn ? " on" : " off");
                 var slider = go.GetComponent<Slider>();
                 if (slider != null) line.Append(" = " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+                var group = go.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha == 0) line.Append(" (hidden)");
                 var animator = go.GetComponent<Animator>();
                 if (animator != null && go.GetComponent<UWindow>() == null)
                     foreach (var state in new[] { "Shown", "Opened", "Selected" })
@@ -216,6 +283,66 @@ namespace Host
             string camera = aq.fishCamMode ? "fish" : aq.followCamMode ? "fish eye" : aq.autoCamMode ? "auto" : "free";
             s.AppendLine("  night " + OnOff(aq.nightMode) + ", camera " + camera + ", feed " + OnOff(aq.feedMode) + ", knock " + OnOff(aq.knockMode)
                 + ", edit decorations " + OnOff(aq.editDecoMode) + ", food " + UnityEngine.Object.FindObjectsOfType<Food>().Length);
+            // The tank in detail: what the renderer would show of each creature, food piece and decoration, the camera,
+            // the settings that reach the game, and the scenery's life.
+            var view = aq.aquariumCamera != null ? aq.aquariumCamera.myCamera : null;
+            foreach (var c in creatures)
+            {
+                s.Append("  - " + (c.prototype == null ? "?" : c.prototype.name) + " at " + V(c.transform.position) + OnScreen(view, c.transform.position));
+                var fish = c as Fish;
+                var bones = c.GetComponent<FishBones>();
+                if (fish != null && bones != null)
+                    s.Append(", target " + (fish.target == null ? "none" : fish.target.type.ToString()) + ", hunger " + N((float)Hidden(fish, "hunger"))
+                        + ", bend " + N(bones.spineRootBone.spineBones[bones.spineRootBone.spineBones.Length - 1].transform.localEulerAngles.y)
+                        + ", gill " + N(bones.leftGillBone.transform.localEulerAngles.y)
+                        + ((bool)Hidden(fish, "isEscaping") ? ", fleeing" : "") + (aq.selectedCreature == c ? ", selected" : ""));
+                s.AppendLine();
+            }
+            foreach (var f in UnityEngine.Object.FindObjectsOfType<Food>()) s.AppendLine("  - food at " + V(f.transform.position));
+            foreach (var d in decorations)
+                s.AppendLine("  - " + (d.prototype == null ? "?" : d.prototype.name) + " at " + V(d.transform.position) + OnScreen(view, d.GetComponentInChildren<Renderer>().bounds.center) + ", turn " + N(d.transform.eulerAngles.y)
+                    + (aq.selectedDecoration == d ? ", selected" : "") + Life(d));
+            var cam = aq.aquariumCamera;
+            if (cam != null && cam.myCamera != null)
+                s.AppendLine("  view from " + V(cam.transform.position) + " looking " + V(cam.transform.forward) + ", field " + N(cam.myCamera.fieldOfView)
+                    + ", camera " + OnOff(cam.myCamera.enabled));
+            s.AppendLine("  settings: shadows " + OnOff(gm.shadowEnabled) + ", frame rate " + Application.targetFrameRate + ", volume " + N(GameManager.globalVolume)
+                + ", bubbles " + N(GameManager.bubbleVolume) + ", pitch " + N(GameManager.bubblePitch) + ", max fish " + AquariumEngine.Aquarium.maximumCreatureCount
+                + ", rendering " + (gm.rendererPaused ? "paused" : "on"));
+            if (aq.gravel != null)
+                s.AppendLine("  ground seed " + aq.gravel.seed + ", height at the centre " + N(aq.gravel.GetHeightAtPosition(AquariumEngine.Aquarium.center)));
+            if (aq.background != null && aq.background.myMaterial != null)
+                s.AppendLine("  caustic " + V((Vector3)aq.background.myMaterial.GetTextureOffset("_Caustic")) + ", light " + V((Vector4)aq.lightColor));
+        }
+
+        /// <summary>A plant's tentacle tip (the last vertex of the mesh its script keeps), a tubeworm crown's hiding.</summary>
+        static string Life(Decoration d)
+        {
+            var plant = d.GetComponentInChildren<DynamicDecoComponent>();
+            var mesh = plant != null && plant.GetComponent<MeshFilter>() != null ? plant.GetComponent<MeshFilter>().sharedMesh : null;
+            var worm = d.GetComponentInChildren<Tubeworm>();
+            return (mesh != null ? ", tip " + V(plant.transform.TransformPoint(mesh.vertices[mesh.vertices.Length - 1])) : "")
+                + (worm != null ? ", crown hidden " + N((float)Hidden(worm, "hideFactor")) : "");
+        }
+
+        /// <summary>Where the point shows on the screen, in pixels (what `tap` takes).</summary>
+        static string OnScreen(Camera view, Vector3 p)
+        {
+            if (view == null) return "";
+            var q = view.WorldToScreenPoint(p);
+            return " on screen " + q.x.ToString("0", CultureInfo.InvariantCulture) + " " + q.y.ToString("0", CultureInfo.InvariantCulture);
+        }
+
+        static string N(float f) { return f.ToString("0.00", CultureInfo.InvariantCulture); }
+        static string V(Vector3 v) { return "(" + N(v.x) + ", " + N(v.y) + ", " + N(v.z) + ")"; }
+        static string V(Vector4 v) { return "(" + N(v.x) + ", " + N(v.y) + ", " + N(v.z) + ")"; }
+
+        /// <summary>A private member's value (a field or property), as a debugger shows it.</summary>
+        static object Hidden(object o, string name)
+        {
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var p = o.GetType().GetProperty(name, all);
+            return p != null ? p.GetValue(o) : o.GetType().GetField(name, all).GetValue(o);
         }
 
         static string OnOff(bool on) { return on ? "on" : "off"; }

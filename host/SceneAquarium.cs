@@ -92,10 +92,15 @@ namespace Host
             tri.triAnal = new[] { 0, 1, 5 };
             gm.fishTriangleInfo = tri;
 
-            gm.creaturePrototypes = Library("CreaturePrototypes", gmGo, Fish(prefabs));
-            gm.decorationPrototypes = Library("DecorationPrototypes", gmGo, Decoration(prefabs));
-            gm.gravelPrototypes = Library("GravelPrototypes", gmGo, Gravel(prefabs));
-            gm.backgroundPrototypes = Library("BackgroundPrototypes", gmGo, Background(prefabs));
+            // One placeholder of each kind the code tells apart: a free swimmer and a schooling ground fish, a starfish;
+            // a rock with a swim path and a nibble spot, an anemone, a caulerpa and tubeworms; two gravels; an image and
+            // a colour background.
+            gm.creaturePrototypes = Library("CreaturePrototypes", gmGo, Fish(prefabs, "Fish", 1, SwimType.FreeSwimmer, SocialType.Neutral),
+                Fish(prefabs, "Tetra", 2, SwimType.Default, SocialType.School), Starfish(prefabs));
+            gm.decorationPrototypes = Library("DecorationPrototypes", gmGo, Decoration(prefabs, "Rock", 1, Rock), Decoration(prefabs, "Anemone", 2, Dynamic<AnemoneVerlet>),
+                Decoration(prefabs, "Caulerpa", 3, Dynamic<CaulerpaVerlet>), Decoration(prefabs, "Tubeworms", 4, Tubeworms));
+            gm.gravelPrototypes = Library("GravelPrototypes", gmGo, Gravel(prefabs, "Sand", 1), Gravel(prefabs, "Pebbles", 2));
+            gm.backgroundPrototypes = Library("BackgroundPrototypes", gmGo, Background(prefabs, "Reef", 1, BackgroundType.Image), Background(prefabs, "Blue", 2, BackgroundType.Color));
             gm.foodPrototypes = Library("FoodPrototypes", gmGo, Food(prefabs));
             return gm;
         }
@@ -136,17 +141,21 @@ namespace Host
 
         /// <summary>The fish: root with the prototype, a Rigidbody, the tap collider (layer 8) and FishBones; a skinned mesh
         /// with two materials and two submeshes; the shadow projector; the spine of 8 bones with the fins on it.</summary>
-        static FishPrototype Fish(Transform prefabs)
+        static FishPrototype Fish(Transform prefabs, string name, int id, SwimType swim, SocialType social)
         {
-            var go = Scene.Child("Fish", prefabs);
+            var go = Scene.Child(name, prefabs);
             go.layer = 8;
-            var proto = Proto<FishPrototype>(go, 1, "fish.1.name");
-            proto.badassValue = 1;
-            proto.fishType = SwimType.FreeSwimmer;
-            proto.socialType = SocialType.Neutral;
+            var proto = Proto<FishPrototype>(go, id, "fish." + id + ".name");
+            proto.badassValue = id;
+            proto.fishType = swim;
+            proto.socialType = social;
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
-            go.AddComponent<SphereCollider>().radius = 1f;
+            // The tap collider is a trigger: fish sense each other and the scenery through it (avoidance), and food is
+            // eaten by the mouth, not consumed by bumping into the body.
+            var tapCollider = go.AddComponent<SphereCollider>();
+            tapCollider.radius = 1f;
+            tapCollider.isTrigger = true;
             var bones = go.AddComponent<FishBones>();
 
             var skin = Scene.Child("Body", go.transform);
@@ -196,29 +205,83 @@ namespace Host
             return result;
         }
 
-        /// <summary>A rock: one place circle, one bottom point, a mesh, a fish-avoidance collider (layer 9) and a
-        /// tap collider (layer 12).</summary>
-        static DecorationPrototype Decoration(Transform prefabs)
+        /// <summary>A decoration: one place circle, one bottom point, a mesh, a fish-avoidance collider (layer 9), a
+        /// tap collider (layer 12) and what its kind adds.</summary>
+        static DecorationPrototype Decoration(Transform prefabs, string name, int id, System.Action<GameObject, DecorationPrototype> kind)
         {
-            var go = Scene.Child("Rock", prefabs);
-            var proto = Proto<DecorationPrototype>(go, 1, "deco.1.name");
+            var go = Scene.Child(name, prefabs);
+            var proto = Proto<DecorationPrototype>(go, id, "deco." + id + ".name");
             proto.placeCircles = new[] { new Circle2 { position = Vector2.zero, radius = 1.5f } };
             proto.bottomPoints = new[] { Vector3.zero };
             proto.canBeStatic = true;
             proto.sphereColliderInfos = new List<SphereColliderInfo> { new SphereColliderInfo { radius = 1f, position = new Vector3(0, 0.5f, 0) } };
             proto.capsuleColliderInfos = new List<CapsuleColliderInfo>();
             var mesh = MeshObject("Mesh", go.transform, 9);
-            mesh.transform.localScale = new Vector3(2, 2, 2);
+            mesh.transform.localScale = new Vector3(2, 4, 2);
+            mesh.transform.localPosition = new Vector3(0, 2, 0);
             mesh.AddComponent<BoxCollider>();
             var select = Scene.Child("Select", go.transform);
             select.layer = 12;
-            select.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+            // A trigger: selecting turns the decoration's solid colliders off, and a drag must still hit this one.
+            var tapCollider = select.AddComponent<BoxCollider>();
+            tapCollider.size = new Vector3(2, 4, 2);
+            tapCollider.isTrigger = true;
+            select.transform.localPosition = new Vector3(0, 2, 0);
+            kind(go, proto);
             return proto;
         }
 
-        static GravelPrototype Gravel(Transform prefabs)
+        /// <summary>A swim path of three points over the rock and a nibble spot on its side.</summary>
+        static void Rock(GameObject go, DecorationPrototype proto)
         {
-            var proto = Proto<GravelPrototype>(Scene.Child("Sand", prefabs), 1, "gravel.1.name");
+            var path = Scene.Child("Path", go.transform).AddComponent<BBPath>();
+            for (int i = 0; i < 3; i++) Scene.Child("Point" + i, path.transform).transform.localPosition = new Vector3(i - 1, 3, 0);
+            var nibble = Scene.Child("Nibble", go.transform);
+            nibble.transform.localPosition = new Vector3(0, 1, 1);
+            nibble.AddComponent<BBNibbleTarget>();
+        }
+
+        /// <summary>The swaying part on a child (its mesh is made by the script), with the anemone fish's target sphere.</summary>
+        static void Dynamic<T>(GameObject go, DecorationPrototype proto) where T : DynamicDecoComponent
+        {
+            var child = Scene.Child("Plant", go.transform);
+            var renderer = child.AddComponent<MeshRenderer>();
+            renderer.sharedMaterial = Assets.Material(go.name);
+            var plant = child.AddComponent<T>();
+            Scene.Set(plant, "myMeshRenderer", renderer);
+            plant.targetCenter = new Vector3(0, 1, 0);
+            plant.targetRadius = 1f;
+            proto.dynamicComponent = plant;
+        }
+
+        static void Tubeworms(GameObject go, DecorationPrototype proto)
+        {
+            var worm = Scene.Child("Tubeworm", go.transform);
+            worm.transform.localPosition = new Vector3(0, 2, 0);
+            worm.AddComponent<Tubeworm>().fanMaterialSource = Assets.Material("TubewormFan");
+        }
+
+        /// <summary>A starfish: the prototype, its body's Rigidbody and root bone on the root (one arm: the body crawls
+        /// on it), the skinned mesh and the shadow projector.</summary>
+        static StarfishPrototype Starfish(Transform prefabs)
+        {
+            var go = Scene.Child("Starfish", prefabs);
+            var proto = Proto<StarfishPrototype>(go, 3, "fish.3.name");
+            proto.shadowProjector = Scene.Child("Shadow", go.transform).AddComponent<Projector>();
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = 0.5f;
+            var root = go.AddComponent<StarfishBoneRoot>();
+            root.uprighter = go.AddComponent<StarfishBoneUprighter>();
+            root.arms = new[] { new StarfishArm { boneRoot = root, bones = new StarfishBone[] { root } } };
+            var skin = Scene.Child("Body", go.transform).AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMesh = Assets.Mesh("StarfishBody");
+            skin.sharedMaterial = Assets.Material("Starfish");
+            return proto;
+        }
+
+        static GravelPrototype Gravel(Transform prefabs, string name, int id)
+        {
+            var proto = Proto<GravelPrototype>(Scene.Child(name, prefabs), id, "gravel." + id + ".name");
             proto.textureA = Assets.Texture("SandA");
             proto.textureB = Assets.Texture("SandB");
             proto.textureSmoothA = Assets.Texture("SandSmoothA");
@@ -228,10 +291,10 @@ namespace Host
             return proto;
         }
 
-        static BackgroundPrototype Background(Transform prefabs)
+        static BackgroundPrototype Background(Transform prefabs, string name, int id, BackgroundType type)
         {
-            var proto = Proto<BackgroundPrototype>(Scene.Child("Reef", prefabs), 1, "background.1.name");
-            proto.type = BackgroundType.Image;
+            var proto = Proto<BackgroundPrototype>(Scene.Child(name, prefabs), id, "background." + id + ".name");
+            proto.type = type;
             proto.placement = BackgroundTexPlacement.Top;
             proto.texture = Assets.Texture("Reef");
             proto.topColor = new Color(0.1f, 0.4f, 0.6f);

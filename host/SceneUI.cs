@@ -6,6 +6,7 @@ using CalbeVio.MyLake3D.Ads;
 using CalbeVio.MyLake3D.UI.Ads;
 using CalbeVio.MyLake3D.UI.Button;
 using CalbeVio.MyLake3D.UI.Elements;
+using CalbeVio.MyLake3D.UI.General;
 using CalbeVio.MyLake3D.UI.Joystick;
 using CalbeVio.MyLake3D.UI.Window;
 using CalbeVio.UI;
@@ -105,7 +106,9 @@ namespace Host
                     // Options the game keeps a state for can be selected (and all but the tanks deselected); their
                     // state comes from the game, not from the scene. Buttons that open a window are plain actions.
                     bool state = window == null;
-                    Grouped(option, menu.transform, group[0], state, state && !option.StartsWith("SelectTank"), state, window);
+                    var grouped = Grouped(option, menu.transform, group[0], state, state && !option.StartsWith("SelectTank"), state, window);
+                    // The purchase bubble shows only while the game is not premium.
+                    if (option == "Premium") Premium(grouped.gameObject);
                 }
             }
 
@@ -125,6 +128,14 @@ namespace Host
             NativeCarouselAd = Ad<NativeAd>("NativeCarouselAd", NativeAdType.Icon);
             NativeInterstitial = Interstitial();
             Dialog = DialogTemplate();
+        }
+
+        static void Premium(GameObject go)
+        {
+            go.AddComponent<CanvasGroup>();
+            var enable = go.AddComponent<EnableBindingIfPremiumGroupedButton>();
+            Scene.Set(enable, "IfNotPremium", true);
+            Scene.Set(enable, "Inverse", true);
         }
 
         /// <summary>Scene wiring of a UnityEvent (a persistent call, which Instantiate carries over to the clone).</summary>

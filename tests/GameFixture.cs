@@ -41,6 +41,16 @@ public class GameFixture : IDisposable
         return output.ToString();
     }
 
+    /// <summary>
+    /// Lets the game's own timed popups come (the server's notification after 60 s, the first interstitial or teaser
+    /// after 120 s; the next ones come many minutes later) and closes whatever is open, so that none lands inside a test.
+    /// </summary>
+    public void Settle()
+    {
+        for (int i = 0; i < 300 && (Time.time < 130 || !Run("screen").Contains("windows: none")); i++)
+            Run("click CloseButton", "click Close", "frames 60");
+    }
+
     public void Dispose()
     {
         EngineDriver.Quit();

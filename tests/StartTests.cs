@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests
 {
     readonly GameFixture game;
-    public StartTests(GameFixture game) { this.game = game; }
+    public StartTests(GameFixture game) { this.game = game; game.Settle(); }
 
     [Fact]
     public void TheGameStartsFromTheHostsSceneAndRunsFrames()

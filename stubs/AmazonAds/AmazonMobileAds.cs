@@ -1,4 +1,4 @@
-// Stands in for the Amazon Mobile Ads plugin (com.amazon.mas.cpt.ads): an ad loads at once; a shown interstitial is dismissed on the next frame.
+// Stands in for the Amazon Mobile Ads plugin (com.amazon.mas.cpt.ads): an ad loads at once; a shown interstitial is dismissed on the next frame. Each show prints an "AD ..." line.
 using System;
 using System.Collections.Generic;
 
@@ -86,6 +86,7 @@ namespace com.amazon.mas.cpt.ads
         {
             if (!interstitialReady) return new AdShown();
             interstitialReady = false;
+            Console.WriteLine("AD AmazonAds interstitial shown");
             Ad ad = interstitial;
             AmazonMobileAdsPump.Later(() => { if (dismissed != null) dismissed(ad); });
             return new AdShown { BooleanValue = true };
@@ -95,11 +96,12 @@ namespace com.amazon.mas.cpt.ads
 
         public LoadingStarted LoadAndShowFloatingBannerAd(Ad ad)
         {
+            Console.WriteLine("AD AmazonAds banner shown");
             if (loaded != null) loaded(ad);
             return new LoadingStarted { BooleanValue = true };
         }
 
-        public void CloseFloatingBannerAd(Ad ad) { }
+        public void CloseFloatingBannerAd(Ad ad) { Console.WriteLine("AD AmazonAds banner closed"); }
     }
 
     /// <summary>Runs the SDK's deferred callbacks in the next Update.</summary>

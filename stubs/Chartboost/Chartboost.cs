@@ -1,4 +1,4 @@
-// Stands in for the Chartboost SDK (ChartboostSDK): caching an ad reports it cached at once; showing reports displayed, then dismissed and closed.
+// Stands in for the Chartboost SDK (ChartboostSDK): caching an ad reports it cached at once; showing reports displayed, then dismissed and closed. Each show prints an "AD ..." line.
 using System;
 
 namespace ChartboostSDK
@@ -54,6 +54,7 @@ namespace ChartboostSDK
         public static void showInterstitial(CBLocation location)
         {
             if (!interstitial) return;
+            Console.WriteLine("AD Chartboost interstitial shown");
             Raise(didDisplayInterstitial, location);
             Raise(didDismissInterstitial, location);
             Raise(didCloseInterstitial, location);
@@ -62,6 +63,7 @@ namespace ChartboostSDK
         public static void showMoreApps(CBLocation location)
         {
             if (!moreApps) return;
+            Console.WriteLine("AD Chartboost more apps shown");
             Raise(didDisplayMoreApps, location);
             Raise(didDismissMoreApps, location);
             Raise(didCloseMoreApps, location);

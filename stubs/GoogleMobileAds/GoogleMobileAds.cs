@@ -1,4 +1,4 @@
-// Stands in for the Google Mobile Ads (AdMob) plugin, GoogleMobileAds.Api: an ad loads at once; an interstitial's Show reports opened, then closed.
+// Stands in for the Google Mobile Ads (AdMob) plugin, GoogleMobileAds.Api: an ad loads at once; an interstitial's Show reports opened, then closed. Each show prints an "AD ..." line.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -38,8 +38,8 @@ namespace GoogleMobileAds.Api
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
         public void LoadAd(AdRequest request) { if (AdLoaded != null) AdLoaded(this, EventArgs.Empty); }
-        public void Show() { }
-        public void Hide() { }
+        public void Show() { Console.WriteLine("AD AdMob banner shown"); }
+        public void Hide() { Console.WriteLine("AD AdMob banner hidden"); }
         public void Destroy() { }
     }
 
@@ -65,6 +65,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            Console.WriteLine("AD AdMob interstitial shown");
             if (AdOpened != null) AdOpened(this, EventArgs.Empty);
             if (AdClosed != null) AdClosed(this, EventArgs.Empty);
         }

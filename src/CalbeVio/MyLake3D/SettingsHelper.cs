@@ -497,7 +497,7 @@ namespace CalbeVio.MyLake3D
 					// string takes effect without rebuilding the settings. The GP key is used for
 					// all platforms in this method.
 					computePriorities = () => {
-						OrderHelper<int, InterstitialTypes> orderHelper = new OrderHelper<int, InterstitialTypes>();
+						OrderHelper<int, InterstitialTypes> orderHelper = new OrderHelper<int, InterstitialTypes>(-1);
 						// A network missing from the remote string gets index -1, which is lower
 						// than every listed index; whether it then sorts first depends on
 						// OrderHelper.
@@ -565,7 +565,7 @@ namespace CalbeVio.MyLake3D
 				// Same scheme as interstitials: the lambda is evaluated on every call, a missing
 				// network gets -1, and in-house is fixed at 999 so it comes last.
 				computePriorities = () => {
-					OrderHelper<int, BannerTypes> orderHelper = new OrderHelper<int, BannerTypes>();
+					OrderHelper<int, BannerTypes> orderHelper = new OrderHelper<int, BannerTypes>(-1);
 					orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1BaGPOrderNums), BannerTypes.AmazonAds), BannerTypes.AmazonAds);
 					orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1BaGPOrderNums), BannerTypes.AdMob), BannerTypes.AdMob);
 					orderHelper.Add(999, BannerTypes.InHouse);

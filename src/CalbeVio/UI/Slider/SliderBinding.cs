@@ -74,10 +74,10 @@ namespace CalbeVio.UI.Slider
             }
             // A missing key or a value of another type falls back to 0 within the range 0..1.
             SliderBindingData sliderBindingData = tempValue as SliderBindingData? ?? new SliderBindingData();
-            // The value is set before the bounds, so Slider clamps it against the old range first.
-            SetValue(sliderBindingData.Value);
+            // The bounds come first, so the value is clamped to its own range, not the old one.
             SetMin(sliderBindingData.Min);
             SetMax(sliderBindingData.Max);
+            SetValue(sliderBindingData.Value);
         }
 
         // Write to data

@@ -105,10 +105,11 @@ namespace CalbeVio.UI.Window.Dialog
         /// <returns>false to prevent the window from closing</returns>
         protected override bool CustomBackKey()
         {
-            // Runs the close action before the base decides whether the window closes.
+            // Runs the close action, as the close button does; UIManager.OpenDialog makes that action close the dialog,
+            // so the base must not close the window below it as well.
             DialogDetails.Close.Action.Invoke();
 
-            return base.CustomBackKey();
+            return true;
         }
     }
 }

@@ -1,0 +1,309 @@
+// The app's UI jobs (issue 7) as a user drives them from the host's start, then the rules they rest on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using CalbeVio.MyLake3D;
+using CalbeVio.UI.DataBinding;
+using CalbeVio.UI.Events;
+using CalbeVio.UI.Scrolling;
+using UnityEngine.Events;
+using Xunit;
+
+[Collection("game")]
+public class UiTests
+{
+    readonly GameFixture game;
+    public UiTests(GameFixture game)
+    {
+        this.game = game;
+        game.Settle();
+    }
+
+    /// <summary>The screen line of a UI object (its name, texts and states), "" if it is not shown.</summary>
+    static string Line(string screen, string name)
+    {
+        return screen.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l == name || l.StartsWith(name + " ")) ?? "";
+    }
+
+    static string English(string key)
+    {
+        var file = Path.Combine(AppContext.BaseDirectory, "Resources", "strings", "strings_English.txt");
+        return File.ReadLines(file).Select(l => l.Split(new[] { " = " }, 2, StringSplitOptions.None)).First(p => p[0].Trim() == key)[1].Trim();
+    }
+
+    string Open(string group, string button)
+    {
+        return game.Run("click Group" + group, "frames 20", "click " + button, "frames 60", "click Group" + group, "frames 20", "screen");
+    }
+
+    [Fact]
+    public void Windows_OpenAndClose_BackKeyClosesTheTop_NoWindowAsksBeforeQuitting()
+    {
+        var windows = new[] { new[] { "More", "Help", "HelpWindow" }, new[] { "More", "Settings", "SettingsWindow" }, new[] { "More", "Premium", "InAppPurchaseWindow" },
+            new[] { "Customize", "CustomizeFish", "CustomizeFishWindow" }, new[] { "Customize", "CustomizeGravel", "CustomizeGravelWindow" },
+            new[] { "Customize", "CustomizeBackground", "CustomizeBackgroundWindow" } };
+        for (int i = 0; i < windows.Length; i++)
+        {
+            Assert.Contains("windows: " + windows[i][2] + "(Clone)\n", Open(windows[i][0], windows[i][1]));
+            Assert.Contains("windows: none", game.Run(i % 2 == 0 ? "click Close" : "key Escape", "frames 60", "screen"));
+        }
+        var ask = game.Run("key Escape", "frames 60", "screen");
+        Assert.Contains("Message \"" + English("ui.dialog.exit.message") + "\"", ask);
+        Assert.Contains("windows: none", game.Run("click Button2", "frames 60", "screen"));
+        Assert.Empty(game.Errors);
+    }
+
+    [Fact]
+    public void Dialog_CloseButtonAndNoButton_EachCloseTheDialogAndTheGameGoesOn()
+    {
+        Assert.Contains("YesNoCancelDialog(Clone)", game.Run("key Escape", "frames 60", "screen"));
+        var closed = game.Run("click CloseButton", "frames 60", "screen");
+        Assert.Contains("windows: none", closed);
+        Assert.Contains("YesNoCancelDialog(Clone)", game.Run("key Escape", "frames 60", "screen"));
+        var no = game.Run("click Button2", "frames 60", "screen");
+        Assert.Contains("windows: none", no);
+        Assert.DoesNotContain("quit", no);
+    }
+
+    [Fact]
+    public void BubbleMenu_GroupButtonOpensItsGroup_GroupedButtonTogglesItsModeAndFiresItsAction()
+    {
+        var pressed = new List<string>();
+        UnityAction<string> listener = pressed.Add;
+        EventManager.Instance.AddListener("ActionPressed", listener);
+        var open = game.Run("click GroupInteract", "frames 30", "screen");
+        Assert.Equal("GroupInteract [Interact] (opened)", Line(open, "GroupInteract"));
+        Assert.Equal("InteractLight [InteractLight] (opened)", Line(open, "InteractLight"));
+        Assert.Equal("CameraAuto [CameraAuto]", Line(open, "CameraAuto"));
+        var on = game.Run("click InteractLight", "frames 30", "screen");
+        Assert.Contains("night on", on);
+        Assert.Equal("InteractLight [InteractLight] (opened) (selected)", Line(on, "InteractLight"));
+        Assert.Contains("night off", game.Run("click InteractLight", "frames 30", "screen"));
+        var closed = game.Run("click GroupInteract", "frames 30", "screen");
+        EventManager.Instance.RemoveListener("ActionPressed", listener);
+        Assert.Equal("InteractLight [InteractLight]", Line(closed, "InteractLight"));
+        Assert.Equal(new[] { "InteractLight", "InteractLight" }, pressed);
+    }
+
+    [Fact]
+    public void Opener_HidesTheMenuAfter15sThenItselfAfter5s_ClicksBringThemBack()
+    {
+        var shown = game.Run("click ClickCatcher", "click Opener", "frames 30", "screen");
+        Assert.Equal("LowerMenu (shown)", Line(shown, "LowerMenu"));
+        var folded = game.Run("frames 900", "screen");
+        Assert.Equal("Opener (shown)", Line(folded, "Opener"));
+        Assert.Equal("LowerMenu", Line(folded, "LowerMenu"));
+        Assert.Equal("Opener", Line(game.Run("frames 300", "screen"), "Opener"));
+        Assert.Equal("Opener (shown)", Line(game.Run("click Opener", "frames 30", "screen"), "Opener"));
+        Assert.Equal("LowerMenu (shown)", Line(game.Run("click Opener", "frames 30", "screen"), "LowerMenu"));
+    }
+
+    [Fact]
+    public void Customise_TheCentredFishReachesTheGame_PlusAndMinusChangeTheTank()
+    {
+        var open = Open("Customize", "CustomizeFish");
+        Assert.StartsWith("Selection \"" + English("fish.1.name") + ":", Line(open, "Selection"));
+        Assert.Contains("fish 1: Fish x1", game.Run("click CustomizeFishPlus", "frames 30", "screen"));
+        Assert.Contains("fish 0", game.Run("click CustomizeFishMinus", "frames 30", "screen"));
+        game.Run("click Close", "frames 60");
+        Assert.Empty(game.Errors);
+    }
+
+    [Fact]
+    public void Localisation_TextBindingsShowTheEnglishStrings_FormatParametersFollowTheirBindings()
+    {
+        var open = Open("Customize", "CustomizeFish");
+        Assert.Contains("    Title \"" + English("ui.window.customizefishwindow.title") + "\"\n", open);
+        Assert.Contains(": 0 in the tank, 0 fish in all\"", Line(open, "Selection"));
+        Assert.Contains(": 1 in the tank, 1 fish in all\"", Line(game.Run("click CustomizeFishPlus", "frames 30", "screen"), "Selection"));
+        game.Run("click CustomizeFishMinus", "frames 30", "click Close", "frames 60");
+        var help = Open("More", "Help");
+        Assert.Contains("    Title \"" + English("ui.window.help.title") + "\"\n", help);
+        Assert.Contains("      Text \"" + English("ui.help.text") + "\"\n", help);
+        game.Run("click Close", "frames 60");
+    }
+
+    [Fact]
+    public void Premium_WindowShowsPriceAndButtons_AnUnpaidPurchaseFailsAndPremiumStaysOff()
+    {
+        var window = Open("More", "Premium");
+        Assert.Matches("^Price \"" + English("ui.iap.price").Replace("{0}", ".+") + "\"$", Line(window, "Price"));
+        Assert.NotEqual("", Line(window, "IAPBuyPremium"));
+        Assert.NotEqual("", Line(window, "IAPRestore"));
+        var failed = game.Run("click IAPBuyPremium", "frames 120", "screen");
+        Assert.Contains("windows: InAppPurchaseWindow(Clone), YesNoCancelDialog(Clone)", failed);
+        Assert.Contains("Message \"The purchase failed.\"", failed);
+        Assert.Matches("aquarium: tank \\d, free", failed);
+        // The back key closes only the top window: the dialog, then the purchase window.
+        Assert.Contains("windows: InAppPurchaseWindow(Clone)\n", game.Run("key Escape", "frames 60", "screen"));
+        var closed = game.Run("key Escape", "frames 60", "screen");
+        Assert.Contains("windows: none", closed);
+        Assert.Equal("Premium [Premium]", Line(closed, "Premium"));
+    }
+
+    [Fact]
+    public void CoveringWindows_PauseRenderingAndHideBanners_OrientationSwapsPanels()
+    {
+        Assert.DoesNotContain("banner: none", game.Run("frames 600", "screen"));
+        var covered = Open("More", "Settings");
+        Assert.Contains("rendering paused", covered);
+        Assert.Contains("banner: none", covered);
+        Assert.Contains("rendering on", game.Run("click Close", "frames 60", "screen"));
+        var portrait = game.Run("screensize 720 1280", "frames 10", "click GroupMore", "frames 20", "click Help", "frames 60", "click GroupMore", "screen");
+        game.Run("screensize 1280 720", "frames 10");
+        var landscape = game.Run("screen");
+        game.Run("click Close", "frames 60");
+        Assert.Contains("PanelVertical", portrait);
+        Assert.DoesNotContain("PanelHorizontal", portrait);
+        Assert.Contains("PanelHorizontal", landscape);
+        Assert.DoesNotContain("PanelVertical", landscape);
+    }
+
+    [Fact]
+    public void Joystick_IsOffAsConfigured_MovesLeaveTheMenuAsItIs()
+    {
+        var screen = game.Run("click GroupInteract", "frames 30", "key DownArrow", "key DownArrow", "key UpArrow", "frames 30", "screen");
+        game.Run("click GroupInteract", "frames 30");
+        Assert.Contains("joystick Unsupported none", screen);
+        Assert.Equal("GroupInteract [Interact] (opened)", Line(screen, "GroupInteract"));
+        Assert.Empty(game.Errors);
+    }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void WindowStack_BackClosesOnlyTheTop_RenderingWaitsForTheFullScreenOneToClose()
+    {
+        Open("Customize", "CustomizeFish");
+        var both = Open("More", "Help");
+        Assert.Contains("windows: CustomizeFishWindow(Clone), HelpWindow(Clone)\n", both);
+        Assert.Contains("rendering paused", both);
+        var back = game.Run("key Escape", "frames 60", "screen");
+        Assert.Contains("windows: CustomizeFishWindow(Clone)\n", back);
+        Assert.Contains("rendering on", back);
+        Assert.Contains("windows: none", game.Run("key Escape", "frames 60", "screen"));
+        Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+    }
+
+    [Fact]
+    public void DataBinding_DottedNamesLiveInTheirGroup_ListenersFireOnChangesOnly()
+    {
+        var dbm = DataBindingManager.Instance;
+        Assert.True(dbm.AddRecursiveBinding("UiTestGroup"));
+        Assert.False(dbm.AddRecursiveBinding("UiTestGroup"));
+        Assert.False(dbm.AddStringBinding("UiTestMissing.Name", "x"));
+        Assert.True(dbm.AddStringBinding("UiTestGroup.Name", "a"));
+        int one = 0, group = 0;
+        dbm.AddOnDataChanged("UiTestGroup.Name", () => one++);
+        dbm.AddOnDataChanged("UiTestGroup", () => group++);
+        dbm.SetStringData("UiTestGroup.Name", "b");
+        dbm.SetStringData("UiTestGroup.Name", "b");
+        Assert.Equal("b", dbm.GetDataValue("UiTestGroup.Name"));
+        Assert.Null(dbm.GetDataValue("UiTestMissing.Name"));
+        Assert.Equal(1, one);
+        Assert.Equal(1, group);
+        // The menu's own names: the option state a click flips is "BubbleButton2Selected.<option>".
+        game.Run("click GroupInteract", "frames 20", "click InteractKnock", "frames 20");
+        Assert.Equal(true, dbm.GetDataValue("BubbleButton2Selected.InteractKnock"));
+        game.Run("click InteractKnock", "frames 20", "click GroupInteract", "frames 20");
+        Assert.Equal(false, dbm.GetDataValue("BubbleButton2Selected.InteractKnock"));
+    }
+
+    [Fact]
+    public void EventManager_AnEventKeepsItsFirstSignature_MismatchingCallsAreDropped()
+    {
+        game.Run();
+        var em = EventManager.Instance;
+        var got = new List<string>();
+        em.AddListener("UiTestEvent", (UnityAction<string>)got.Add);
+        em.AddListener("UiTestEvent", (UnityAction<object>)(o => got.Add("object")));
+        em.InvokeListeners("UiTestEvent", (object)"x");
+        em.InvokeListeners("UiTestEvent", "y");
+        em.InvokeListeners("UiTestUnknown", "z");
+        Assert.Equal(new[] { "y" }, got);
+        Assert.Equal(2, game.Errors.Count(e => e.Contains("InvalidCast")));
+    }
+
+    [Fact]
+    public void CarouselModels_WrapAround_ASingleModelIsItsOwnNeighbour()
+    {
+        var models = Enumerable.Range(0, 3).Select(i => (CarouselItemModel)new TestCarouselItemModel(i)).ToList();
+        var info = new ModelInfo();
+        info.Init(models, models[1]);
+        Assert.Same(models[0], info.GetNext(models[2]));
+        Assert.Same(models[2], info.GetPrev(models[0]));
+        Assert.Same(models[1], info.InitialModel);
+        info.ReInit(null);
+        Assert.Same(models[1], info.InitialModel);
+        info.Init(models.Take(1).ToList(), null);
+        Assert.Same(models[0], info.GetNext(models[0]));
+        Assert.Same(models[0], info.InitialModel);
+    }
+}
+
+/// <summary>Jobs that need fresh starts: save and load across starts, and the framework's own test harness.</summary>
+public class UiProcessTests
+{
+    static string Data() { return Path.Combine(Path.GetTempPath(), "aquarium-ui-" + Guid.NewGuid().ToString("N")); }
+
+    [Fact]
+    public void Settings_TogglesAndSlidersChangeTheGame_TheExitDialogsYesSavesThemForTheNextStart()
+    {
+        var data = Data();
+        var first = HostProcess.Run(data, "frames 60\nclick GroupMore\nframes 20\nclick Settings\nframes 60\nclick SettingsFishShadows\nclick SettingsFishCount\n"
+            + "key RightArrow\nkey RightArrow\nframes 10\nscreen\nclick Close\nframes 60\nkey Escape\nframes 60\nclick Button\nframes 10\nscreen\n");
+        Assert.Contains("settings: shadows on,", first);
+        Assert.Contains("max fish 18", first);
+        Assert.Single(Regex.Matches(first, "== screen"));
+        var second = HostProcess.Run(data, "frames 60\nclick GroupMore\nframes 20\nclick Settings\nframes 60\nscreen\nquit\n");
+        Assert.Contains("SettingsFishShadows [Fish shadows] on", second);
+        Assert.Contains("SettingsFishCount [Most fish in a tank] = 18", second);
+        Assert.Contains("shadows on", second);
+    }
+
+    [Fact]
+    public void Carousels_ScrollSnapAndClickANeighbour_AdsSitInTheListUntilPremium_OrientationSwapsThem()
+    {
+        var run = HostProcess.Run(Data(), "frames 60\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nscreen\nclick Item: 4\nframes 120\nscreen\n"
+            + "drag Carousel 350 0\nframes 180\nscreen\nscreensize 720 1280\nframes 60\nscreen\nclick GroupInteract\nframes 20\nclick InteractFood\nframes 20\n"
+            + "screensize 1280 720\nframes 20\nclick Close\nframes 60\nclick CustomizeFish\nframes 120\nclick Item: 2\nframes 120\nscreen\nquit\n", "--testing");
+        var screens = run.Split("== screen").Skip(1).ToArray();
+        Assert.Equal(5, screens.Length);
+        Assert.Contains("Selection \"[ItemModel]: 0:", screens[0]);
+        Assert.Contains("Selection \"[ItemModel]: 4:", screens[1]);
+        Assert.Contains("NativeCarouselAd(Clone)", screens[1]);
+        Assert.Contains("Selection \"[ItemModel]: 1:", screens[2]);
+        Assert.Contains("PanelVertical", screens[3]);
+        Assert.DoesNotContain("PanelHorizontal", screens[3]);
+        Assert.Contains("Selection \"[ItemModel]: 1:", screens[3]);
+        Assert.Contains("Set premium:True", run);
+        Assert.Contains("Selection \"[ItemModel]: 2:", screens[4]);
+        Assert.DoesNotContain("NativeCarouselAd(Clone)", screens[4]);
+        Assert.DoesNotContain("Exception", run);
+    }
+
+    [Fact]
+    public void Testing_TheHarnessWiresTheMenuDialogsPremiumAndSettings()
+    {
+        var run = HostProcess.Run(Data(), "frames 60\nscreen\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nclick CustomizeFishClear\nframes 60\nscreen\n"
+            + "click Button3\nframes 60\nscreen\nclick CustomizeFishClear\nframes 60\nclick CloseButton\nframes 60\nclick Close\nframes 60\nclick GroupTanks\nframes 20\n"
+            + "click SelectTank3\nframes 20\nclick GroupMore\nframes 20\nclick Settings\nframes 60\nclick SettingsAntialias\nframes 10\nscreen\nquit\n", "--testing");
+        var screens = run.Split("== screen").Skip(1).ToArray();
+        Assert.Contains("BackgroundForTesting", screens[0]);
+        Assert.Contains("SelectTank2 [SelectTank2] (selected)", screens[0]);
+        Assert.Contains("Pressed BB2: CustomizeFishClear", run);
+        Assert.Contains("Button [B1 Text]", screens[1]);
+        Assert.Contains("Button3 [B3 Text]", screens[1]);
+        Assert.DoesNotContain("Button2 [", screens[1]);
+        Assert.Contains("B3 pressed", run);
+        Assert.Contains("windows: CustomizeFishWindow(Clone)\n", screens[2]);
+        Assert.Contains("close pressed", run);
+        Assert.Contains("Set premium:True", run);
+        Assert.Contains("Premium [Premium] (hidden)", screens[3]);
+        Assert.Contains("antialias: False", run);
+        Assert.Contains("can stop drawing", run);
+        Assert.DoesNotContain("BackgroundForTesting", screens[3]);
+    }
+}
