@@ -54,15 +54,19 @@ public class AquariumTests : IDisposable
 
     static bool Visible(Vector2 p) { return p.x > 20 && p.x < 1260 && p.y > 20 && p.y < 700; }
 
-    /// <summary>A fish that shows on the screen (they swim in and out of the view).</summary>
-    (string name, Vector3 at, Vector2 onScreen, string rest) VisibleFish(float nearerThan = 25f)
+    /// <summary>A fish that shows on the screen (they swim in and out of the view), and is where `near` (given the fish's
+    /// place and the camera's) wants it.</summary>
+    (string name, Vector3 at, Vector2 onScreen, string rest) VisibleFish(Func<Vector3, Vector3, bool> near = null)
     {
-        for (int i = 0; i < 40; i++)
+        string screen = null;
+        for (int i = 0; i < 80; i++)
         {
-            var fish = Creatures(game.Run("frames 30", "screen")).FirstOrDefault(f => Visible(f.onScreen) && 25f - f.at.z < nearerThan);
+            screen = game.Run("frames 30", "screen");
+            var eye = V(Regex.Match(screen, "view from " + Vec), 1);
+            var fish = Creatures(screen).FirstOrDefault(f => Visible(f.onScreen) && (near == null || near(f.at, eye)));
             if (fish.name != null) return fish;
         }
-        throw new Xunit.Sdk.XunitException("no fish showed on the screen");
+        throw new Xunit.Sdk.XunitException("no fish showed on the screen:\n" + screen);
     }
 
     // ---- playing
@@ -111,7 +115,10 @@ public class AquariumTests : IDisposable
     {
         AddFish("Fish", 3);
         var before = Creatures(game.Run("frames 30", "screen"));
-        var after = Creatures(game.Run("frames 120", "screen"));
+        // Looked at every 10 frames: a fish's gills open for one second of each three (Fish.Bio_Breathe), so two looks
+        // 2 s apart can both find every gill shut.
+        var looks = Enumerable.Range(0, 12).Select(i => Creatures(game.Run("frames 10", "screen"))).ToList();
+        var after = looks.Last();
         Assert.Equal(3, after.Count);
         Assert.Empty(game.Errors);
         for (int i = 0; i < 3; i++)
@@ -120,7 +127,7 @@ public class AquariumTests : IDisposable
             Assert.Matches("target (DefaultMove|Stay|LookAt|PreciseMove)", after[i].rest);
         }
         foreach (var part in new[] { "bend", "gill" })
-            Assert.Contains(after, f => Math.Abs(Value(f.rest, part) - Value(before[after.IndexOf(f)].rest, part)) > 0.5f);
+            Assert.True(looks.Any(look => look.Where((f, i) => Math.Abs(Value(f.rest, part) - Value(before[i].rest, part)) > 0.5f).Any()), part + " never moved");
     }
 
     [Fact]
@@ -145,9 +152,11 @@ public class AquariumTests : IDisposable
     {
         AddFish("Fish", 3);
         Menu("Interact", "InteractKnock");
-        var fish = VisibleFish(12f);
+        // The tap's ray meets the glass (z 25) at the knock; the fish's centre (its fourth spine bone, up to 4.5 from the
+        // root the screen shows) must be within 20 of it.
+        var fish = VisibleFish((at, eye) => (at - (eye + (at - eye) * ((eye.z - 25f) / (eye.z - at.z)))).magnitude < 15f);
         var screen = game.Run("tap " + fish.onScreen.x.ToString(C) + " " + fish.onScreen.y.ToString(C), "screen");
-        Assert.Contains(Creatures(screen), f => f.rest.Contains("fleeing"));
+        Assert.True(Creatures(screen).Any(f => f.rest.Contains("fleeing")), "the knock at " + fish.onScreen + " made no fish flee:\n" + screen);
         Assert.DoesNotContain("fleeing", game.Run("frames 120", "screen"));
     }
 
@@ -184,9 +193,16 @@ public class AquariumTests : IDisposable
         Assert.Contains("fish 0", screen);
         AddDecorations("Rock", "Rock", "Rock");
         Assert.Equal(3, Decorations(game.Run("screen")).Count);
-        // Rocks land at random places, some out of the view: more until one shows.
+        // The view frames the back wall, so rocks nearer the front sit below it: a pan up lowers the camera to the gravel.
+        game.Run("pan 640 650 0 800", "frames 10");
+        // Rocks land at random places, some out of the view: more until one shows with room to be dragged (no rock within 5)
+        // and no rock nearer the camera close to it on the screen (the tap would take that one).
         Func<(string name, Vector3 at, Vector2 onScreen, string rest)> shown = () =>
-            Decorations(game.Run("screen")).FirstOrDefault(d => Visible(d.onScreen) && !d.rest.Contains("selected"));
+        {
+            var all = Decorations(game.Run("screen"));
+            return all.FirstOrDefault(d => Visible(d.onScreen) && !d.rest.Contains("selected") && all.All(o => o.at == d.at
+                || new Vector2(o.at.x - d.at.x, o.at.z - d.at.z).magnitude > 5f && ((o.onScreen - d.onScreen).magnitude > 150f || o.at.z < d.at.z)));
+        };
         for (int i = 0; i < 6 && shown().name == null; i++) AddDecorations("Rock");
         var target = shown();
         Assert.True(target.name != null, game.Run("screen"));
@@ -196,8 +212,9 @@ public class AquariumTests : IDisposable
         // The tap selects the rock it hits (the nearest on that ray: the target, or one in front of it).
         var picked = Decorations(game.Run("tap " + at, "screen")).Single(d => d.rest.Contains("selected"));
         Assert.NotEqual(before.at, picked.at);
-        var dragged = Decorations(game.Run("pan " + at + (target.onScreen.x < 640 ? " 100 0" : " -100 0"), "screen")).Single(d => d.rest.Contains("selected"));
-        Assert.True((dragged.at - picked.at).magnitude > 0.5f, "the drag did not move the decoration");
+        var panned = game.Run("pan " + at + (target.onScreen.x < 640 ? " 100 0" : " -100 0"), "screen");
+        var dragged = Decorations(panned).Single(d => d.rest.Contains("selected"));
+        Assert.True((dragged.at - picked.at).magnitude > 0.5f, "the drag from " + at + " did not move the decoration:\n" + panned);
         var turned = Decorations(game.Run("hold CustomizeSelectedDecoRotate 60", "screen")).Single(d => d.rest.Contains("selected"));
         Assert.InRange(Mathf.DeltaAngle(Value(dragged.rest, "turn"), Value(turned.rest, "turn")), 80f, 100f);
         Assert.Equal(count - 1, Decorations(game.Run("click CustomizeSelectedDecoDelete", "screen")).Count);
@@ -244,12 +261,14 @@ public class AquariumTests : IDisposable
         var auto = Menu("Camera", "CameraAuto") + game.Run("frames 300", "screen");
         Assert.Contains("camera auto", auto);
         Assert.NotEqual(free, View(game.Run("screen")));
-        var screen = game.Run("click CameraFish", "frames 30", "screen");
+        // Leaving a camera mode for another keeps the view where the first left it (zoomed on a spot the fish may have
+        // left); turned off first, the view shows the whole tank again.
+        var screen = game.Run("click CameraAuto", "frames 30", "click CameraFish", "frames 30", "screen");
         Assert.Contains("camera fish", screen);
         var fish = VisibleFish();
         screen = game.Run("tap " + fish.onScreen.x.ToString(C) + " " + fish.onScreen.y.ToString(C), "frames 60", "screen");
-        Assert.Contains(Creatures(screen), f => f.rest.Contains("selected"));
-        Assert.Contains("camera fish eye", game.Run("click CameraFishEye", "frames 30", "screen"));
+        Assert.True(Creatures(screen).Any(f => f.rest.Contains("selected")), "the tap on the fish at " + fish.onScreen + " selected none:\n" + screen);
+        Assert.Contains("camera fish eye", game.Run("click CameraFish", "frames 30", "click CameraFishEye", "frames 30", "screen"));
         fish = VisibleFish();
         screen = game.Run("tap " + fish.onScreen.x.ToString(C) + " " + fish.onScreen.y.ToString(C), "frames 120", "screen");
         Assert.True(V(Regex.Match(screen, "view from " + Vec), 1).z < 25f, "the fish-eye camera is not in the tank: " + View(screen));
