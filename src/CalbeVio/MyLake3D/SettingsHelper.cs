@@ -498,9 +498,8 @@ namespace CalbeVio.MyLake3D
 					// all platforms in this method.
 					computePriorities = () => {
 						OrderHelper<int, InterstitialTypes> orderHelper = new OrderHelper<int, InterstitialTypes>(-1);
-						// A network missing from the remote string gets index -1, which is lower
-						// than every listed index; whether it then sorts first depends on
-						// OrderHelper.
+						// A network missing from the remote string gets index -1, the key
+						// OrderHelper is told to skip; the first listed network (index 0) stays.
 						orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1ISGPOrderNums), InterstitialTypes.AdMob), InterstitialTypes.AdMob);
 						orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1ISGPOrderNums), InterstitialTypes.AmazonAds), InterstitialTypes.AmazonAds);
 						orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1ISGPOrderNums), InterstitialTypes.Chartboost), InterstitialTypes.Chartboost);
@@ -563,7 +562,7 @@ namespace CalbeVio.MyLake3D
 				ExternalSettingsHandler externalSettings = networkSettings.GetNetwork().ExternalSettingsHandler;
 
 				// Same scheme as interstitials: the lambda is evaluated on every call, a missing
-				// network gets -1, and in-house is fixed at 999 so it comes last.
+				// network gets -1 and is skipped, and in-house is fixed at 999 so it comes last.
 				computePriorities = () => {
 					OrderHelper<int, BannerTypes> orderHelper = new OrderHelper<int, BannerTypes>(-1);
 					orderHelper.Add(ExternalSettingsHelper.GetIndex(externalSettings.GetString(AdV1BaGPOrderNums), BannerTypes.AmazonAds), BannerTypes.AmazonAds);

@@ -99,10 +99,10 @@ namespace CalbeVio.UI.Window.Dialog
 
         /// <summary>
         /// Called once a back key is triggered.
-        /// If the return value is false the window is not going to be closed.
+        /// If the return value is true the key is consumed here and UIManager closes no window.
         /// This requires some manual closing in that case.
         /// </summary>
-        /// <returns>false to prevent the window from closing</returns>
+        /// <returns>true to keep UIManager from closing its current window</returns>
         protected override bool CustomBackKey()
         {
             // Runs the close action, as the close button does; UIManager.OpenDialog makes that action close the dialog,
