@@ -58,7 +58,6 @@ namespace Host
                     case "resume": EngineDriver.Pause(false); break;
                     case "screen": Out.Write(Screen()); break;
                     case "quit": EngineDriver.Quit(); Quitted = true; Out.WriteLine("quit"); break;
-                    case "help": Out.WriteLine(Help); break;
                     default: Out.WriteLine("unknown command: " + a[0] + " (" + Help + ")"); break;
                 }
             }

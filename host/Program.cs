@@ -11,7 +11,7 @@ namespace Host
 {
     public static class Program
     {
-        public const string Usage = "usage: Host [--data DIR] [--testing] | --write-default-game FILE\n  commands on stdin: " + Commands.Help;
+        public const string Usage = "usage: Host [--data DIR] | --write-default-game FILE\n  commands on stdin: " + Commands.Help;
 
         /// <summary>The in-process backend; requests reach it through http_proxy.</summary>
         public static Backend.Server Backend { get; private set; }
@@ -19,11 +19,9 @@ namespace Host
         public static int Main(string[] args)
         {
             string data = "data", defaultGame = null;
-            bool testing = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
-                else if (args[i] == "--testing") testing = true;
                 else if (args[i] == "--write-default-game" && i + 1 < args.Length) defaultGame = args[++i];
                 else { Console.Error.WriteLine(Usage); return 2; }
             }
@@ -32,15 +30,16 @@ namespace Host
                 WriteDefaultGame(defaultGame);
                 return 0;
             }
-            Start(data, testing);
+            Start(data);
             try { new Commands(Console.Out).Run(Console.In); }
             finally { Stop(); }
             return 0;
         }
 
         /// <summary>Starts the backend on 127.0.0.1 and routes the game's HTTP through it, names the data folder
-        /// (Application.persistentDataPath), builds the scene and so starts the game.</summary>
-        public static void Start(string dataDir, bool testing)
+        /// (Application.persistentDataPath), builds the scene and so starts the game. Only a test's own call sets harness
+        /// (the framework's test harness, which flips premium without paying).</summary>
+        public static void Start(string dataDir, bool harness = false)
         {
             // As Host.csproj's EnableUnsafeBinaryFormatterSerialization, for a test process that starts the game in-process.
             AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
@@ -52,7 +51,7 @@ namespace Host
             }
             Directory.CreateDirectory(dataDir);
             EngineDriver.SetDataPath(Path.GetFullPath(dataDir));
-            Scene.Build(testing);
+            Scene.Build(harness);
         }
 
         public static void Stop()

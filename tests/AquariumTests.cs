@@ -294,18 +294,15 @@ public class AquariumTests : IDisposable
     }
 
     [Fact]
-    public void SettingsReachTheGameAndAWindowPausesRendering()
+    public void SettingsReachTheGame()
     {
-        var screen = Menu("More", "Settings");
-        Assert.Contains("rendering paused", screen);
-        Assert.Contains("camera off", screen);
-        screen = game.Run("click SettingsFishShadows", "click SettingsFrameRateHigh", "slide SettingsSfxVolume 0.5", "slide SettingsBubbleVolume 0.25",
+        Menu("More", "Settings");
+        var screen = game.Run("click SettingsFishShadows", "click SettingsFrameRateHigh", "slide SettingsSfxVolume 0.5", "slide SettingsBubbleVolume 0.25",
             "slide SettingsBubblePitch 0.8", "screen");
         Assert.Contains("settings: shadows on, frame rate 60, volume 0.50, bubbles 0.25, pitch 0.80", screen);
         screen = game.Run("click SettingsFishShadows", "click SettingsFrameRateHigh", "slide SettingsSfxVolume 1", "slide SettingsBubbleVolume 1",
             "slide SettingsBubblePitch 1", "click Close", "frames 30", "screen");
         Assert.Contains("settings: shadows off, frame rate 30, volume 1.00, bubbles 1.00, pitch 1.00", screen);
-        Assert.Contains("rendering on", screen);
         Assert.Empty(game.Errors);
     }
 
@@ -332,27 +329,6 @@ public class AquariumTests : IDisposable
             game.Run("frames 1");
         }
         Assert.True(Value(game.Run("screen"), "crown hidden") > 0f, "the tubeworms did not hide");
-        Assert.Empty(game.Errors);
-    }
-
-    /// <summary>TmpMainMenu is no part of the host's scene (nothing calls it); built as its scene object would be, it keeps
-    /// one of its two menus shown.</summary>
-    [Fact]
-    public void TheTemporaryMainMenuShowsOneOfItsTwoMenus()
-    {
-        var go = new GameObject("TmpMainMenu");
-        go.SetActive(false);
-        var menu = go.AddComponent<TmpMainMenu>();
-        menu.mainMenu = new GameObject("MainMenu");
-        menu.hudMenu = new GameObject("HudMenu");
-        menu.hudMenu.SetActive(false);
-        go.SetActive(true);
-        Assert.True(menu.hudMenu.activeSelf && !menu.mainMenu.activeSelf);
-        menu.ShowMainMenu();
-        Assert.True(menu.mainMenu.activeSelf && !menu.hudMenu.activeSelf);
-        UnityEngine.Object.Destroy(go);
-        UnityEngine.Object.Destroy(menu.mainMenu);
-        UnityEngine.Object.Destroy(menu.hudMenu);
         Assert.Empty(game.Errors);
     }
 

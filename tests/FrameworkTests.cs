@@ -53,7 +53,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void ChatMessage_EncodesHeaderAndText_AndDecodesBack()
+    public void ChatMessage_EncodesHeaderAndText_AndDecodesBackByTypeAndProtocol()
     {
         var chat = new ChatV1("hé") { MessageNumber = 258 };
         var bytes = chat.ToNetwork();
@@ -69,19 +69,10 @@ public class MultiplayerTests
         Assert.True(StatusMessage.IsStatusMessage(status));
         Assert.Equal(7u, status.MessageNumber);
         Assert.Throws<MessageException>(() => Settings().MessageFactory.FromNetwork(bytes.Take(9).ToArray()));
-    }
-
-    [Fact]
-    public void MessageFactory_PicksTheClassByTypeAndProtocol()
-    {
-        var factory = Settings().MessageFactory;
-        Assert.IsType<ChatV1>(factory.FromNetwork(new ChatV1("a").ToNetwork()));
-        Assert.IsType<ChatV2>(factory.FromNetwork(new ChatV2().ToNetwork()));
-        var bytes = new ChatV1("a").ToNetwork();
+        // The factory picks the class by type and protocol; an unknown one is refused.
+        Assert.IsType<ChatV2>(Settings().MessageFactory.FromNetwork(new ChatV2().ToNetwork()));
         bytes[1] = 3;
-        Assert.Throws<MessageException>(() => factory.FromNetwork(bytes));
-        bytes[0] = 6;
-        Assert.Throws<MessageException>(() => factory.FromNetwork(bytes));
+        Assert.Throws<MessageException>(() => Settings().MessageFactory.FromNetwork(bytes));
     }
 
     [Fact]

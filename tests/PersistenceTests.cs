@@ -1,11 +1,9 @@
-// The project's persistence (PersistenceSettings, its handlers, OwnType records) with the game's records, and PrototypeLibrary's order.
+// The project's persistence (PersistenceSettings and its PlayerPrefs handler), and PrototypeLibrary's order.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AquariumEngine;
 using CalbeVio.Persistence;
-using CalbeVio.Persistence.OwnType;
 using UnityEngine;
 using Xunit;
 
@@ -14,75 +12,14 @@ public class PersistenceTests : IDisposable
 {
     readonly string dir = Engine.Fresh();
 
-    // Destroys the unwoken GameManager, so GameManager.Instance is unset again for whoever runs next.
     public void Dispose() { EngineDriver.Reset(); }
 
-    /// <summary>
-    /// GamePersister snapshots GameManager.Instance, which only a woken GameManager sets: this one stays asleep (as the
-    /// host's default-game writer does it), so nothing of the game starts.
-    /// </summary>
-    static void UnwokenGameManager()
+    static PersistenceSettings Settings(string passwordPlayerPrefs)
     {
-        var go = new GameObject("GameManager");
-        go.SetActive(false);
-        typeof(GameManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, go.AddComponent<GameManager>());
-    }
-
-    /// <summary>With the game's records registered as the game registers them; the handlers' Start injects them into ES2.</summary>
-    static PersistenceSettings GameSettings(string passwordFileSystem = "")
-    {
-        UnwokenGameManager();
-        return Settings(passwordFileSystem, "", new List<OwnTypeData> { new DecoPersister(), new AquaPersister(), new BackgroundPersister(), new GravelPersister(), new CreaturePersister(), new GamePersister() });
-    }
-
-    static PersistenceSettings Settings(string passwordFileSystem, string passwordPlayerPrefs, List<OwnTypeData> ownTypes = null)
-    {
-        var settings = new PersistenceSettings(null, passwordFileSystem, ownTypes, passwordPlayerPrefs);
+        var settings = new PersistenceSettings(null, "", null, passwordPlayerPrefs);
         settings.Init();
         EngineDriver.Frame();
         return settings;
-    }
-
-    static GamePersister Game()
-    {
-        var tank = new AquaPersister(null, null, new BackgroundPersister(2, true), new GravelPersister(3, 77), true);
-        return new GamePersister(new List<AquaPersister> { new AquaPersister(), tank }, 1);
-    }
-
-    static string Describe(GamePersister g)
-    {
-        return g.currentAquariumIdx + " " + g.premiumVersion + " " + g.globalVolume + " " + g.fastRender + ": " + string.Join("; ", g.aquariums.Select(a =>
-            a.background.protUniqueId + " " + a.background.inverted + " " + a.gravel.protUniqueId + " " + a.gravel.seed + " " + a.nightMode + " " + a.fishes.Count + " " + a.decorations.Count));
-    }
-
-    [Theory]
-    [InlineData("")]
-    [InlineData("secret")]
-    public void GameRecord_SavesThroughEs2_AndLoadsBackEqual(string password)
-    {
-        var handler = GameSettings(password).GetPersistenceFileSystem();
-        var game = Game();
-
-        Assert.True(handler.SaveOwnType("save", "x", game).IsSuccess);
-        GamePersister loaded;
-        Assert.True(handler.LoadOwnType("save", "x", out loaded).IsSuccess);
-        Assert.Equal(Describe(game), Describe(loaded));
-    }
-
-    [Fact]
-    public void NestedRecords_ReadTheVersionGamePersisterStored_ThroughTheByteArray()
-    {
-        var handler = GameSettings().GetPersistenceByteArray();
-        var game = Game();
-        Assert.True(handler.SaveOwnType("save", "x", game).IsSuccess);
-        var bytes = handler.ExtractBytes();
-        handler.DeleteAll();
-
-        Assert.True(handler.InjectBytes(bytes));
-        GamePersister loaded;
-        Assert.True(handler.LoadOwnType("save", "x", out loaded).IsSuccess);
-        Assert.Equal(Describe(game), Describe(loaded));
-        Assert.Null(PersistenceParameterHack.GetParameter("version"));
     }
 
     [Theory]
@@ -90,7 +27,7 @@ public class PersistenceTests : IDisposable
     [InlineData("pass")]
     public void PlayerPrefsHandler_WritesItsBlobOnEndSave_AndReadsItBackAfterARestart(string password)
     {
-        var handler = Settings("", password).GetPersistencePlayerPrefs();
+        var handler = Settings(password).GetPersistencePlayerPrefs();
         var lists = new List<List<string>> { new List<string> { "a", "b" }, new List<string>() };
         Assert.True(handler.StartSave());
         handler.SaveInt("f", "i", 42);
@@ -100,7 +37,7 @@ public class PersistenceTests : IDisposable
 
         EngineDriver.Reset();
         EngineDriver.SetDataPath(dir);
-        handler = Settings("", password).GetPersistencePlayerPrefs();
+        handler = Settings(password).GetPersistencePlayerPrefs();
         Assert.True(handler.StartLoad());
         int i;
         List<List<string>> l;

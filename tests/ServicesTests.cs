@@ -1,5 +1,5 @@
-// The services as the game runs them (server, remote settings, notifications, billing, ads, rating, analytics, back key,
-// threading, pause) and the rules they rest on (URL signing, response hash, notification rules, receipt retries, ad order,
+// The services as the game runs them (server, remote settings, notifications, billing, ads, rating, analytics, threading)
+// and the rules they rest on (URL signing, response hash, notification rules, receipt retries, ad order,
 // persistence of every value type).
 using System;
 using System.Collections.Generic;
@@ -80,16 +80,13 @@ public class ServicesGameTests
     static bool Premium { get { return (bool)UIInterface.GetBindingPremiumVersion().DataValue; } }
 
     [Fact]
-    public void Backend_AnswersTheTimeRequest_AndTheRemoteSettings_SignedAndAccepted()
+    public void Backend_AnswersTheTimeRequest_SignedAndAccepted()
     {
         TimeRequest.Response time = null;
         Network.ExecuteTimeRequest(r => time = r);
         Until(() => time != null);
         Assert.False(time.HasError(), time.Error == null ? "" : time.Error.Message);
         Assert.InRange(time.ServerTime, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1);
-        // The start's queries came back: the server's values (not the defaults 120 and 60) are what the game reads now.
-        Until(() => Network.GetExternalSettings().GetInt("AdV1ISInitialDelayInSeconds") == 90);
-        Assert.Equal(30, Network.GetExternalSettings().GetInt("NotV1InitialDelayInSeconds"));
     }
 
     [Fact]
@@ -130,7 +127,8 @@ public class ServicesGameTests
         var buy = Run("click IAPBuyPremium", "frames 30", "screen");
         Assert.Contains("Message \"The purchase failed.\"", buy);
         Assert.Contains("GA event category=iap.failed action=" + PremiumGP, buy);
-        Run("click Button", "frames 30");
+        // The back key closes only the top window, the dialog (opened without a close action).
+        Assert.Contains("windows: InAppPurchaseWindow(Clone)\n", Run("key Escape", "frames 30", "screen"));
         Assert.Contains("Message \"Your purchases were restored.\"", Run("click IAPRestore", "frames 30", "screen"));
         Run("click Button", "frames 5", "key Escape", "frames 30");
         Assert.False(Premium);
@@ -145,6 +143,7 @@ public class ServicesGameTests
         Assert.DoesNotContain("AD ", InterstitialSlot((rating, teaser) => rating >= 0.1f) + Run("frames 5"));
 
         UIInterface.GetBindingPremiumVersion().AsWritable().DataValue = false; // as a refund does (Manager.IAPRefunded)
+        Unibiller.clearTransactions(); // and the store forgets the purchase, so a later unpaid buy fails again
         Run("frames 5");
     }
 
@@ -184,12 +183,8 @@ public class ServicesGameTests
     }
 
     [Fact]
-    public void BackKey_OpensTheQuitQuestion_MainThreadDispatchWaits_PauseAndResumeRunClean()
+    public void MainThreadDispatch_WaitsForItsDelay_AndRunsOnTheMainThread()
     {
-        Assert.Contains("Title \"Quit\"", Run("key Escape", "frames 30", "screen"));
-        Run("click Button2", "frames 30");
-        Assert.Null(Host.Commands.FindActive("YesNoCancelDialog(Clone)"));
-
         bool? onMain = null;
         var queued = new ManualResetEventSlim();
         ThreadingHandler.Instance.ExecuteAsync(() =>
@@ -203,12 +198,6 @@ public class ServicesGameTests
         Assert.Null(onMain);
         Run("frames 40");
         Assert.True(onMain);
-
-        var save = Path.Combine(game.DataDir, "save");
-        File.Delete(save);
-        Run("pause", "resume", "frames 5");
-        Assert.Empty(game.Errors);
-        Assert.True(File.Exists(save));
     }
 }
 

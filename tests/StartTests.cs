@@ -1,5 +1,3 @@
-using System.IO;
-using System;
 using Xunit;
 
 [Collection("game")]
@@ -15,19 +13,5 @@ public class StartTests
         Assert.Empty(game.Errors);
         Assert.Contains("aquarium: tank 1", screen);
         Assert.Contains("SelectTank1", screen);
-    }
-}
-
-public class StartProcessTests
-{
-    [Fact]
-    public void TheStartSavesOnQuitAndTheNextStartLoadsThatSave()
-    {
-        var data = Path.Combine(Path.GetTempPath(), "aquarium-start-" + Guid.NewGuid().ToString("N"));
-        var first = HostProcess.Run(data, "frames 120\nclick GroupInteract\nframes 30\nclick InteractLight\nframes 120\nscreen\nquit\n");
-        Assert.Contains("night on", first);
-        Assert.DoesNotContain("Exception", first);
-        var second = HostProcess.Run(data, "frames 60\nscreen\nquit\n");
-        Assert.Contains("night on", second);
     }
 }

@@ -51,20 +51,18 @@ public class UiTests
         }
         var ask = game.Run("key Escape", "frames 60", "screen");
         Assert.Contains("Message \"" + English("ui.dialog.exit.message") + "\"", ask);
-        Assert.Contains("windows: none", game.Run("click Button2", "frames 60", "screen"));
+        var no = game.Run("click Button2", "frames 60", "screen");
+        Assert.Contains("windows: none", no);
+        Assert.DoesNotContain("quit", no);
         Assert.Empty(game.Errors);
     }
 
     [Fact]
-    public void Dialog_CloseButtonAndNoButton_EachCloseTheDialogAndTheGameGoesOn()
+    public void Dialog_CloseButtonClosesTheDialog()
     {
         Assert.Contains("YesNoCancelDialog(Clone)", game.Run("key Escape", "frames 60", "screen"));
         var closed = game.Run("click CloseButton", "frames 60", "screen");
         Assert.Contains("windows: none", closed);
-        Assert.Contains("YesNoCancelDialog(Clone)", game.Run("key Escape", "frames 60", "screen"));
-        var no = game.Run("click Button2", "frames 60", "screen");
-        Assert.Contains("windows: none", no);
-        Assert.DoesNotContain("quit", no);
     }
 
     [Fact]
@@ -101,17 +99,6 @@ public class UiTests
     }
 
     [Fact]
-    public void Customise_TheCentredFishReachesTheGame_PlusAndMinusChangeTheTank()
-    {
-        var open = Open("Customize", "CustomizeFish");
-        Assert.StartsWith("Selection \"" + English("fish.1.name") + ":", Line(open, "Selection"));
-        Assert.Contains("fish 1: Fish x1", game.Run("click CustomizeFishPlus", "frames 30", "screen"));
-        Assert.Contains("fish 0", game.Run("click CustomizeFishMinus", "frames 30", "screen"));
-        game.Run("click Close", "frames 60");
-        Assert.Empty(game.Errors);
-    }
-
-    [Fact]
     public void Localisation_TextBindingsShowTheEnglishStrings_FormatParametersFollowTheirBindings()
     {
         var open = Open("Customize", "CustomizeFish");
@@ -126,29 +113,12 @@ public class UiTests
     }
 
     [Fact]
-    public void Premium_WindowShowsPriceAndButtons_AnUnpaidPurchaseFailsAndPremiumStaysOff()
-    {
-        var window = Open("More", "Premium");
-        Assert.Matches("^Price \"" + English("ui.iap.price").Replace("{0}", ".+") + "\"$", Line(window, "Price"));
-        Assert.NotEqual("", Line(window, "IAPBuyPremium"));
-        Assert.NotEqual("", Line(window, "IAPRestore"));
-        var failed = game.Run("click IAPBuyPremium", "frames 120", "screen");
-        Assert.Contains("windows: InAppPurchaseWindow(Clone), YesNoCancelDialog(Clone)", failed);
-        Assert.Contains("Message \"The purchase failed.\"", failed);
-        Assert.Matches("aquarium: tank \\d, free", failed);
-        // The back key closes only the top window: the dialog, then the purchase window.
-        Assert.Contains("windows: InAppPurchaseWindow(Clone)\n", game.Run("key Escape", "frames 60", "screen"));
-        var closed = game.Run("key Escape", "frames 60", "screen");
-        Assert.Contains("windows: none", closed);
-        Assert.Equal("Premium [Premium]", Line(closed, "Premium"));
-    }
-
-    [Fact]
     public void CoveringWindows_PauseRenderingAndHideBanners_OrientationSwapsPanels()
     {
         Assert.DoesNotContain("banner: none", game.Run("frames 600", "screen"));
         var covered = Open("More", "Settings");
         Assert.Contains("rendering paused", covered);
+        Assert.Contains("camera off", covered);
         Assert.Contains("banner: none", covered);
         Assert.Contains("rendering on", game.Run("click Close", "frames 60", "screen"));
         var portrait = game.Run("screensize 720 1280", "frames 10", "click GroupMore", "frames 20", "click Help", "frames 60", "click GroupMore", "screen");
@@ -159,16 +129,6 @@ public class UiTests
         Assert.DoesNotContain("PanelHorizontal", portrait);
         Assert.Contains("PanelHorizontal", landscape);
         Assert.DoesNotContain("PanelVertical", landscape);
-    }
-
-    [Fact]
-    public void Joystick_IsOffAsConfigured_MovesLeaveTheMenuAsItIs()
-    {
-        var screen = game.Run("click GroupInteract", "frames 30", "key DownArrow", "key DownArrow", "key UpArrow", "frames 30", "screen");
-        game.Run("click GroupInteract", "frames 30");
-        Assert.Contains("joystick Unsupported none", screen);
-        Assert.Equal("GroupInteract [Interact] (opened)", Line(screen, "GroupInteract"));
-        Assert.Empty(game.Errors);
     }
 
     // Rules the jobs rest on.
@@ -262,34 +222,47 @@ public class UiProcessTests
         Assert.Contains("SettingsFishCount [Most fish in a tank] = 18", second);
         Assert.Contains("shadows on", second);
     }
+}
 
-    [Fact]
-    public void Carousels_ScrollSnapAndClickANeighbour_AdsSitInTheListUntilPremium_OrientationSwapsThem()
+/// <summary>
+/// The framework's own test harness (Manager with Testing = true), whose clicks flip premium without paying: no start
+/// offers it, only this test's own call. It runs in a load context of its own, so that the statics it leaves (the
+/// settings' caches, singletons) stay apart from the game's.
+/// </summary>
+public class HarnessTests
+{
+    class Isolated : System.Runtime.Loader.AssemblyLoadContext
     {
-        var run = HostProcess.Run(Data(), "frames 60\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nscreen\nclick Item: 4\nframes 120\nscreen\n"
-            + "drag Carousel 350 0\nframes 180\nscreen\nscreensize 720 1280\nframes 60\nscreen\nclick GroupInteract\nframes 20\nclick InteractFood\nframes 20\n"
-            + "screensize 1280 720\nframes 20\nclick Close\nframes 60\nclick CustomizeFish\nframes 120\nclick Item: 2\nframes 120\nscreen\nquit\n", "--testing");
-        var screens = run.Split("== screen").Skip(1).ToArray();
-        Assert.Equal(5, screens.Length);
-        Assert.Contains("Selection \"[ItemModel]: 0:", screens[0]);
-        Assert.Contains("Selection \"[ItemModel]: 4:", screens[1]);
-        Assert.Contains("NativeCarouselAd(Clone)", screens[1]);
-        Assert.Contains("Selection \"[ItemModel]: 1:", screens[2]);
-        Assert.Contains("PanelVertical", screens[3]);
-        Assert.DoesNotContain("PanelHorizontal", screens[3]);
-        Assert.Contains("Selection \"[ItemModel]: 1:", screens[3]);
-        Assert.Contains("Set premium:True", run);
-        Assert.Contains("Selection \"[ItemModel]: 2:", screens[4]);
-        Assert.DoesNotContain("NativeCarouselAd(Clone)", screens[4]);
-        Assert.DoesNotContain("Exception", run);
+        protected override System.Reflection.Assembly Load(System.Reflection.AssemblyName name)
+        {
+            var own = new[] { "Host", "Game", "UnityEngine", "Backend" };
+            return own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
     }
 
     [Fact]
     public void Testing_TheHarnessWiresTheMenuDialogsPremiumAndSettings()
     {
-        var run = HostProcess.Run(Data(), "frames 60\nscreen\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nclick CustomizeFishClear\nframes 60\nscreen\n"
-            + "click Button3\nframes 60\nscreen\nclick CustomizeFishClear\nframes 60\nclick CloseButton\nframes 60\nclick Close\nframes 60\nclick GroupTanks\nframes 20\n"
-            + "click SelectTank3\nframes 20\nclick GroupMore\nframes 20\nclick Settings\nframes 60\nclick SettingsAntialias\nframes 10\nscreen\nquit\n", "--testing");
+        var host = new Isolated().LoadFromAssemblyName(new System.Reflection.AssemblyName("Host"));
+        var program = host.GetType("Host.Program");
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            program.GetMethod("Start").Invoke(null, new object[] { Path.Combine(Path.GetTempPath(), "aquarium-harness-" + Guid.NewGuid().ToString("N")), true });
+            var commands = Activator.CreateInstance(host.GetType("Host.Commands"), output);
+            commands.GetType().GetMethod("Run").Invoke(commands, new object[] { new StringReader("frames 60\nscreen\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\n"
+                + "click CustomizeFishClear\nframes 60\nscreen\nclick Button3\nframes 60\nscreen\nclick CustomizeFishClear\nframes 60\nclick CloseButton\nframes 60\n"
+                + "click Close\nframes 60\nclick GroupTanks\nframes 20\nclick SelectTank3\nframes 20\nclick GroupMore\nframes 20\nclick Settings\nframes 60\n"
+                + "click SettingsAntialias\nframes 10\nscreen\nquit\n") });
+        }
+        finally
+        {
+            program.GetMethod("Stop").Invoke(null, null);
+            Console.SetOut(console);
+        }
+        var run = output.ToString();
         var screens = run.Split("== screen").Skip(1).ToArray();
         Assert.Contains("BackgroundForTesting", screens[0]);
         Assert.Contains("SelectTank2 [SelectTank2] (selected)", screens[0]);

@@ -1233,7 +1233,7 @@ namespace CalbeVio.SpitAndRun
                     subject,
                     onGetInternalState,
                     onPersistRequested,
-                    registeredSupportResolutions ?? new List<SupportResolution>(0)
+                    registeredSupportResolutions
                     );
                 SupportSettings.Init();
             }

@@ -106,9 +106,9 @@ namespace CalbeVio.UI
                 // A new event replaces the copy's close action so listeners from the template or
                 // serialized data do not fire.
                 result.DialogDetails.Close.Action = new UnityEngine.Events.UnityEvent();
-                result.DialogDetails.Close.Action.AddListener(() => { Instance.CloseCurrentWindow(); });
                 result.DialogDetails.Close.Action.AddListener(closeAction);
             }
+            result.DialogDetails.Close.Action.AddListener(() => { Instance.CloseCurrentWindow(); });
 
             result.DialogDetails.Button.Action = new UnityEngine.Events.UnityEvent();
             // Closing is added before the caller's action, so the dialog is closed before that
