@@ -5,14 +5,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public struct ObscuredBool : IEquatable<ObscuredBool>
     {
-        private static int cryptoKey;
         private readonly bool value;
         public ObscuredBool(bool value) { this.value = value; }
-        public static void SetNewCryptoKey(int newKey) { cryptoKey = newKey; }
+        public static void SetNewCryptoKey(int newKey) { }
         public static implicit operator ObscuredBool(bool v) { return new ObscuredBool(v); }
         public static implicit operator bool(ObscuredBool v) { return v.value; }
-        public static bool operator ==(ObscuredBool a, ObscuredBool b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredBool a, ObscuredBool b) { return a.value != b.value; }
         public bool Equals(ObscuredBool other) { return value == other.value; }
         public override bool Equals(object obj) { return obj is ObscuredBool o && Equals(o); }
         public override int GetHashCode() { return value.GetHashCode(); }
@@ -25,8 +22,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public ObscuredInt(int value) { this.value = value; }
         public static implicit operator ObscuredInt(int v) { return new ObscuredInt(v); }
         public static implicit operator int(ObscuredInt v) { return v.value; }
-        public static bool operator ==(ObscuredInt a, ObscuredInt b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredInt a, ObscuredInt b) { return a.value != b.value; }
         public bool Equals(ObscuredInt other) { return value == other.value; }
         public override bool Equals(object obj) { return obj is ObscuredInt o && Equals(o); }
         public override int GetHashCode() { return value.GetHashCode(); }
@@ -39,8 +34,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public ObscuredFloat(float value) { this.value = value; }
         public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat(v); }
         public static implicit operator float(ObscuredFloat v) { return v.value; }
-        public static bool operator ==(ObscuredFloat a, ObscuredFloat b) { return a.value == b.value; }
-        public static bool operator !=(ObscuredFloat a, ObscuredFloat b) { return a.value != b.value; }
         public bool Equals(ObscuredFloat other) { return value.Equals(other.value); }
         public override bool Equals(object obj) { return obj is ObscuredFloat o && Equals(o); }
         public override int GetHashCode() { return value.GetHashCode(); }

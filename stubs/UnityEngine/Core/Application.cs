@@ -26,10 +26,8 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string version { get { return "1.0"; } }
 
         public static string persistentDataPath
         {

@@ -21,12 +21,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GO.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return m_GO.GetComponentInParent<T>(includeInactive); }
         public Component GetComponentInParent(Type type) { return m_GO.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GO.GetComponentsInParent<T>(includeInactive); }
 
-        public void SendMessage(string methodName) { m_GO.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GO.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GO.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GO.SendMessage(methodName, options); }
     }
 
     public class Behaviour : Component

@@ -26,9 +26,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -134,33 +131,29 @@ namespace UnityEngine
         internal static void Clear() { s_Running.Clear(); }
     }
 
-    /// <summary>Pending Invoke/InvokeRepeating calls.</summary>
+    /// <summary>Pending Invoke calls.</summary>
     internal sealed class Invocation
     {
         static readonly List<Invocation> s_Pending = new List<Invocation>();
         MonoBehaviour m_Owner;
         string m_Method;
-        float m_Time, m_Repeat;
+        float m_Time;
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            s_Pending.Add(new Invocation { m_Owner = owner, m_Method = method, m_Time = Time.time + time, m_Repeat = repeat });
+            s_Pending.Add(new Invocation { m_Owner = owner, m_Method = method, m_Time = Time.time + time });
         }
         internal static void Cancel(MonoBehaviour owner, string method)
         {
             s_Pending.RemoveAll(i => i.m_Owner == (object)owner && (method == null || i.m_Method == method));
-        }
-        internal static bool Pending(MonoBehaviour owner, string method)
-        {
-            return s_Pending.Exists(i => i.m_Owner == (object)owner && (method == null || i.m_Method == method));
         }
         internal static void Run()
         {
             foreach (var i in s_Pending.ToArray())
             {
                 if (!s_Pending.Contains(i) || i.m_Time > Time.time) continue;
-                if (i.m_Owner.m_Destroyed) { s_Pending.Remove(i); continue; }
-                if (i.m_Repeat > 0f) i.m_Time += i.m_Repeat; else s_Pending.Remove(i);
+                s_Pending.Remove(i);
+                if (i.m_Owner.m_Destroyed) continue;
                 if (Messages.Find(i.m_Owner.GetType(), i.m_Method, 0) == null)
                     Debug.LogError("Trying to Invoke method: " + i.m_Owner.GetType().Name + "." + i.m_Method + " couldn't be called.");
                 else

@@ -46,13 +46,9 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
         /// <summary>The key is down during the next frame and up the frame after.</summary>
         public static void PressKey(KeyCode key) { Input.PressKey(key); }
-        /// <summary>A virtual button (Input.GetButton) held during the next frame.</summary>
-        public static void PressButton(string buttonName) { Input.PressButton(buttonName); }
         /// <summary>A pointer click on that UI object, through the EventSystem.</summary>
         public static void Click(GameObject go) { EventSystem.InjectClick(go); }
         public static void Move(MoveDirection direction) { EventSystem.InjectMove(direction); }
-        public static void Submit() { EventSystem.InjectSubmit(); }
-        public static void SetInternetReachability(NetworkReachability reachability) { Application.internetReachability = reachability; }
         public static void SetScreenSize(int width, int height) { Screen.SetResolution(width, height, true); }
 
         /// <summary>The live GameObjects, in creation order.</summary>
@@ -67,8 +63,6 @@ namespace UnityEngine
             e.AddPersistentListener(call, argument != null, argument);
         }
 
-        /// <summary>What Resources.Load / GetBuiltinResource return for that path.</summary>
-        public static void RegisterResource(string path, Object asset) { Resources.s_Assets[path] = asset; }
 
         /// <summary>Destroys every object (OnDisable/OnDestroy) and clears the engine's static state, for a fresh start.</summary>
         public static void Reset()

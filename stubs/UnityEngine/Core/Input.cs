@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input: touches, keys and buttons the host injects for one frame; the mouse follows touch 0.
+// Stands in for UnityEngine.Input: touches and keys the host injects for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,12 +29,10 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] s_Touches = new Touch[0], s_Next;
-        static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>(), s_NextKeys = new HashSet<KeyCode>();
-        static HashSet<string> s_Buttons = new HashSet<string>(), s_ButtonsUp = new HashSet<string>(), s_NextButtons = new HashSet<string>();
+        static HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_NextKeys = new HashSet<KeyCode>();
 
         internal static void SetTouches(Touch[] touches) { s_Next = touches; }
         internal static void PressKey(KeyCode key) { s_NextKeys.Add(key); }
-        internal static void PressButton(string name) { s_NextButtons.Add(name); }
 
         /// <summary>Injected input lasts one frame; deltas come from the last frame's touch of the same finger.</summary>
         internal static void BeginFrame()
@@ -52,41 +50,26 @@ namespace UnityEngine
                         t.deltaPosition = t.position - p.position;
                 s_Touches[i] = t;
             }
-            s_Up = s_Held; s_Held = s_NextKeys; s_NextKeys = new HashSet<KeyCode>();
-            s_Up.ExceptWith(s_Held);
-            s_ButtonsUp = s_Buttons; s_Buttons = s_NextButtons; s_NextButtons = new HashSet<string>();
-            s_ButtonsUp.ExceptWith(s_Buttons);
+            s_Held = s_NextKeys; s_NextKeys = new HashSet<KeyCode>();
         }
 
         internal static void Clear()
         {
             s_Touches = new Touch[0]; s_Next = null;
-            s_Held.Clear(); s_Up.Clear(); s_NextKeys.Clear(); s_Buttons.Clear(); s_ButtonsUp.Clear(); s_NextButtons.Clear();
+            s_Held.Clear(); s_NextKeys.Clear();
         }
 
         public static int touchCount { get { return s_Touches.Length; } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
-        public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-        public static bool multiTouchEnabled { get; set; } = true;
-
-        public static Vector3 mousePosition { get { return s_Touches.Length > 0 ? (Vector3)s_Touches[0].position : Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Began; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_Touches.Length > 0 && (s_Touches[0].phase == TouchPhase.Ended || s_Touches[0].phase == TouchPhase.Canceled); }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return s_Held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 
-        /// <summary>A virtual button is held when injected by name; "Submit" and "Cancel" also follow Return and Escape.</summary>
+        /// <summary>The virtual buttons "Submit" and "Cancel" follow Return and Escape.</summary>
         public static bool GetButton(string buttonName)
         {
-            return s_Buttons.Contains(buttonName) || (buttonName == "Submit" && (GetKey(KeyCode.Return) || GetKey(KeyCode.JoystickButton0)))
+            return (buttonName == "Submit" && (GetKey(KeyCode.Return) || GetKey(KeyCode.JoystickButton0)))
                 || (buttonName == "Cancel" && GetKey(KeyCode.Escape));
         }
-        public static bool GetButtonDown(string buttonName) { return GetButton(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return s_ButtonsUp.Contains(buttonName); }
-        public static float GetAxis(string axisName) { return 0f; }
         public static string[] GetJoystickNames() { return new string[0]; }
     }
 }

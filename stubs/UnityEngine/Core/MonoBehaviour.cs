@@ -8,7 +8,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_EnableCalled;
         internal int m_Coroutines;
 
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -19,18 +18,11 @@ namespace UnityEngine
             if (r == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Coroutine.Start(this, r, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(this, c => c.m_Routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Coroutine.Stop(this, c => c == routine); }
-        public void StopCoroutine(string methodName) { Coroutine.Stop(this, c => c.m_Name == methodName); }
         public void StopAllCoroutines() { Coroutine.Stop(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Invocation.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invocation.Add(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Invocation.Add(this, methodName, time); }
         public void CancelInvoke() { Invocation.Cancel(this, null); }
         public void CancelInvoke(string methodName) { Invocation.Cancel(this, methodName); }
-        public bool IsInvoking() { return Invocation.Pending(this, null); }
-        public bool IsInvoking(string methodName) { return Invocation.Pending(this, methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

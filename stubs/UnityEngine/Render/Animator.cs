@@ -8,12 +8,10 @@ namespace UnityEngine
 {
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
     }
 
     public class AnimationClip : Object
     {
-        public float length { get; set; }
     }
 
     public struct AnimatorStateInfo
@@ -21,14 +19,7 @@ namespace UnityEngine
         internal int m_Hash, m_FullHash;
         internal float m_Length;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_Hash || h == m_FullHash; }
-        public int shortNameHash { get { return m_Hash; } }
-        public int nameHash { get { return m_FullHash; } }
-        public int fullPathHash { get { return m_FullHash; } }
         public float length { get { return m_Length; } }
-        public float normalizedTime { get { return 1f; } }
-        public float speed { get { return 1f; } }
-        public bool loop { get { return false; } }
-        public bool IsTag(string tag) { return false; }
     }
 
     public class Animator : Behaviour
@@ -43,9 +34,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool logWarnings { get; set; } = true;
-        public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public bool isInitialized { get { return true; } }
 
         /// CRC-32 of the name, as Unity hashes state and parameter names.
         public static int StringToHash(string name)
@@ -72,8 +60,6 @@ namespace UnityEngine
             string state;
             m_State = s_TriggerState.TryGetValue(n, out state) ? state : n;
         }
-        public void ResetTrigger(string name) { }
-        public void ResetTrigger(int id) { }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Params[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
@@ -87,16 +73,12 @@ namespace UnityEngine
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return Get<int>(id); }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { m_State = stateName; }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { m_State = NameOf(stateNameHash) ?? m_State; }
-        public void CrossFade(string stateName, float transitionDuration) { m_State = stateName; }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string s = m_State ?? "";
             return new AnimatorStateInfo { m_Hash = StringToHash(s), m_FullHash = StringToHash("Base Layer." + s), m_Length = 0f };
         }
-        public void Rebind() { m_State = ""; }
         public void Update(float deltaTime) { }
     }
 }

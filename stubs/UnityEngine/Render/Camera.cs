@@ -22,8 +22,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
         public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public int pixelWidth { get { return (int)(pixelRect.width); } }
         public int pixelHeight { get { return (int)(pixelRect.height); } }
@@ -41,7 +39,6 @@ namespace UnityEngine
             get { if (m_Aspect > 0f) return m_Aspect; Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public static Camera main
         {
@@ -58,7 +55,6 @@ namespace UnityEngine
             }
         }
         public static Camera[] allCameras { get { return Array.FindAll(Object.FindObjectsOfType<Camera>(), c => c.enabled); } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
         public static Camera current { get; private set; }
 
         // Camera space: x right, y up, z forward (depth), scale ignored as Unity's view matrix does.
@@ -88,7 +84,6 @@ namespace UnityEngine
             return new Vector3(position.x * p.width + p.x, position.y * p.height + p.y, position.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
         public Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));

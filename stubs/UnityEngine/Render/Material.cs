@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         public Shader() { }
         Shader(string name) { this.name = name; }
         public static Shader Find(string name)
@@ -17,21 +16,7 @@ namespace UnityEngine
             if (!s_Found.TryGetValue(name, out s) || !s) s_Found[name] = s = new Shader(name);
             return s;
         }
-        public static int PropertyToID(string name)
-        {
-            lock (s_Ids)
-            {
-                int id;
-                if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1;
-                return id;
-            }
-        }
-        internal static string IdToName(int id)
-        {
-            lock (s_Ids) foreach (var kv in s_Ids) if (kv.Value == id) return kv.Key;
-            return "#" + id;
-        }
-        public bool isSupported { get { return true; } }
+        internal static string IdToName(int id) { return "#" + id; }
     }
 
     public class Material : Object
@@ -62,14 +47,10 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value) { SetColor(Shader.IdToName(nameID), value); }
         public Color GetColor(string name) { return Get(name, new Color(0, 0, 0, 0)); }
         public Color GetColor(int nameID) { return GetColor(Shader.IdToName(nameID)); }
-        public void SetVector(string name, Vector4 value) { Set(name, (Color)value); }
-        public Vector4 GetVector(string name) { return GetColor(name); }
         public void SetFloat(string name, float value) { Set(name, value); }
         public void SetFloat(int nameID, float value) { SetFloat(Shader.IdToName(nameID), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
         public float GetFloat(int nameID) { return GetFloat(Shader.IdToName(nameID)); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(string name) { return (int)GetFloat(name); }
         public void SetTexture(string name, Texture value) { Set(name, new TexSlot(value, GetTextureOffset(name), GetTextureScale(name))); }
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdToName(nameID), value); }
         public Texture GetTexture(string name) { var s = Get<TexSlot>(name, null); return s != null ? s.texture : null; }
@@ -79,14 +60,7 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) { Set(name, new TexSlot(GetTexture(name), GetTextureOffset(name), value)); }
         public Vector2 GetTextureScale(string name) { var s = Get<TexSlot>(name, null); return s != null ? s.scale : Vector2.one; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            m_Props = new Dictionary<string, object>(mat.m_Props); m_PropsOwner = this;
-        }
 
         sealed class TexSlot
         {

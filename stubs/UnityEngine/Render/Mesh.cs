@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Mesh and BoneWeight: vertex data and sub-mesh indices kept as Unity keeps them (getters hand out
-// copies), with real RecalculateBounds/RecalculateNormals.
+// copies), with a real RecalculateBounds.
 using System;
 using System.Collections.Generic;
 
@@ -35,12 +35,10 @@ namespace UnityEngine
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
         public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
         public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
-        public Color32[] colors32 { get { return Array.ConvertAll(m_Colors, c => (Color32)c); } set { m_Colors = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); } }
         public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
         public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
         public int vertexCount { get { return m_Vertices.Length; } }
-        public bool isReadable { get { return true; } }
 
         public int subMeshCount
         {
@@ -60,7 +58,6 @@ namespace UnityEngine
         }
         public int[] GetTriangles(int submesh) { return Copy(Sub(submesh)); }
         public int[] GetIndices(int submesh) { return Copy(Sub(submesh)); }
-        public MeshTopology GetTopology(int submesh) { Sub(submesh); return MeshTopology.Triangles; }
         public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
         {
@@ -69,7 +66,6 @@ namespace UnityEngine
             if (calculateBounds) RecalculateBounds();
         }
         public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh) { SetTriangles(indices, submesh); }
         int[] Sub(int i)
         {
             if (i < 0 || i >= m_SubMeshes.Length) throw new IndexOutOfRangeException("Failed getting triangles. Submesh index is out of bounds.");
@@ -83,30 +79,12 @@ namespace UnityEngine
             m_Colors = new Color[0]; m_BoneWeights = new BoneWeight[0]; m_SubMeshes = new[] { new int[0] }; m_Bounds = new Bounds();
         }
         public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
-        public void RecalculateTangents() { }
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { m_Bounds = new Bounds(); return; }
             var b = new Bounds(m_Vertices[0], Vector3.zero);
             foreach (var v in m_Vertices) b.Encapsulate(v);
             m_Bounds = b;
-        }
-        /// Area-weighted face normals summed per vertex.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            foreach (var s in m_SubMeshes)
-                for (int i = 0; i + 2 < s.Length; i += 3)
-                {
-                    int a = s[i], b = s[i + 1], c = s[i + 2];
-                    if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-                    Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                    n[a] += f; n[b] += f; n[c] += f;
-                }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
         }
 
         /// A full copy (what Instantiate makes of a mesh asset).

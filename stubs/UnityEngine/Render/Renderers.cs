@@ -18,15 +18,9 @@ namespace UnityEngine
         Material[] m_Materials = new Material[0];
         [NonSerialized] bool[] m_Instanced = new bool[0];
         bool m_Enabled = true;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isVisible { get { return true; } }
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool castShadows { get { return shadowCastingMode != ShadowCastingMode.Off; } set { shadowCastingMode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; } }
         public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool useLightProbes { get; set; }
 
         public Material sharedMaterial
         {
@@ -95,8 +89,6 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
         public Mesh sharedMesh { get; set; }
         public SkinQuality quality { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public Bounds localBounds { get { return sharedMesh != null ? sharedMesh.bounds : new Bounds(); } set { } }
         internal override void LocalMesh(out Mesh mesh, out Transform space) { mesh = sharedMesh; space = rootBone != null ? rootBone : transform; }
 
         /// Poses the mesh with the current bone transforms into the renderer's local space.
@@ -155,10 +147,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; } = true;
-        public bool isStopped { get { return !isPlaying; } }
         public bool isPaused { get; private set; }
         public int particleCount { get; private set; }
-        public bool loop { get; set; } = true;
         public float time { get; set; }
         public void Emit(int count) { particleCount += Math.Max(0, count); }
         public void Play() { Play(true); }
@@ -169,21 +159,11 @@ namespace UnityEngine
         public void Pause(bool withChildren) { isPaused = true; }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { particleCount = 0; }
-        public bool IsAlive() { return isPlaying || particleCount > 0; }
-        public void Simulate(float t) { time += t; }
     }
 
     public class ParticleSystemRenderer : Renderer { }
 
     public class Projector : Behaviour
     {
-        public float nearClipPlane { get; set; } = 0.1f;
-        public float farClipPlane { get; set; } = 100f;
-        public float fieldOfView { get; set; } = 60f;
-        public float aspectRatio { get; set; } = 1f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 10f;
-        public int ignoreLayers { get; set; }
-        public Material material { get; set; }
     }
 }

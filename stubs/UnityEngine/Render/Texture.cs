@@ -22,8 +22,6 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-        public Vector2 texelSize { get { return new Vector2(1f / Math.Max(1, m_Width), 1f / Math.Max(1, m_Height)); } }
 
         // Pixels, bottom row first; shared arrays are copied before the first write (a shallow Instantiate copy shares them).
         internal Color32[] m_Pixels;
@@ -52,21 +50,12 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
         public int mipmapCount { get; private set; }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Width <= 0 || m_Height <= 0) return Color.clear;
-            x = wrapMode == TextureWrapMode.Clamp ? Mathf.Clamp(x, 0, m_Width - 1) : ((x % m_Width) + m_Width) % m_Width;
-            y = wrapMode == TextureWrapMode.Clamp ? Mathf.Clamp(y, 0, m_Height - 1) : ((y % m_Height) + m_Height) % m_Height;
-            return Pixels()[y * m_Width + x];
-        }
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
             WritablePixels()[y * m_Width + x] = color;
         }
-        public Color[] GetPixels() { return Array.ConvertAll(Pixels(), c => (Color)c); }
         public Color32[] GetPixels32() { return (Color32[])Pixels().Clone(); }
-        public void SetPixels(Color[] colors) { SetPixels32(Array.ConvertAll(colors, c => (Color32)c)); }
         public void SetPixels32(Color32[] colors)
         {
             if (colors.Length != m_Width * m_Height) throw new ArgumentException("Array size must be at least width*height");
@@ -95,23 +84,6 @@ namespace UnityEngine
             }
             m_Pixels = p; m_PixelOwner = this;
         }
-        public byte[] GetRawTextureData()
-        {
-            int bpp = BytesPerPixel; var p = Pixels(); var d = new byte[p.Length * bpp];
-            for (int i = 0; i < p.Length; i++)
-            {
-                int o = i * bpp; Color32 c = p[i];
-                switch (format)
-                {
-                    case TextureFormat.Alpha8: d[o] = c.a; break;
-                    case TextureFormat.RGB24: d[o] = c.r; d[o + 1] = c.g; d[o + 2] = c.b; break;
-                    case TextureFormat.ARGB32: d[o] = c.a; d[o + 1] = c.r; d[o + 2] = c.g; d[o + 3] = c.b; break;
-                    case TextureFormat.BGRA32: d[o] = c.b; d[o + 1] = c.g; d[o + 2] = c.r; d[o + 3] = c.a; break;
-                    default: d[o] = c.r; d[o + 1] = c.g; d[o + 2] = c.b; d[o + 3] = c.a; break;
-                }
-            }
-            return d;
-        }
         /// Copies a block of the active RenderTexture into this texture at (destX, destY).
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
@@ -123,15 +95,6 @@ namespace UnityEngine
                     Color32 c = rt != null && sx < rt.width && sy < rt.height ? rt.Pixels()[sy * rt.width + sx] : new Color32(0, 0, 0, 0);
                     SetPixel(destX + i, destY + j, c);
                 }
-        }
-        /// Keeps the bytes' image size (PNG header); pixels are not decoded.
-        public bool LoadImage(byte[] data, bool markNonReadable = false)
-        {
-            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') { m_Width = m_Height = 8; m_Pixels = null; return data != null && data.Length > 0; }
-            m_Width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-            m_Height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            m_Pixels = null;
-            return true;
         }
     }
 
@@ -145,7 +108,6 @@ namespace UnityEngine
         }
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
-        public int antiAliasing { get; set; } = 1;
         bool m_Created;
         public bool Create() { m_Created = true; return true; }
         public bool IsCreated() { return m_Created; }
@@ -156,21 +118,14 @@ namespace UnityEngine
             Color32 v = c; var p = WritablePixels();
             for (int i = 0; i < p.Length; i++) p[i] = v;
         }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            var t = new RenderTexture(width, height, depthBuffer, format); t.Create(); return t;
-        }
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Bounds bounds { get { return new Bounds(new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
         /// pivot is given relative to the rect (0..1), as Unity's Create takes it; the property is in pixels.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
