@@ -63,8 +63,9 @@ namespace Host
 
         /// <summary>
         /// Writes the default game the scene's GameManager ships (src/Resources/defaultGame.bytes) with the game's own
-        /// byte-array persistence: one tank with the first gravel and background, no fish, no decorations. The
-        /// GameManager is made but not woken; its persistence is set up as its Awake does.
+        /// byte-array persistence: a tank for each of the GameManager.maxAquariums slots, each with the first gravel (its
+        /// own seed) and background, no fish, no decorations. The GameManager is made but not woken; its persistence is set
+        /// up as its Awake does.
         /// </summary>
         public static void WriteDefaultGame(string file)
         {
@@ -78,8 +79,10 @@ namespace Host
             typeof(GameManager).GetMethod("AwakePersistence", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gm, null);
             var settings = (PersistenceSettings)Scene.Get(gm, "persistenceSettings");
 
-            var tank = new AquaPersister(null, null, new BackgroundPersister(1, false), new GravelPersister(1, 100), false);
-            var game = new GamePersister(new List<AquaPersister> { tank }, 0);
+            var tanks = new List<AquaPersister>();
+            for (int i = 1; i <= GameManager.maxAquariums; i++)
+                tanks.Add(new AquaPersister(null, null, new BackgroundPersister(1, false), new GravelPersister(1, 100 * i), false));
+            var game = new GamePersister(tanks, 0);
             var handler = settings.GetPersistenceByteArray();
             // GameManager's own file and tag names (its private constants), so Load finds the game.
             Func<string, string> name = n => (string)typeof(GameManager).GetField(n, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);

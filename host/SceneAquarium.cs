@@ -168,6 +168,8 @@ namespace Host
             var spineRoot = Scene.Child("Spine", go.transform).AddComponent<FEBoneSpineRoot>();
             spineRoot.CreateSpine();
             var spine = spineRoot.spineBones;
+            // Calculate takes each bone's distance from the root as a share of the spine's length: the laid spine's.
+            spineRoot.spineLength = spine[spine.Length - 1].distFromRoot;
             spineRoot.centerBone = spine[3].transform;
             spineRoot.preciseColliderData = new[] { new SpineCapsuleColliderData { radius = 0.5f, height = 2f, direction = 0, spineIdx = 3 } };
             smr.rootBone = spineRoot.transform;
@@ -231,9 +233,12 @@ namespace Host
             return proto;
         }
 
-        /// <summary>A swim path of three points over the rock and a nibble spot on its side.</summary>
+        /// <summary>A long rock: a second collider sphere off its turning axis (inside a second place circle, so a free
+        /// spot found for it holds it), a swim path of three points over the rock and a nibble spot on its side.</summary>
         static void Rock(GameObject go, DecorationPrototype proto)
         {
+            proto.sphereColliderInfos.Add(new SphereColliderInfo { radius = 1f, position = new Vector3(1.5f, 0.5f, 0) });
+            proto.placeCircles = new[] { proto.placeCircles[0], new Circle2 { position = new Vector2(1.5f, 0), radius = 1f } };
             var path = Scene.Child("Path", go.transform).AddComponent<BBPath>();
             for (int i = 0; i < 3; i++) Scene.Child("Point" + i, path.transform).transform.localPosition = new Vector3(i - 1, 3, 0);
             var nibble = Scene.Child("Nibble", go.transform);

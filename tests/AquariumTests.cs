@@ -128,6 +128,8 @@ public class AquariumTests : IDisposable
         }
         foreach (var part in new[] { "bend", "gill" })
             Assert.True(looks.Any(look => look.Where((f, i) => Math.Abs(Value(f.rest, part) - Value(before[i].rest, part)) > 0.5f).Any()), part + " never moved");
+        // The tail bends at most 45 degrees either way (the game's wave at the spine's end).
+        Assert.All(looks.SelectMany(look => look), f => Assert.InRange(Math.Abs(Mathf.DeltaAngle(0f, Value(f.rest, "bend"))), 0f, 45f));
     }
 
     [Fact]
@@ -282,15 +284,35 @@ public class AquariumTests : IDisposable
         Assert.Empty(game.Errors);
     }
 
-    /// <summary>The default game holds one tank and nothing calls GameManager.AddAquarium: a later slot clamps to it.</summary>
+    /// <summary>Each tank slot keeps its own fish, light and gravel; switching back restores them, and the next start
+    /// reopens the last slot. (A fresh start of its own: the shared game stays on tank 1.)</summary>
     [Fact]
-    public void TankSlotsPastTheSavedTanksKeepTheLastTank()
+    public void TankSlotsKeepTheirOwnTanksAndTheNextStartReopensTheLast()
     {
-        AddFish("Fish", 2);
-        var screen = Menu("Tanks", "SelectTank3");
-        Assert.Contains("aquarium: tank 1", screen);
-        Assert.Contains("fish 2: Fish x2", screen);
-        Assert.Empty(game.Errors);
+        var data = Path.Combine(Path.GetTempPath(), "aquarium-tanks-" + Guid.NewGuid().ToString("N"));
+        var run = HostProcess.Run(data, string.Join("\n",
+            "frames 120", "click GroupCustomize", "frames 30", "click CustomizeFish", "frames 60", "click CustomizeFishPlus",
+            "click CustomizeFishPlus", "click Close", "frames 30", "click GroupTanks", "frames 30", "click SelectTank2", "frames 60", "screen",
+            "click GroupInteract", "frames 30", "click InteractLight", "frames 120", "click GroupTanks", "frames 30", "click SelectTank1",
+            "frames 60", "screen", "click SelectTank2", "frames 60", "screen", "quit", ""));
+        Assert.DoesNotContain("Exception", run);
+        Assert.DoesNotContain("Aquadata wrong", run);
+        var screens = run.Split("== screen").Skip(1).ToArray();
+        string Selected(string s) { return string.Join(", ", Regex.Matches(s, @"(SelectTank\d) .*\(selected\)").Select(m => m.Groups[1].Value)); }
+        Assert.Contains("aquarium: tank 2", screens[0]);
+        Assert.Contains("fish 0", screens[0]);
+        Assert.Equal("SelectTank2", Selected(screens[0]));
+        Assert.Contains("aquarium: tank 1", screens[1]);
+        Assert.Contains("fish 2: Fish x2", screens[1]);
+        Assert.Contains("night off", screens[1]);
+        Assert.Equal("SelectTank1", Selected(screens[1]));
+        Assert.NotEqual(Value(screens[0], "ground seed"), Value(screens[1], "ground seed"));
+        Assert.Contains("night on", screens[2]);
+        Assert.Contains("fish 0", screens[2]);
+        var next = HostProcess.Run(data, "frames 60\nscreen\nquit\n");
+        Assert.Contains("aquarium: tank 2", next);
+        Assert.Contains("night on", next);
+        Assert.Equal("SelectTank2", Selected(next));
     }
 
     [Fact]
@@ -390,34 +412,25 @@ public class AquariumTests : IDisposable
         Assert.Contains("food 0", game.Run("frames 180", "screen"));
     }
 
-    /// <summary>Leaving the editing is refused while two decorations overlap (a dialog tells why), allowed once they don't.</summary>
+    /// <summary>A rock is long (a second collider sphere off its turning axis): two rocks side by side, turned into each
+    /// other, overlap and leaving the editing is refused (a dialog tells why); turned apart, it is allowed.</summary>
     [Fact]
     public void LeavingDecorationEditingIsRefusedWhileDecorationsOverlap()
     {
         Menu("Customize", "CustomizeDeco");
         var aq = Aquarium.currentAquarium;
         var rock = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[0];
-        var spot = Aquarium.center;
-        aq.InsertDecoPrototype(rock, spot, 0f);
-        aq.InsertDecoPrototype(rock, spot + new Vector3(0.5f, 0, 0), 0f);
-        var screen = game.Run("click CustomizeDecoExit", "frames 30", "screen");
+        // 3 apart, their long sides turned away from each other: the first (the one the game reports) is tapped and turned.
+        var first = aq.InsertDecoPrototype(rock, Aquarium.center, 180f);
+        aq.InsertDecoPrototype(rock, Aquarium.center + new Vector3(3f, 0, 0), 0f);
+        var shown = Decorations(game.Run("screen")).Single(d => Math.Abs(d.at.x - first.transform.position.x) < 0.1f).onScreen;
+        game.Run("tap " + shown.x.ToString(C) + " " + shown.y.ToString(C));
+        Assert.Same(first, aq.selectedDecoration);
+        var screen = game.Run("hold CustomizeSelectedDecoRotate 120", "click CustomizeDecoExit", "frames 30", "screen");
         Assert.Contains("edit decorations on", screen);
         Assert.Contains("windows: YesNoCancelDialog", screen);
-        game.Run("click CloseButton", "frames 30");
-        Assert.Contains("decorations 1", game.Run("click CustomizeSelectedDecoDelete", "screen"));
+        game.Run("click CloseButton", "frames 30", "hold CustomizeSelectedDecoRotate 120");
         Assert.Contains("edit decorations off", game.Run("click CustomizeDecoExit", "frames 30", "screen"));
-    }
-
-    /// <summary>A slot index past the saved tanks is clamped to the last; the same tank stays loaded, not rebuilt.</summary>
-    [Fact]
-    public void TankIndexIsClampedToTheSavedTanks()
-    {
-        var gm = Scene.GameManager;
-        var aq = Aquarium.currentAquarium;
-        gm.SetAquariumAtIndex(4);
-        Assert.Equal(0, gm.aquariumIndex);
-        Assert.Same(aq, Aquarium.currentAquarium);
-        Assert.NotNull(aq.gravel);
     }
 
     [Fact]
