@@ -376,6 +376,18 @@ public class AquariumTests : IDisposable
         Assert.DoesNotContain("Fish School", seen);
     }
 
+    /// <summary>The tank's walls (Aquarium.CreateColliders; the side ones stand 2 out) keep crawling starfish inside.</summary>
+    [Fact]
+    public void StarfishStayInsideTheTank()
+    {
+        AddFish("Starfish", 4);
+        var tank = Aquarium.dimension;
+        for (int i = 0; i < 20; i++)
+            foreach (var s in Creatures(game.Run("frames 300", "screen")))
+                Assert.True(s.at.x >= -2f && s.at.x <= tank.x + 2f && s.at.z >= 0f && s.at.z <= tank.z && s.at.y <= tank.y, "a starfish left the tank: " + s.at);
+        Assert.Empty(game.Errors);
+    }
+
     /// <summary>At most ten pieces of food at once; food that lands on the gravel lies there a second and goes.</summary>
     [Fact]
     public void FoodIsCappedAndLandedFoodGoes()
@@ -451,5 +463,17 @@ public class AquariumTests : IDisposable
         Assert.Equal(Tank(first), Tank(second));
         Func<string, string> placed = s => string.Join("; ", Decorations(s).Select(d => d.at + " " + Value(d.rest, "turn").ToString(C)).OrderBy(d => d));
         Assert.Equal(placed(first), placed(second));
+    }
+
+    /// <summary>A save file that can't be read: the game starts with the default game, and its next save replaces the file.</summary>
+    [Fact]
+    public void ADamagedSaveIsReplacedByTheNextSave()
+    {
+        var data = Path.Combine(Path.GetTempPath(), "aquarium-save-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "save"), "not a save");
+        var first = HostProcess.Run(data, "frames 120\nclick GroupInteract\nframes 30\nclick InteractLight\nframes 60\nquit\n");
+        Assert.DoesNotContain("persistence.save.error", first);
+        Assert.Contains("night on", HostProcess.Run(data, "frames 60\nscreen\nquit\n"));
     }
 }

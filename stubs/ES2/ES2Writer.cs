@@ -43,10 +43,13 @@ public class ES2Writer : IDisposable
         foreach (T item in value) es2Type.Write(item, this);
     }
 
-    /// <summary>Tags written here replace the same tags in the file; the file's other tags stay.</summary>
+    /// <summary>Tags written here replace the same tags in the file; the file's other tags stay. A file that can't be read
+    /// (damaged, or encrypted with another password) is written afresh.</summary>
     public void Save()
     {
-        var entries = ES2File.ReadEntries(file, settings);
+        Dictionary<string, byte[]> entries;
+        try { entries = ES2File.ReadEntries(file, settings); }
+        catch (Exception) { entries = new Dictionary<string, byte[]>(); }
         foreach (var entry in written) entries[entry.Key] = entry.Value;
         ES2File.WriteEntries(file, settings, entries);
     }

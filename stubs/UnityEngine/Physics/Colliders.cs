@@ -1,34 +1,20 @@
 // Stand-in for UnityEngine's Collider, BoxCollider, SphereCollider, CapsuleCollider and PhysicMaterial: world-space shapes
-// (through the Transform) that Physics queries and overlaps.
+// (through the Transform) that Physics queries, overlaps and separates.
 using System;
 
 namespace UnityEngine
 {
     public class PhysicMaterial : Object
     {
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
+        public float dynamicFriction = 0.6f, staticFriction = 0.6f;
     }
 
     public class Collider : Component
     {
         bool m_Enabled = true;
-        PhysicMaterial m_Material;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
-        public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-        public PhysicMaterial material
-        {
-            get
-            {
-                if (m_Material == null || !m_Material.name.EndsWith(" (Instance)"))
-                    m_Material = new PhysicMaterial((m_Material != null ? m_Material.name : "Default") + " (Instance)");
-                return m_Material;
-            }
-            set { m_Material = value; }
-        }
+        public PhysicMaterial sharedMaterial { get; set; }
         public Rigidbody attachedRigidbody { get { return gameObject != null ? GetComponentInParent<Rigidbody>() : null; } }
         public virtual Bounds bounds
         {
@@ -41,16 +27,6 @@ namespace UnityEngine
                 return bb;
             }
         }
-        public Vector3 ClosestPoint(Vector3 position) { return Closest(position); }
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            float t; Vector3 n;
-            if (!Cast(ray.origin, ray.direction, 0f, out t, out n) || t > maxDistance) return false;
-            hitInfo = new RaycastHit(this, ray.GetPoint(t), n, t);
-            return true;
-        }
 
         internal bool Live { get { return m_Enabled && this && gameObject != null && gameObject.activeInHierarchy; } }
         /// The shape of a sphere or capsule in world space: the segment a-b swept by radius r.
@@ -62,12 +38,12 @@ namespace UnityEngine
             Vector3 s = Shapes.ClosestOnSegment(p, a, b), d = p - s;
             return d.sqrMagnitude <= r * r ? p : s + d.normalized * r;
         }
-        /// Entry distance t of a sphere of radius r moving from o along the unit direction d, with the surface normal there.
+        /// Entry distance t of a sphere of radius r moving from o along the unit direction d.
         /// False when it misses or already overlaps at o (Unity reports no hit for casts starting inside).
-        internal virtual bool Cast(Vector3 o, Vector3 d, float r, out float t, out Vector3 n)
+        internal virtual bool Cast(Vector3 o, Vector3 d, float r, out float t)
         {
             Vector3 a, b; float cr; Segment(out a, out b, out cr);
-            return Shapes.CastCapsule(o, d, a, b, cr + r, out t, out n);
+            return Shapes.CastCapsule(o, d, a, b, cr + r, out t);
         }
     }
 
@@ -135,24 +111,36 @@ namespace UnityEngine
             Vector3 c, h; Vector3[] ax; Box(out c, out ax, out h);
             return Shapes.ClosestOnBox(p, c, ax, h);
         }
-        internal override bool Cast(Vector3 o, Vector3 d, float r, out float t, out Vector3 n)
+        /// How far the point p inside the box is from its nearest face, and that face's outward normal n.
+        internal float Exit(Vector3 p, out Vector3 n)
         {
             Vector3 c, h; Vector3[] ax; Box(out c, out ax, out h);
-            t = 0f; n = Vector3.zero;
+            float depth = float.PositiveInfinity; n = Vector3.up;
+            for (int i = 0; i < 3; i++)
+            {
+                float pi = Vector3.Dot(p - c, ax[i]);
+                if (h[i] - Math.Abs(pi) < depth) { depth = h[i] - Math.Abs(pi); n = pi < 0f ? -ax[i] : ax[i]; }
+            }
+            return depth;
+        }
+        internal override bool Cast(Vector3 o, Vector3 d, float r, out float t)
+        {
+            Vector3 c, h; Vector3[] ax; Box(out c, out ax, out h);
+            t = 0f;
             if (r > 0f && (Shapes.ClosestOnBox(o, c, ax, h) - o).sqrMagnitude <= r * r) return false;
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; int face = 0; float sign = 1f;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
                 float oi = Vector3.Dot(o - c, ax[i]), di = Vector3.Dot(d, ax[i]), hi = h[i] + r;
                 if (Math.Abs(di) < 1e-12f) { if (oi < -hi || oi > hi) return false; continue; }
-                float t1 = (-hi - oi) / di, t2 = (hi - oi) / di; float s = -1f;
-                if (t1 > t2) { float tt = t1; t1 = t2; t2 = tt; s = 1f; }
-                if (t1 > tmin) { tmin = t1; face = i; sign = s; }
+                float t1 = (-hi - oi) / di, t2 = (hi - oi) / di;
+                if (t1 > t2) { float tt = t1; t1 = t2; t2 = tt; }
+                tmin = Math.Max(tmin, t1);
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
             if (tmin < 0f) return false;
-            t = tmin; n = ax[face] * sign;
+            t = tmin;
             return true;
         }
     }
@@ -172,13 +160,13 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) r += ax[i] * Mathf.Clamp(Vector3.Dot(d, ax[i]), -h[i], h[i]);
             return r;
         }
-        /// Squared distance between segments p1-q1 and p2-q2 (Ericson, Real-Time Collision Detection 5.1.9).
-        internal static float SegmentSegmentSq(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2)
+        /// Closest points c1 on segment p1-q1 and c2 on p2-q2 (Ericson, Real-Time Collision Detection 5.1.9).
+        internal static void ClosestOnSegments(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2, out Vector3 c1, out Vector3 c2)
         {
             Vector3 d1 = q1 - p1, d2 = q2 - p2, r = p1 - p2;
             float a = d1.sqrMagnitude, e = d2.sqrMagnitude, f = Vector3.Dot(d2, r), s, t;
-            if (a <= 1e-12f && e <= 1e-12f) return r.sqrMagnitude;
-            if (a <= 1e-12f) { s = 0f; t = Mathf.Clamp01(f / e); }
+            if (a <= 1e-12f && e <= 1e-12f) { s = t = 0f; }
+            else if (a <= 1e-12f) { s = 0f; t = Mathf.Clamp01(f / e); }
             else
             {
                 float c = Vector3.Dot(d1, r);
@@ -192,19 +180,19 @@ namespace UnityEngine
                     else if (t > 1f) { t = 1f; s = Mathf.Clamp01((b - c) / a); }
                 }
             }
-            return (p1 + d1 * s - (p2 + d2 * t)).sqrMagnitude;
+            c1 = p1 + d1 * s; c2 = p2 + d2 * t;
         }
         /// Ray (origin o, unit direction d) against the capsule a-b of radius r (a sphere when a == b).
-        internal static bool CastCapsule(Vector3 o, Vector3 d, Vector3 a, Vector3 b, float r, out float t, out Vector3 n)
+        internal static bool CastCapsule(Vector3 o, Vector3 d, Vector3 a, Vector3 b, float r, out float t)
         {
-            t = float.PositiveInfinity; n = Vector3.zero;
+            t = float.PositiveInfinity;
             if ((ClosestOnSegment(o, a, b) - o).sqrMagnitude <= r * r) return false;
             foreach (Vector3 c in new[] { a, b })
             {
                 Vector3 m = o - c; float bb = Vector3.Dot(m, d), cc = m.sqrMagnitude - r * r, disc = bb * bb - cc;
                 if (bb > 0f || disc < 0f) continue;
                 float ts = -bb - (float)Math.Sqrt(disc);
-                if (ts >= 0f && ts < t) { t = ts; n = (o + d * ts - c) / r; }
+                if (ts >= 0f && ts < t) t = ts;
             }
             Vector3 ba = b - a, oa = o - a;
             float baba = ba.sqrMagnitude, bard = Vector3.Dot(ba, d), baoa = Vector3.Dot(ba, oa);
@@ -213,7 +201,7 @@ namespace UnityEngine
             if (baba > 1e-12f && k2 > 1e-12f && hh >= 0f)
             {
                 float tc = (-k1 - (float)Math.Sqrt(hh)) / k2, y = baoa + tc * bard;
-                if (tc >= 0f && y > 0f && y < baba && tc < t) { t = tc; n = (oa + d * tc - ba * (y / baba)) / r; }
+                if (tc >= 0f && y > 0f && y < baba && tc < t) t = tc;
             }
             return !float.IsPositiveInfinity(t);
         }

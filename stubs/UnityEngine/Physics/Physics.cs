@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Physics (queries against the live colliders, the fixed-step integration of rigidbodies and the
-// trigger/collision messages), RaycastHit, Collision and QueryTriggerInteraction.
+// Stand-in for UnityEngine.Physics (queries against the live colliders, the fixed-step integration of rigidbodies, the
+// push-out of moving bodies from solid colliders and the trigger/collision messages), RaycastHit, Collision and
+// QueryTriggerInteraction.
 using System;
 using System.Collections.Generic;
 
@@ -9,25 +10,14 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        Collider m_Collider; Vector3 m_Point, m_Normal; float m_Distance;
-        internal RaycastHit(Collider c, Vector3 point, Vector3 normal, float distance) { m_Collider = c; m_Point = point; m_Normal = normal; m_Distance = distance; }
-        public Collider collider { get { return m_Collider; } }
+        Collider m_Collider; Vector3 m_Point; float m_Distance;
+        internal RaycastHit(Collider c, Vector3 point, float distance) { m_Collider = c; m_Point = point; m_Distance = distance; }
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
-    public class Collision
-    {
-        internal Collider m_Other; internal Vector3 m_RelativeVelocity;
-        public Collider collider { get { return m_Other; } }
-        public GameObject gameObject { get { return m_Other != null ? m_Other.gameObject : null; } }
-        public Transform transform { get { return m_Other != null ? m_Other.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Other != null ? m_Other.attachedRigidbody : null; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-    }
+    public class Collision { }
 
     public static class Physics
     {
@@ -51,10 +41,10 @@ namespace UnityEngine
             if (d.sqrMagnitude < 0.5f) return hits;
             foreach (Collider c in Candidates(layerMask, q))
             {
-                float t; Vector3 n;
-                if (!c.Cast(origin, d, radius, out t, out n) || t > maxDistance) continue;
+                float t;
+                if (!c.Cast(origin, d, radius, out t) || t > maxDistance) continue;
                 Vector3 at = origin + d * t;
-                hits.Add(new RaycastHit(c, radius > 0f ? c.Closest(at) : at, n.normalized, t));
+                hits.Add(new RaycastHit(c, radius > 0f ? c.Closest(at) : at, t));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
@@ -105,10 +95,6 @@ namespace UnityEngine
         {
             return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var found = new List<Collider>();
@@ -116,12 +102,10 @@ namespace UnityEngine
                 if ((c.Closest(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
             return found.ToArray();
         }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
-        }
 
         // ---- simulation: called by the player loop once per fixed step, after FixedUpdate.
+        // As the engine does, a solid (non-trigger) contact pushes its moving (non-kinematic) bodies out along the shortest
+        // way, two such bodies sharing the way by mass, and takes the velocity into the other collider; triggers only report.
         struct Contact { public Collider a, b; public bool trigger; }
         static Dictionary<long, Contact> s_Contacts = new Dictionary<long, Contact>();
 
@@ -140,11 +124,13 @@ namespace UnityEngine
                     if (ra == null && rb == null || ra != null && ra == rb) continue;
                     bool trigger = all[i].isTrigger || all[j].isTrigger;
                     if (!trigger && !(ra != null && !ra.isKinematic || rb != null && !rb.isKinematic)) continue;
-                    if (!bounds[i].Intersects(bounds[j]) || !Overlap(all[i], all[j])) continue;
+                    Vector3 n; float depth;
+                    if (!bounds[i].Intersects(bounds[j]) || !Overlap(all[i], all[j], out n, out depth)) continue;
                     Collider a = all[i], b = all[j];
                     if (a.GetInstanceID() > b.GetInstanceID()) { var t = a; a = b; b = t; }
                     now[((long)a.GetInstanceID() << 32) ^ (uint)b.GetInstanceID()] = new Contact { a = a, b = b, trigger = trigger };
                 }
+            foreach (Contact c in now.Values) if (!c.trigger) Separate(c.a, c.b);
             var previous = s_Contacts;
             s_Contacts = now;
             foreach (var kv in now) Notify(kv.Value, previous.ContainsKey(kv.Key) ? "Stay" : "Enter");
@@ -157,13 +143,8 @@ namespace UnityEngine
         static void Notify(Contact c, string phase)
         {
             if (c.trigger) { Send(c.a, "OnTrigger" + phase, c.b); Send(c.b, "OnTrigger" + phase, c.a); return; }
-            Send(c.a, "OnCollision" + phase, MakeCollision(c.a, c.b));
-            Send(c.b, "OnCollision" + phase, MakeCollision(c.b, c.a));
-        }
-        static Collision MakeCollision(Collider self, Collider other)
-        {
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            return new Collision { m_Other = other, m_RelativeVelocity = (ro != null ? ro.velocity : Vector3.zero) - (rs != null ? rs.velocity : Vector3.zero) };
+            Send(c.a, "OnCollision" + phase, new Collision());
+            Send(c.b, "OnCollision" + phase, new Collision());
         }
         /// Sent to the collider's object and, when the Rigidbody sits on another object, to that one too.
         static void Send(Collider to, string message, object arg)
@@ -175,25 +156,54 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        static bool Overlap(Collider x, Collider y)
+        /// Moves the bodies of a solid contact apart (positions computed anew: an earlier push may have moved them).
+        static void Separate(Collider a, Collider b)
         {
-            var bx = x as BoxCollider; var by = y as BoxCollider;
-            if (bx != null && by != null) return BoxBox(bx, by);
-            if (by != null) { var t = x; x = y; y = t; bx = by; }
-            Vector3 a, b; float r; y.Segment(out a, out b, out r);
-            if (bx == null)
-            {
-                Vector3 c, d; float s; x.Segment(out c, out d, out s);
-                return Shapes.SegmentSegmentSq(a, b, c, d) <= (r + s) * (r + s);
-            }
-            // Box against sphere/capsule: alternate closest points between the convex box and the segment.
-            Vector3 p = (a + b) * 0.5f, q = p;
-            for (int k = 0; k < 6; k++) { q = bx.Closest(p); p = Shapes.ClosestOnSegment(q, a, b); }
-            return (bx.Closest(p) - p).sqrMagnitude <= r * r;
+            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            bool ma = ra != null && !ra.isKinematic, mb = rb != null && !rb.isKinematic;
+            Vector3 n; float depth;
+            if (!Overlap(a, b, out n, out depth)) return;
+            if (ma) Push(ra, n, depth * (mb ? rb.mass / (ra.mass + rb.mass) : 1f));
+            if (mb) Push(rb, -n, depth * (ma ? ra.mass / (ra.mass + rb.mass) : 1f));
+        }
+        static void Push(Rigidbody body, Vector3 n, float depth)
+        {
+            body.transform.position += n * depth;
+            float into = Vector3.Dot(body.velocity, n);
+            if (into < 0f) body.velocity -= n * into;
         }
 
-        /// Separating-axis test of two oriented boxes.
-        static bool BoxBox(BoxCollider x, BoxCollider y)
+        /// Whether x and y overlap; n is the shortest way out for x (unit, away from y) and depth how far it is.
+        static bool Overlap(Collider x, Collider y, out Vector3 n, out float depth)
+        {
+            var bx = x as BoxCollider; var by = y as BoxCollider;
+            if (bx != null && by != null) return BoxBox(bx, by, out n, out depth);
+            if (bx != null) { bool o = Overlap(y, x, out n, out depth); n = -n; return o; }
+            Vector3 a, b, p, q; float r; x.Segment(out a, out b, out r);
+            n = Vector3.up; depth = 0f;
+            if (by == null)
+            {
+                Vector3 c, d; float s; y.Segment(out c, out d, out s);
+                Shapes.ClosestOnSegments(a, b, c, d, out p, out q);
+                r += s;
+            }
+            else
+            {
+                // Sphere/capsule against a box: alternate closest points between the convex box and the segment.
+                p = (a + b) * 0.5f;
+                for (int k = 0; k < 6; k++) { q = by.Closest(p); p = Shapes.ClosestOnSegment(q, a, b); }
+                q = by.Closest(p);
+                if (q == p) { depth = by.Exit(p, out n) + r; return true; }
+            }
+            float dist = (p - q).magnitude;
+            if (dist > r) return false;
+            if (dist > 1e-6f) n = (p - q) / dist;
+            depth = r - dist;
+            return true;
+        }
+
+        /// Separating-axis test of two oriented boxes; the axis of least overlap is the way out.
+        static bool BoxBox(BoxCollider x, BoxCollider y, out Vector3 n, out float depth)
         {
             Vector3 ca, ha, cb, hb; Vector3[] A, B;
             x.Box(out ca, out A, out ha); y.Box(out cb, out B, out hb);
@@ -201,11 +211,13 @@ namespace UnityEngine
             axes.AddRange(A); axes.AddRange(B);
             for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) { Vector3 c = Vector3.Cross(A[i], B[j]); if (c.sqrMagnitude > 1e-8f) axes.Add(c.normalized); }
             Vector3 d = cb - ca;
+            n = Vector3.up; depth = float.PositiveInfinity;
             foreach (Vector3 L in axes)
             {
-                float ra = 0f, rb = 0f;
+                float ra = 0f, rb = 0f, dl = Vector3.Dot(d, L);
                 for (int i = 0; i < 3; i++) { ra += ha[i] * Math.Abs(Vector3.Dot(A[i], L)); rb += hb[i] * Math.Abs(Vector3.Dot(B[i], L)); }
-                if (Math.Abs(Vector3.Dot(d, L)) > ra + rb) return false;
+                if (Math.Abs(dl) > ra + rb) return false;
+                if (ra + rb - Math.Abs(dl) < depth) { depth = ra + rb - Math.Abs(dl); n = dl > 0f ? -L : L; }
             }
             return true;
         }

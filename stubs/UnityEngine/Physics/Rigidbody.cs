@@ -15,31 +15,18 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        [NonSerialized] Vector3 m_Velocity, m_AngularVelocity, m_DeltaV, m_DeltaW;
-        [NonSerialized] bool m_Sleeping;
+        [NonSerialized] Vector3 m_Velocity, m_AngularVelocity, m_DeltaV;
         float m_Mass = 1f;
-        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
-        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; m_Sleeping = false; } }
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float mass { get { return m_Mass; } set { m_Mass = Math.Max(value, 1e-7f); } }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public float maxAngularVelocity { get; set; } = 7f;
         public RigidbodyConstraints constraints { get; set; }
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-        }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-        public void Sleep() { m_Sleeping = true; m_Velocity = m_AngularVelocity = Vector3.zero; }
-        public void WakeUp() { m_Sleeping = false; }
-        public bool IsSleeping() { return m_Sleeping; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -50,33 +37,18 @@ namespace UnityEngine
                 case ForceMode.Impulse: m_DeltaV += force / m_Mass; break;
                 default: m_DeltaV += force; break;
             }
-            m_Sleeping = false;
         }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            // Unit inertia tensor: torque acts like a force on the angular velocity.
-            switch (mode)
-            {
-                case ForceMode.Force: m_DeltaW += torque / m_Mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: m_DeltaW += torque * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: m_DeltaW += torque / m_Mass; break;
-                default: m_DeltaW += torque; break;
-            }
-            m_Sleeping = false;
-        }
 
         /// One fixed step: forces, gravity and drag change the velocities, which then move the Transform.
         internal void Integrate(float dt)
         {
-            Vector3 dv = m_DeltaV, dw = m_DeltaW;
-            m_DeltaV = m_DeltaW = Vector3.zero;
-            if (isKinematic || m_Sleeping || transform == null) return;
+            Vector3 dv = m_DeltaV;
+            m_DeltaV = Vector3.zero;
+            if (isKinematic || transform == null) return;
             m_Velocity += dv;
             if (useGravity) m_Velocity += Physics.gravity * dt;
             m_Velocity *= Math.Max(0f, 1f - drag * dt);
-            m_AngularVelocity += dw;
             m_AngularVelocity *= Math.Max(0f, 1f - angularDrag * dt);
             if (m_AngularVelocity.magnitude > maxAngularVelocity) m_AngularVelocity = m_AngularVelocity.normalized * maxAngularVelocity;
             var c = constraints;
@@ -92,30 +64,11 @@ namespace UnityEngine
         }
     }
 
-    public class Joint : Component
-    {
-        public Rigidbody connectedBody { get; set; }
-        public Vector3 anchor { get; set; }
-        public Vector3 connectedAnchor { get; set; }
-        public Vector3 axis { get; set; } = Vector3.right;
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public float breakForce { get; set; } = Mathf.Infinity;
-        public float breakTorque { get; set; } = Mathf.Infinity;
-        public bool enableCollision { get; set; }
-    }
+    public class Joint : Component { }
 
     public class FixedJoint : Joint { }
 
-    public class HingeJoint : Joint
-    {
-        public bool useSpring { get; set; }
-        public bool useLimits { get; set; }
-        public bool useMotor { get; set; }
-        public float angle { get { return 0f; } }
-    }
+    public class HingeJoint : Joint { }
 
-    public class Cloth : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
+    public class Cloth : Component { }
 }
