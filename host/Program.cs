@@ -13,7 +13,7 @@ namespace Host
     {
         public const string Usage = "usage: Host [--data DIR] [--testing] | --write-default-game FILE\n  commands on stdin: " + Commands.Help;
 
-        /// <summary>The in-process backend; requests reach it through http_proxy.</summary>
+        /// <summary>The in-process backend; requests reach it through http_proxy and https_proxy.</summary>
         public static Backend.Server Backend { get; private set; }
 
         public static int Main(string[] args)
@@ -38,7 +38,8 @@ namespace Host
             return 0;
         }
 
-        /// <summary>Starts the backend on 127.0.0.1 and routes the game's HTTP through it, names the data folder
+        /// <summary>Starts the backend on 127.0.0.1 (an externalsettings.json in the data folder takes the place of its
+        /// bundled settings) and routes the game's HTTP and HTTPS through it, names the data folder
         /// (Application.persistentDataPath), builds the scene and so starts the game.</summary>
         public static void Start(string dataDir, bool testing)
         {
@@ -46,9 +47,10 @@ namespace Host
             AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
             if (Backend == null)
             {
-                Backend = new Backend.Server();
+                Backend = new Backend.Server(Path.Combine(dataDir, "externalsettings.json"));
                 int port = Backend.Start(0);
                 Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+                Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + port);
             }
             Directory.CreateDirectory(dataDir);
             EngineDriver.SetDataPath(Path.GetFullPath(dataDir));

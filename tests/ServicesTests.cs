@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using CalbeVio.Ads.Banner;
 using CalbeVio.Ads.Interstitial;
@@ -227,6 +228,57 @@ public class ServicesStartTests
         Assert.Contains("Title \"Special offer\"", second);
         Assert.Contains("AD AdMob banner shown", second);
         Assert.DoesNotContain("AD AmazonAds banner shown", second);
+    }
+
+    [Fact]
+    public void NativeAds_TheNetworksAdsTakeTheCarouselSlotsAfterTheInHouseOnes_AndAClickOpensItsAddress()
+    {
+        var data = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
+        // In-house ads fill the slots at once; the network's ads come about 3 s after the start and take the slots at
+        // their next refresh (every 10 s).
+        var run = HostProcess.Run(data, "frames 60\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 30\nscreen\nframes 660\nscreen\nclick Button\nframes 5\nquit\n");
+        var screens = run.Split("== screen").Skip(1).ToArray();
+        Assert.Contains("NativeCarouselAd(Clone)", screens[0]);
+        Assert.DoesNotContain("Title \"Native ad ", screens[0]);
+        var clicked = Regex.Match(run, @"action=(Native ad \d+) label=clicked value=0\s+OpenURL http://127\.0\.0\.1:\d+/pubnative/\d+/click");
+        Assert.True(clicked.Success, run);
+        Assert.Contains("Title \"" + clicked.Groups[1].Value + "\"", screens[1]);
+    }
+
+    /// <summary>
+    /// Two starts on a data folder whose externalsettings.json the backend serves in place of its own: the first takes
+    /// the settings in (the game keeps them), the second runs with them and closes each interstitial that comes. Returns
+    /// the second start's screens in pairs: as an interstitial comes, and after its close.
+    /// </summary>
+    static string[] InterstitialsWith(string settings)
+    {
+        var data = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "externalsettings.json"), settings);
+        HostProcess.Run(data, "frames 60\nquit\n");
+        // Every 6 s an interstitial comes, or now and then a teaser in its place (Random is seeded from the clock).
+        var cycle = "frames 390\nscreen\nclick Close\nclick CloseButton\nframes 10\nscreen\n";
+        return HostProcess.Run(data, string.Concat(Enumerable.Repeat(cycle, 4)) + "quit\n").Split("== screen").Skip(1).ToArray();
+    }
+
+    [Fact]
+    public void OtherSettings_PubNativeFirstOpensItsNativeInterstitial_WithoutTheNetworksTheInHouseAdsShow()
+    {
+        const string Delays = "\"AdV1ISInitialDelayInSeconds\": \"6\", \"AdV1ISIntervalInSeconds\": \"6\"";
+        var pubNative = InterstitialsWith("{ \"AdV1ISGPOrderNums\": \"PubNative_Chartboost_AdMob_AmazonAds\", " + Delays + " }");
+        Assert.DoesNotContain("windows: none", pubNative[0]); // at the settings' 6 s, not the built-in 120 s
+        int shown = Array.FindIndex(pubNative, s => s.Contains("windows: NativeInterstitialWindow(Clone)"));
+        Assert.True(shown >= 0 && shown % 2 == 0, string.Join("== screen", pubNative));
+        Assert.Matches(@"NativeInterstitialWindow\(Clone\)\n    Close \[X\]\n    Title ""Native ad ", pubNative[shown]);
+        Assert.Contains("windows: none", pubNative[shown + 1]);
+
+        var inHouse = InterstitialsWith("{ \"AdV1ISGPOrderNums\": \"\", \"AdV1BaGPOrderNums\": \"\", " + Delays + " }");
+        shown = Array.FindIndex(inHouse, s => s.Contains("windows: NativeInterstitialWindow(Clone)"));
+        Assert.True(shown >= 0 && shown % 2 == 0, string.Join("== screen", inHouse));
+        Assert.Matches(@"NativeInterstitialWindow\(Clone\)\n    Close \[X\]\n    Title ""(?!Native ad )", inHouse[shown]); // an in-house ad
+        Assert.Contains("windows: none", inHouse[shown + 1]);
+        Assert.Contains("banner: InHouseAds", inHouse[shown + 1]);
+        Assert.Contains("\n  NativeBanner\n    Title \"", inHouse[shown + 1]);
     }
 
     [Fact]

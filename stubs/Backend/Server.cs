@@ -16,9 +16,9 @@ namespace Backend
 {
     /// <summary>
     /// A plain HTTP/1.1 server on 127.0.0.1. It takes origin-form request lines and the absolute-URI form that a client
-    /// sends to its proxy, so the game's own host names reach it through http_proxy.
+    /// sends to its proxy, so the game's own host names reach it through http_proxy and https_proxy.
     /// </summary>
-    public class Server
+    public partial class Server
     {
         // The game's configuration: src/CalbeVio/MyLake3D/SettingsHelper.cs ApplicationConfiguration(appName, appSecret, globalSecret).
         public const string DefaultAppName = "YOUR_APP_ID", DefaultAppSecret = "YOUR_APP_SECRET", DefaultGlobalSecret = "YOUR_APP_KEY";
@@ -36,12 +36,13 @@ namespace Backend
         private readonly Dictionary<string, Blob> blobs = new Dictionary<string, Blob>();
         private TcpListener listener;
 
-        public Server(string appName = DefaultAppName, string appSecret = DefaultAppSecret, string globalSecret = DefaultGlobalSecret)
+        /// <summary>settingsFile, where it exists, takes the place of the bundled externalsettings.json.</summary>
+        public Server(string settingsFile = null, string appName = DefaultAppName, string appSecret = DefaultAppSecret, string globalSecret = DefaultGlobalSecret)
         {
             this.appName = appName;
             this.appSecret = appSecret;
             this.globalSecret = globalSecret;
-            using (JsonDocument doc = Load("externalsettings.json"))
+            using (JsonDocument doc = File.Exists(settingsFile) ? JsonDocument.Parse(File.ReadAllText(settingsFile), ReadOptions) : Load("externalsettings.json"))
                 foreach (JsonProperty setting in doc.RootElement.EnumerateObject())
                     settings[setting.Name] = setting.Value.GetString();
             using (JsonDocument doc = Load("notifications.json"))
@@ -137,6 +138,8 @@ namespace Backend
             string path = question < 0 ? target : target.Substring(0, question);
             string query = question < 0 ? string.Empty : target.Substring(question + 1);
 
+            if (method == "GET" && (path == PubNativeRequestPath || path.StartsWith(PubNativeAdPath, StringComparison.Ordinal)))
+                return PubNative(path, query);
             if (method == "GET" && path.StartsWith("/images/", StringComparison.Ordinal) && path.EndsWith(".png", StringComparison.Ordinal))
                 return new Reply { Type = "image/png", Body = Picture(64, 64) };
             if (!path.StartsWith("/REST/", StringComparison.Ordinal))

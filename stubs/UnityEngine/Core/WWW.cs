@@ -14,8 +14,7 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static HttpClient s_Client;
-        static string s_ClientProxies;
+        static readonly Dictionary<string, HttpClient> s_Clients = new Dictionary<string, HttpClient>();
         static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
         readonly Task m_Task;
@@ -35,7 +34,13 @@ namespace UnityEngine
                 if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path); else m_Error = "Couldn't open file " + path;
                 return;
             }
-            var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
+            var uri = new Uri(url);
+            string proxy = Env(uri.Scheme == Uri.UriSchemeHttps ? "https_proxy" : "http_proxy") ?? Env("all_proxy");
+            // An https request goes to the proxy in the same absolute form as an http one, no tunnel: the proxy the host
+            // names is the backend stand-in, which speaks plain HTTP.
+            if (proxy != null && uri.Scheme == Uri.UriSchemeHttps)
+                uri = new UriBuilder(uri) { Scheme = Uri.UriSchemeHttp, Port = uri.IsDefaultPort ? -1 : uri.Port }.Uri;
+            var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri);
             if (postData != null) request.Content = new ByteArrayContent(postData);
             if (headers != null)
                 foreach (var h in headers)
@@ -45,7 +50,7 @@ namespace UnityEngine
                         request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 }
-            m_Task = Send(Client(), request);
+            m_Task = Send(Client(proxy), request);
         }
 
         async Task Send(HttpClient client, HttpRequestMessage request)
@@ -61,18 +66,17 @@ namespace UnityEngine
             catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
         }
 
-        static HttpClient Client()
+        static HttpClient Client(string proxy)
         {
-            string http = Env("http_proxy") ?? Env("all_proxy"), https = Env("https_proxy") ?? Env("all_proxy");
-            lock (typeof(WWW))
+            lock (s_Clients)
             {
-                if (s_Client == null || s_ClientProxies != http + "|" + https)
+                HttpClient client;
+                if (!s_Clients.TryGetValue(proxy ?? "", out client))
                 {
-                    s_ClientProxies = http + "|" + https;
-                    var handler = new HttpClientHandler { UseProxy = http != null || https != null, Proxy = new EnvProxy(http, https) };
-                    s_Client = new HttpClient(handler) { Timeout = Timeout };
+                    var handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy != null ? new WebProxy(proxy) : null };
+                    s_Clients[proxy ?? ""] = client = new HttpClient(handler) { Timeout = Timeout };
                 }
-                return s_Client;
+                return client;
             }
         }
         static string Env(string name)
@@ -81,27 +85,15 @@ namespace UnityEngine
             return string.IsNullOrEmpty(v) ? null : (v.Contains("://") ? v : "http://" + v);
         }
 
-        sealed class EnvProxy : IWebProxy
-        {
-            readonly string m_Http, m_Https;
-            public EnvProxy(string http, string https) { m_Http = http; m_Https = https; }
-            public ICredentials Credentials { get; set; }
-            public Uri GetProxy(Uri destination) { var p = destination.Scheme == "https" ? m_Https : m_Http; return p != null ? new Uri(p) : null; }
-            public bool IsBypassed(Uri host) { return GetProxy(host) == null; }
-        }
-
         void Complete()
         {
             if (m_Task != null && !m_Task.Wait(Timeout + TimeSpan.FromSeconds(1)) && m_Error == null) m_Error = "Request timeout";
         }
 
         public string url { get; private set; }
-        public bool isDone { get { Complete(); return true; } }
-        public float progress { get { Complete(); return 1f; } }
         /// <summary>A coroutine that yields the request goes on in a later frame, as in Unity.</summary>
         public override bool keepWaiting { get { if (Time.frameCount == m_Frame) return true; Complete(); return false; } }
         public string error { get { Complete(); return m_Error; } }
-        public byte[] bytes { get { Complete(); return m_Bytes; } }
         public string text
         {
             get
