@@ -88,20 +88,47 @@ namespace Host
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>The active object of that name, the UI's first (the latest opened window's wins), then any.</summary>
+        /// <summary>The active object of that name, the UI's first, one a finger can press before one it can't (the latest
+        /// opened window's wins), then any.</summary>
         public static GameObject FindActive(string name)
         {
             GameObject found = null;
             foreach (var go in EngineDriver.AllObjects)
-                if (go.name == name && go.activeInHierarchy && (found == null || go.transform is RectTransform || !(found.transform is RectTransform)))
+                if (go.name == name && go.activeInHierarchy && (found == null || Rank(go) >= Rank(found)))
                     found = go;
             return found;
+        }
+
+        static int Rank(GameObject go) { return (go.transform is RectTransform ? 2 : 0) + (WhyNotPressable(go) == null ? 1 : 0); }
+
+        /// <summary>
+        /// Why a finger can't press the object now, or null: it is shrunk to nothing (a closed group's bubble), a canvas
+        /// group above it lets touches through, it is not interactable, or the modal overlay of an open window or dialog
+        /// lies over it (the overlay sits above everything but the top window, as UIManager orders them).
+        /// </summary>
+        static string WhyNotPressable(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                if (t.localScale.x == 0 || t.localScale.y == 0) return "it is folded away";
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.blocksRaycasts) return "it is hidden";
+            }
+            var selectable = go.GetComponent<Selectable>();
+            if (selectable != null && !selectable.IsInteractable()) return "it is not interactable";
+            var overlay = Scene.UIManager != null ? Scene.UIManager.ModalBackgroundGameObject : null;
+            if (overlay == null || !overlay.activeInHierarchy) return null;
+            var top = go.transform;
+            while (top.parent != null && top.parent != overlay.transform.parent) top = top.parent;
+            return top.parent != null && top.GetSiblingIndex() < overlay.transform.GetSiblingIndex() ? "an open window or dialog covers it" : null;
         }
 
         void Click(string name)
         {
             var go = FindActive(name);
             if (go == null) { Out.WriteLine("no active object named " + name); return; }
+            var why = WhyNotPressable(go);
+            if (why != null) { Out.WriteLine("can't press " + name + " now: " + why); return; }
             EngineDriver.Click(go);
             EngineDriver.Frame();
         }
@@ -240,7 +267,7 @@ namespace Host
             return s.ToString();
         }
 
-        static void UI(Transform t, int depth, StringBuilder s)
+        static void UI(Transform t, int depth, StringBuilder s, bool hidden = false)
         {
             foreach (Transform child in t)
             {
@@ -257,14 +284,15 @@ namespace Host
                 var slider = go.GetComponent<Slider>();
                 if (slider != null) line.Append(" = " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 var group = go.GetComponent<CanvasGroup>();
-                if (group != null && group.alpha == 0) line.Append(" (hidden)");
+                bool groupHidden = hidden || group != null && group.alpha == 0;
+                if (groupHidden) line.Append(" (hidden)");
                 var animator = go.GetComponent<Animator>();
                 if (animator != null && go.GetComponent<UWindow>() == null)
                     foreach (var state in new[] { "Shown", "Opened", "Selected" })
                         if (animator.GetBool(state)) line.Append(" (" + state.ToLowerInvariant() + ")");
                 if (go.name == "Label") continue;
                 s.Append(new string(' ', 2 * depth)).Append(go.name).Append(line).AppendLine();
-                UI(child, depth + 1, s);
+                UI(child, depth + 1, s, groupHidden);
             }
         }
 

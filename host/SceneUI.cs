@@ -8,8 +8,10 @@ using CalbeVio.MyLake3D.UI.Button;
 using CalbeVio.MyLake3D.UI.Elements;
 using CalbeVio.MyLake3D.UI.General;
 using CalbeVio.MyLake3D.UI.Joystick;
+using CalbeVio.MyLake3D.UI.Text;
 using CalbeVio.MyLake3D.UI.Window;
 using CalbeVio.UI;
+using CalbeVio.UI.General;
 using CalbeVio.UI.Scrolling;
 using CalbeVio.UI.Slider;
 using CalbeVio.UI.Text;
@@ -34,6 +36,7 @@ namespace Host
         internal InAppPurchaseWindow InAppPurchase;
 
         UIManager UIManager;
+        CalbeVio.MyLake3D.Manager Manager;
         Transform Canvas;
 
         /// <summary>The bubble menu: group name, then its options (selectable; the state is the game's) and their windows.</summary>
@@ -46,9 +49,9 @@ namespace Host
             new[] { "More", "Settings", "Help", "Premium" },
         };
 
-        internal static SceneUI Build(GameObject canvas, UIManager uiManager)
+        internal static SceneUI Build(GameObject canvas, UIManager uiManager, CalbeVio.MyLake3D.Manager manager)
         {
-            var ui = new SceneUI { UIManager = uiManager, Canvas = canvas.transform };
+            var ui = new SceneUI { UIManager = uiManager, Manager = manager, Canvas = canvas.transform };
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
             canvas.AddComponent<Canvas>();
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920, 1080);
@@ -108,7 +111,7 @@ namespace Host
                     bool state = window == null;
                     var grouped = Grouped(option, menu.transform, group[0], state, state && !option.StartsWith("SelectTank"), state, window);
                     // The purchase bubble shows only while the game is not premium.
-                    if (option == "Premium") Premium(grouped.gameObject);
+                    if (option == "Premium") Enable<EnableBindingIfPremiumGroupedButton>(grouped.gameObject, "", true, true);
                 }
             }
 
@@ -128,14 +131,21 @@ namespace Host
             NativeCarouselAd = Ad<NativeAd>("NativeCarouselAd", NativeAdType.Icon);
             NativeInterstitial = Interstitial();
             Dialog = DialogTemplate();
+
+            // The frame-rate readout, shown while the settings ask for it (the counter shows and hides its text's parent).
+            var frameRate = Scene.Child("FrameRate", Canvas, true, 300, 60);
+            Text("Readout", frameRate.transform);
+            frameRate.AddComponent<FrameRateCounterMyLake>();
         }
 
-        static void Premium(GameObject go)
+        /// <summary>An EnableBinding-type component as the inspector sets it: the bool binding it follows, Inverse, and for
+        /// the premium kinds IfNotPremium. The kinds used here show and hide the object through its CanvasGroup.</summary>
+        static void Enable<T>(GameObject go, string key, bool inverse, bool ifNotPremium = false) where T : EnableBinding
         {
-            go.AddComponent<CanvasGroup>();
-            var enable = go.AddComponent<EnableBindingIfPremiumGroupedButton>();
-            Scene.Set(enable, "IfNotPremium", true);
-            Scene.Set(enable, "Inverse", true);
+            var enable = go.AddComponent<T>();
+            Scene.Set(enable, "DataBindingKey", key);
+            Scene.Set(enable, "Inverse", inverse);
+            if (enable is EnableBindingIfPremium) Scene.Set(enable, "IfNotPremium", ifNotPremium);
         }
 
         /// <summary>Scene wiring of a UnityEvent (a persistent call, which Instantiate carries over to the clone).</summary>
@@ -181,6 +191,7 @@ namespace Host
         {
             var button = Button(type, parent, type);
             button.gameObject.AddComponent<Animator>();
+            button.gameObject.AddComponent<BubbleAnimation>();
             var gb = button.gameObject.AddComponent<GroupedButton>();
             Scene.Set(gb, "BubbleButtonType", group);
             Scene.Set(gb, "BubbleButton2Type", type);
@@ -217,7 +228,23 @@ namespace Host
             Scene.Set(window, "PanelHorizontal", Carousel<HorizontalCarousel, HorizontalLayoutGroup>("PanelHorizontal", window.transform, 1200, 400, 300));
             Scene.Set(window, "PanelVertical", Carousel<VerticalCarousel, VerticalLayoutGroup>("PanelVertical", window.transform, 400, 700, 300));
             Bound("Selection", window.transform, TextBindingTypes.Format, format, dataKeys);
-            foreach (var action in actions) Grouped(action, window.transform, "None", false, false, false);
+            string selection = name + "Selection.";
+            // Select, Plus and Minus act on the centred item: they hide while an ad is centred, which is no item of the game.
+            var onItem = Scene.Child("ItemActions", window.transform, true);
+            Enable<EnableBindingCanvasGroup>(onItem, selection + "ShouldBeIgnoredByLogic", true);
+            foreach (var action in actions)
+            {
+                bool take = action.EndsWith("Select") || action.EndsWith("Plus");
+                var button = Grouped(action, take || action.EndsWith("Minus") ? onItem.transform : window.transform, "None", false, false, false);
+                if (!take) continue;
+                // Select and Plus: this one for a free item in the free game, a second one for any item in the premium game.
+                Enable<EnableBindingIfPremium>(button.gameObject, selection + "IsPremium", true, true);
+                Enable<EnableBindingIfPremium>(Grouped(action, onItem.transform, "None", false, false, false).gameObject, "", true);
+            }
+            // In their place for a premium item in the free game: the button that tells the premium version is needed.
+            var required = Button("PremiumRequired", onItem.transform, "Premium");
+            Wire(required.onClick, (UnityAction)Manager.ShowPremiumVersionRequiredMessage);
+            Enable<EnableBindingIfPremium>(required.gameObject, selection + "IsPremium", false, true);
             return window;
         }
 
@@ -360,5 +387,17 @@ namespace Host
             dialog.DialogDetails.Close.Title.BindingSpecification.Value = "X";
             return dialog;
         }
+    }
+
+    /// <summary>What the bubble buttons' animator controller does with its "Opened" parameter (the engine stand-in plays no
+    /// clips): an open bubble shows at full size, a closed one shrinks to nothing, where no touch can land on it.</summary>
+    internal class BubbleAnimation : MonoBehaviour
+    {
+        static readonly int Opened = Animator.StringToHash("Opened");
+        Animator animator;
+
+        void Awake() { animator = GetComponent<Animator>(); }
+
+        void LateUpdate() { transform.localScale = animator.GetBool(Opened) ? Vector3.one : Vector3.zero; }
     }
 }

@@ -71,11 +71,14 @@ public class AquariumTests : IDisposable
 
     // ---- playing
 
-    /// <summary>Opens a bubble-menu group and clicks one of its options.</summary>
-    string Menu(string group, string option)
+    string Menu(string group, string option) { return game.Menu(group, option); }
+
+    /// <summary>A premium item is locked in the free game: the test's own call puts it in as the premium game would.</summary>
+    void AsPremium(Action put)
     {
-        if (game.Run("click " + option).StartsWith("no active")) game.Run("click Group" + group, "frames 30", "click " + option);
-        return game.Run("frames 60", "screen");
+        Scene.GameManager._SetPremiumVersion(true);
+        try { put(); }
+        finally { Scene.GameManager._SetPremiumVersion(false); }
     }
 
     /// <summary>Steps the open window's carousel (a click on an item moves it one step that way) until it has selected the
@@ -171,7 +174,8 @@ public class AquariumTests : IDisposable
         Assert.Contains("fish 0", game.Run("click CustomizeFishClear", "screen"));
         var random = game.Run("click CustomizeFishRandom", "screen");
         Assert.InRange(Value(random, "fish"), 3, 16);
-        Assert.Matches("fish \\d+: (\\w+ x\\d+, ){2}\\w+ x\\d+\n", random);
+        // The random fish are the free kinds: the starfish is premium.
+        Assert.Matches("fish \\d+: \\w+ x\\d+, \\w+ x\\d+\n", random);
         Assert.Contains("fish 16:", game.Run(Enumerable.Repeat("click CustomizeFishPlus", 20).Concat(new[] { "screen" }).ToArray()));
         game.Run("click Close", "frames 30");
         Menu("More", "Settings");
@@ -232,12 +236,18 @@ public class AquariumTests : IDisposable
     [Fact]
     public void GravelAndBackgroundChangeFromTheirCarousels()
     {
+        // The pebbles and the blue background are premium: the test puts them in, the carousels bring the free ones back.
+        AsPremium(() =>
+        {
+            Aquarium.currentAquarium.SetGravel((GravelPrototype)Scene.GameManager.gravelPrototypes.prototypes[1]);
+            Aquarium.currentAquarium.SetBackground((BackgroundPrototype)Scene.GameManager.backgroundPrototypes.prototypes[1]);
+        });
         Menu("Customize", "CustomizeGravel");
-        Choose("Pebbles");
-        Assert.Contains("gravel Pebbles, background Reef", game.Run("click CustomizeGravelSelect", "frames 30", "screen"));
+        Choose("Sand");
+        Assert.Contains("gravel Sand, background Blue", game.Run("click CustomizeGravelSelect", "frames 30", "screen"));
         Menu("Customize", "CustomizeBackground");
-        Choose("Blue");
-        Assert.Contains("gravel Pebbles, background Blue", game.Run("click CustomizeBackgroundSelect", "frames 30", "screen"));
+        Choose("Reef");
+        Assert.Contains("gravel Sand, background Reef", game.Run("click CustomizeBackgroundSelect", "frames 30", "screen"));
         Assert.Empty(game.Errors);
         Aquarium.currentAquarium.SetGravel((GravelPrototype)Scene.GameManager.gravelPrototypes.prototypes[0]);
         Aquarium.currentAquarium.SetBackground((BackgroundPrototype)Scene.GameManager.backgroundPrototypes.prototypes[0]);
@@ -312,9 +322,13 @@ public class AquariumTests : IDisposable
     [Fact]
     public void CausticsAnimatePlantsSwayAndStarfishCrawl()
     {
-        AddDecorations("Anemone", "Caulerpa", "Tubeworms");
+        AddDecorations("Anemone", "Caulerpa");
+        // The tubeworms and the starfish are premium.
+        var aq = Aquarium.currentAquarium;
+        var tubeworms = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[3];
+        AsPremium(() => { aq.GetAvailableDecoPosition(tubeworms, out var at, out var turn); aq.InsertDecoPrototype(tubeworms, at, turn); });
         game.Run("click CustomizeDecoExit", "frames 30");
-        AddFish("Starfish", 1);
+        AsPremium(() => aq.InsertCreaturePrototype((CreaturePrototype)Scene.GameManager.creaturePrototypes.prototypes[2]));
         var before = game.Run("frames 30", "screen");
         var after = game.Run("frames 300", "screen");
         Assert.NotEqual(Regex.Match(before, "caustic .*").Value, Regex.Match(after, "caustic .*").Value);
@@ -439,14 +453,12 @@ public class AquariumTests : IDisposable
             "frames 120", "click GroupCustomize", "frames 30", "click CustomizeFish", "frames 60", "click CustomizeFishPlus",
             "click CustomizeFishPlus", "click Close", "frames 30", "click CustomizeDeco", "frames 30", "click CustomizeDecoAdd", "frames 30",
             "click CustomizeDecoPlus", "click CustomizeDecoPlus", "click Close", "frames 30", "click CustomizeDecoExit", "frames 30",
-            "click CustomizeGravel", "frames 30", "click Pebbles", "frames 40", "click CustomizeGravelSelect", "frames 30",
             "click GroupInteract", "frames 30", "click InteractLight", "frames 60", "screen", "quit", ""));
         Assert.DoesNotContain("Exception", first);
         var second = HostProcess.Run(data, "frames 60\nscreen\nquit\n");
         string Tank(string s) { return Regex.Match(s, @"aquarium: (.|\n)*?night \w+").Value; }
         Assert.Matches("fish [1-9]", Tank(first));
         Assert.Matches("decorations [1-9]", Tank(first));
-        Assert.Contains("gravel Pebbles", Tank(first));
         Assert.Contains("night on", Tank(first));
         Assert.Equal(Tank(first), Tank(second));
         Func<string, string> placed = s => string.Join("; ", Decorations(s).Select(d => d.at + " " + Value(d.rest, "turn").ToString(C)).OrderBy(d => d));

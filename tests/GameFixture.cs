@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -43,12 +44,22 @@ public class GameFixture : IDisposable
 
     /// <summary>
     /// Lets the game's own timed popups come (the server's notification after 60 s, the first interstitial or teaser
-    /// after 120 s; the next ones come many minutes later) and closes whatever is open, so that none lands inside a test.
+    /// after 120 s; the next ones come many minutes later) and closes whatever is open, so that none lands inside a test;
+    /// then folds a menu group left open, as the game starts.
     /// </summary>
     public void Settle()
     {
         for (int i = 0; i < 300 && (Time.time < 130 || !Run("screen").Contains("windows: none")); i++)
             Run("click CloseButton", "click Close", "frames 60");
+        var group = Regex.Match(Run("screen"), @"(Group\w+) \[\w+\] \(opened\)");
+        if (group.Success) Run("click " + group.Groups[1].Value, "frames 30");
+    }
+
+    /// <summary>Clicks a bubble-menu option, opening its group first if the option's bubble is folded away.</summary>
+    public string Menu(string group, string option)
+    {
+        if (Run("click " + option).StartsWith("can't press")) Run("click Group" + group, "frames 30", "click " + option);
+        return Run("frames 60", "screen");
     }
 
     public void Dispose()

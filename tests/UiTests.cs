@@ -8,6 +8,7 @@ using CalbeVio.MyLake3D;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.Events;
 using CalbeVio.UI.Scrolling;
+using Host;
 using UnityEngine.Events;
 using Xunit;
 
@@ -33,10 +34,7 @@ public class UiTests
         return File.ReadLines(file).Select(l => l.Split(new[] { " = " }, 2, StringSplitOptions.None)).First(p => p[0].Trim() == key)[1].Trim();
     }
 
-    string Open(string group, string button)
-    {
-        return game.Run("click Group" + group, "frames 20", "click " + button, "frames 60", "click Group" + group, "frames 20", "screen");
-    }
+    string Open(string group, string button) { return game.Menu(group, button); }
 
     [Fact]
     public void Windows_OpenAndClose_BackKeyClosesTheTop_NoWindowAsksBeforeQuitting()
@@ -112,6 +110,55 @@ public class UiTests
     }
 
     [Fact]
+    public void Customise_AnAdCentredHidesSelect_SoNothingThrows()
+    {
+        var screen = Open("Customize", "CustomizeGravel");
+        for (int i = 0; i < 3 && Line(screen, "ItemActions") != "ItemActions (hidden)"; i++) screen = game.Run("drag Carousel 100 0", "frames 120", "screen");
+        Assert.Equal("ItemActions (hidden)", Line(screen, "ItemActions"));
+        Assert.Contains("NativeCarouselAd(Clone)", screen);
+        Assert.StartsWith("can't press CustomizeGravelSelect now", game.Run("click CustomizeGravelSelect"));
+        Assert.Contains("windows: CustomizeGravelWindow(Clone)\n", game.Run("frames 30", "screen"));
+        Assert.Empty(game.Errors);
+        game.Run("click Close", "frames 60");
+    }
+
+    [Fact]
+    public void Click_ReachesNoBubbleOfAClosedGroupAndNothingUnderAWindow()
+    {
+        Assert.StartsWith("can't press InteractLight now", game.Run("click InteractLight"));
+        Assert.Contains("night off", game.Run("frames 30", "screen"));
+        Open("More", "Help");
+        Assert.StartsWith("can't press GroupInteract now", game.Run("click GroupInteract"));
+        Assert.Equal("GroupInteract [Interact]", Line(game.Run("frames 30", "screen"), "GroupInteract"));
+        game.Run("click Close", "frames 60");
+    }
+
+    [Fact]
+    public void PremiumItems_StayLockedInTheFreeGame_TheirButtonTellsWhyAndOffersThePurchase()
+    {
+        var screen = Open("Customize", "CustomizeGravel");
+        for (int i = 0; i < 4 && !screen.Contains("Selection \"Pebbles\""); i++) screen = game.Run("click Pebbles", "frames 60", "screen");
+        Assert.Equal("PremiumRequired [Premium]", Line(screen, "PremiumRequired"));
+        Assert.StartsWith("can't press CustomizeGravelSelect now", game.Run("click CustomizeGravelSelect"));
+        var dialog = game.Run("click PremiumRequired", "frames 60", "screen");
+        Assert.Contains("Message \"" + English("ui.dialog.premiumrequired.message") + "\"", dialog);
+        var purchase = game.Run("click Button", "frames 60", "screen");
+        Assert.Contains("windows: CustomizeGravelWindow(Clone), InAppPurchaseWindow(Clone)\n", purchase);
+        Assert.DoesNotContain("gravel Pebbles", purchase);
+        Assert.Matches("aquarium: tank \\d, free", purchase);
+        game.Run("key Escape", "frames 60", "click Close", "frames 60");
+    }
+
+    [Fact]
+    public void Settings_ShowFrameRateShowsAndHidesTheReadout()
+    {
+        Open("More", "Settings");
+        Assert.Matches("^Readout \"FPS: \\d+\\.\\d\"$", Line(game.Run("click SettingsFrameRateShow", "frames 60", "screen"), "Readout"));
+        Assert.Equal("", Line(game.Run("click SettingsFrameRateShow", "frames 10", "screen"), "FrameRate"));
+        game.Run("click Close", "frames 60");
+    }
+
+    [Fact]
     public void Localisation_TextBindingsShowTheEnglishStrings_FormatParametersFollowTheirBindings()
     {
         var open = Open("Customize", "CustomizeFish");
@@ -140,7 +187,7 @@ public class UiTests
         Assert.Contains("windows: InAppPurchaseWindow(Clone)\n", game.Run("key Escape", "frames 60", "screen"));
         var closed = game.Run("key Escape", "frames 60", "screen");
         Assert.Contains("windows: none", closed);
-        Assert.Equal("Premium [Premium]", Line(closed, "Premium"));
+        Assert.Equal("Premium [Premium] (opened)", Line(closed, "Premium"));
     }
 
     [Fact]
@@ -151,7 +198,8 @@ public class UiTests
         Assert.Contains("rendering paused", covered);
         Assert.Contains("banner: none", covered);
         Assert.Contains("rendering on", game.Run("click Close", "frames 60", "screen"));
-        var portrait = game.Run("screensize 720 1280", "frames 10", "click GroupMore", "frames 20", "click Help", "frames 60", "click GroupMore", "screen");
+        game.Run("screensize 720 1280", "frames 10");
+        var portrait = Open("More", "Help");
         game.Run("screensize 1280 720", "frames 10");
         var landscape = game.Run("screen");
         game.Run("click Close", "frames 60");
@@ -177,8 +225,11 @@ public class UiTests
     public void WindowStack_BackClosesOnlyTheTop_RenderingWaitsForTheFullScreenOneToClose()
     {
         Open("Customize", "CustomizeFish");
-        var both = Open("More", "Help");
-        Assert.Contains("windows: CustomizeFishWindow(Clone), HelpWindow(Clone)\n", both);
+        // The menu lies under the window's modal overlay: the full-screen purchase window opens from the window's own
+        // buttons (the premium-required dialog's OK).
+        Scene.Manager.OpenInAppPurchaseWindow();
+        var both = game.Run("frames 60", "screen");
+        Assert.Contains("windows: CustomizeFishWindow(Clone), InAppPurchaseWindow(Clone)\n", both);
         Assert.Contains("rendering paused", both);
         var back = game.Run("key Escape", "frames 60", "screen");
         Assert.Contains("windows: CustomizeFishWindow(Clone)\n", back);
@@ -267,8 +318,8 @@ public class UiProcessTests
     public void Carousels_ScrollSnapAndClickANeighbour_AdsSitInTheListUntilPremium_OrientationSwapsThem()
     {
         var run = HostProcess.Run(Data(), "frames 60\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nscreen\nclick Item: 4\nframes 120\nscreen\n"
-            + "drag Carousel 350 0\nframes 180\nscreen\nscreensize 720 1280\nframes 60\nscreen\nclick GroupInteract\nframes 20\nclick InteractFood\nframes 20\n"
-            + "screensize 1280 720\nframes 20\nclick Close\nframes 60\nclick CustomizeFish\nframes 120\nclick Item: 2\nframes 120\nscreen\nquit\n", "--testing");
+            + "drag Carousel 350 0\nframes 180\nscreen\nscreensize 720 1280\nframes 60\nscreen\nscreensize 1280 720\nframes 20\nclick Close\nframes 60\n"
+            + "click GroupInteract\nframes 20\nclick InteractFood\nframes 20\nclick GroupCustomize\nframes 20\nclick CustomizeFish\nframes 120\nclick Item: 2\nframes 120\nscreen\nquit\n", "--testing");
         var screens = run.Split("== screen").Skip(1).ToArray();
         Assert.Equal(5, screens.Length);
         Assert.Contains("Selection \"[ItemModel]: 0:", screens[0]);
