@@ -102,10 +102,9 @@ namespace Host
             gm.gravelPrototypes = Library("GravelPrototypes", gmGo, Gravel(prefabs, "Sand", 1), Gravel(prefabs, "Pebbles", 2));
             gm.backgroundPrototypes = Library("BackgroundPrototypes", gmGo, Background(prefabs, "Reef", 1, BackgroundType.Image), Background(prefabs, "Blue", 2, BackgroundType.Color));
             gm.foodPrototypes = Library("FoodPrototypes", gmGo, Food(prefabs));
-            // The last of each kind is premium (the starfish, the tubeworms, the pebbles, the blue background): locked in
-            // the free game.
-            foreach (var lib in new[] { gm.creaturePrototypes, gm.decorationPrototypes, gm.gravelPrototypes, gm.backgroundPrototypes })
-                lib.prototypes[lib.prototypes.Length - 1].isPremium = true;
+            // One of each kind is premium (the tetra, the tubeworms, the pebbles, the blue background): locked in the free game.
+            foreach (var premium in new[] { gm.creaturePrototypes.prototypes[1], gm.decorationPrototypes.prototypes[3], gm.gravelPrototypes.prototypes[1], gm.backgroundPrototypes.prototypes[1] })
+                premium.isPremium = true;
             return gm;
         }
 

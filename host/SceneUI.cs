@@ -367,6 +367,9 @@ namespace Host
             Scene.Set(window, "Description", Text("Description", window.transform));
             Scene.Set(window, "Image", Scene.Child("Image", window.transform, true, 800, 600).AddComponent<Image>());
             Scene.Set(window, "Button", Button("Button", window.transform, ""));
+            // The window's Awake shrinks it to nothing; its open animation keys the helper's field up to 1 (full size). No
+            // clip plays here, so the field holds the animation's end value.
+            Scene.Set(window.gameObject.AddComponent<NativeInterstitialWindowAnimationHelper>(), "AnimatedField", 1f);
             return window;
         }
 

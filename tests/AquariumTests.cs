@@ -169,14 +169,14 @@ public class AquariumTests : IDisposable
     public void FishAreAddedRemovedClearedRandomisedAndTrimmedToTheMaximum()
     {
         Menu("Customize", "CustomizeFish");
-        Choose("Tetra");
-        Assert.Contains("fish 2: Tetra x2", game.Run("click CustomizeFishPlus", "click CustomizeFishPlus", "screen"));
-        Assert.Contains("Selection \"Tetra: 2 in the tank", game.Run("screen"));
-        Assert.Contains("fish 1: Tetra x1", game.Run("click CustomizeFishMinus", "screen"));
+        Choose("Starfish");
+        Assert.Contains("fish 2: Starfish x2", game.Run("click CustomizeFishPlus", "click CustomizeFishPlus", "screen"));
+        Assert.Contains("Selection \"Starfish: 2 in the tank", game.Run("screen"));
+        Assert.Contains("fish 1: Starfish x1", game.Run("click CustomizeFishMinus", "screen"));
         Assert.Contains("fish 0", game.Run("click CustomizeFishClear", "screen"));
         var random = game.Run("click CustomizeFishRandom", "screen");
         Assert.InRange(Value(random, "fish"), 3, 16);
-        // The random fish are the free kinds: the starfish is premium.
+        // The random fish are the free kinds: the tetra is premium.
         Assert.Matches("fish \\d+: \\w+ x\\d+, \\w+ x\\d+\n", random);
         Assert.Contains("fish 16:", game.Run(Enumerable.Repeat("click CustomizeFishPlus", 20).Concat(new[] { "screen" }).ToArray()));
         game.Run("click Close", "frames 30");
@@ -342,12 +342,12 @@ public class AquariumTests : IDisposable
     public void CausticsAnimatePlantsSwayAndStarfishCrawl()
     {
         AddDecorations("Anemone", "Caulerpa");
-        // The tubeworms and the starfish are premium.
+        // The tubeworms are premium.
         var aq = Aquarium.currentAquarium;
         var tubeworms = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[3];
         AsPremium(() => { aq.GetAvailableDecoPosition(tubeworms, out var at, out var turn); aq.InsertDecoPrototype(tubeworms, at, turn); });
         game.Run("click CustomizeDecoExit", "frames 30");
-        AsPremium(() => aq.InsertCreaturePrototype((CreaturePrototype)Scene.GameManager.creaturePrototypes.prototypes[2]));
+        AddFish("Starfish", 1);
         var before = game.Run("frames 30", "screen");
         var after = game.Run("frames 300", "screen");
         Assert.NotEqual(Regex.Match(before, "caustic .*").Value, Regex.Match(after, "caustic .*").Value);
@@ -376,7 +376,9 @@ public class AquariumTests : IDisposable
     {
         AddDecorations("Rock", "Rock");
         game.Run("click CustomizeDecoExit", "frames 30");
-        AddFish("Tetra", 4);
+        // The tetra is premium.
+        var tetra = (CreaturePrototype)Scene.GameManager.creaturePrototypes.prototypes[1];
+        AsPremium(() => { for (int i = 0; i < 4; i++) Aquarium.currentAquarium.InsertCreaturePrototype(tetra); });
         AddFish("Fish", 3);
         var seen = new HashSet<string>();
         for (int i = 0; i < 60; i++)

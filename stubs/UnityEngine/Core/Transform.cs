@@ -56,6 +56,7 @@ namespace UnityEngine
             }
             return t;
         }
+        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0; }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
