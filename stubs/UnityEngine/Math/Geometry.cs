@@ -117,7 +117,6 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        int m_Mask;
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
     }

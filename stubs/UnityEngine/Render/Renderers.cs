@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         Material[] m_Materials = new Material[0];
         [NonSerialized] bool[] m_Instanced = new bool[0];
-        bool m_Enabled = true;
         public bool isVisible { get { return true; } }
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;

@@ -13,24 +13,19 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-        public virtual void Reset() { m_Used = false; }
-        public virtual void Use() { m_Used = true; }
-        public virtual bool used { get { return m_Used; } }
+        public virtual void Reset() { }
     }
 
     public class BaseEventData : AbstractEventData
     {
         readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public BaseInputModule currentInputModule { get { return m_EventSystem != null ? m_EventSystem.currentInputModule : null; } }
         public GameObject selectedObject
         {
             get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
@@ -58,13 +53,10 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera { get; set; }
         public Camera pressEventCamera { get; set; }
     }
 
@@ -146,18 +138,14 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
-        protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
     }
 
     public abstract class PointerInputModule : BaseInputModule { }
 
     public class StandaloneInputModule : PointerInputModule
     {
-        [SerializeField] string m_HorizontalAxis = "Horizontal", m_VerticalAxis = "Vertical", m_SubmitButton = "Submit", m_CancelButton = "Cancel";
-        public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
-        public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
+        [SerializeField] string m_SubmitButton = "Submit";
         public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
-        public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
     }
 
     public abstract class BaseRaycaster : UIBehaviour { }
@@ -166,14 +154,12 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
-        [SerializeField] GameObject m_FirstSelected;
         [SerializeField] bool m_sendNavigationEvents = true;
         [NonSerialized] GameObject m_CurrentSelected;
-        [NonSerialized] bool m_SelectionGuard, m_Activated;
+        [NonSerialized] bool m_SelectionGuard;
 
         public static EventSystem current { get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; } }
 
-        public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
@@ -201,14 +187,6 @@ namespace UnityEngine.EventSystems
 
         protected override void OnEnable() { base.OnEnable(); s_EventSystems.Add(this); }
         protected override void OnDisable() { s_EventSystems.Remove(this); base.OnDisable(); }
-
-        /// <summary>The input module's activation: the first selected object gets the selection.</summary>
-        protected virtual void Update()
-        {
-            if (current != this || m_Activated) return;
-            m_Activated = true;
-            if (m_CurrentSelected == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected);
-        }
 
         // ---- the host's input (called through EngineDriver)
 
@@ -264,14 +242,6 @@ namespace UnityEngine.EventSystems
                 case MoveDirection.Down: data.moveVector = new Vector2(0, -1); break;
             }
             ExecuteEvents.Execute(es.currentSelectedGameObject, data, ExecuteEvents.moveHandler);
-        }
-
-        /// <summary>The submit button pressed: ISubmitHandler on the selected object.</summary>
-        internal static void InjectSubmit()
-        {
-            var es = current;
-            if (es == null || !es.sendNavigationEvents) return;
-            ExecuteEvents.Execute(es.currentSelectedGameObject, new BaseEventData(es), ExecuteEvents.submitHandler);
         }
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine.Events
         internal void AddCall(Delegate call) { if (call != null) (m_Calls = m_Calls ?? new List<Delegate>()).Add(call); }
         internal void RemoveCall(Delegate call) { if (m_Calls != null) m_Calls.RemoveAll(c => c.Equals(call)); }
         public void RemoveAllListeners() { if (m_Calls != null) m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return m_PersistentCalls != null ? m_PersistentCalls.Count : 0; }
 
         /// <summary>Scene wiring (the editor's UnityEventTools.AddPersistentListener): the delegate's target must be a
         /// UnityEngine.Object; argument, if given, is passed instead of the event's own arguments.</summary>

@@ -152,13 +152,11 @@ namespace UnityEngine
         static readonly List<Canvas> s_Canvases = new List<Canvas>();
 
         [SerializeField] RenderMode m_RenderMode;
-        [SerializeField] Camera m_Camera;
         [SerializeField] float m_ScaleFactor = 1f;
 
         public Canvas() { s_Canvases.Add(this); }
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; FitToScreen(); } }
-        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; FitToScreen(); } }
         public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
 

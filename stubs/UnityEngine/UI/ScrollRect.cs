@@ -12,14 +12,10 @@ namespace UnityEngine.UI
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
 
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
-        [SerializeField] RectTransform m_Content, m_Viewport;
+        [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true, m_Vertical = true, m_Inertia = true;
         [SerializeField] MovementType m_MovementType = MovementType.Elastic;
         [SerializeField] float m_Elasticity = 0.1f, m_DecelerationRate = 0.135f;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         [NonSerialized] Vector2 m_Velocity, m_PointerStartLocalCursor, m_ContentStartPosition, m_PrevPosition;
         [NonSerialized] bool m_Dragging;
@@ -27,16 +23,11 @@ namespace UnityEngine.UI
         [NonSerialized] Vector2 m_ViewMin, m_ViewMax, m_ContentMin, m_ContentMax, m_PrevViewMin, m_PrevViewMax, m_PrevContentMin, m_PrevContentMax;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        protected RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
+        protected RectTransform viewRect { get { return (RectTransform)transform; } }
 
         public virtual void StopMovement() { m_Velocity = Vector2.zero; }
 
@@ -129,7 +120,6 @@ namespace UnityEngine.UI
                 m_Velocity = Vector2.Lerp(m_Velocity, (m_Content.anchoredPosition - m_PrevPosition) / dt, dt * 10);
             if (m_ViewMin != m_PrevViewMin || m_ViewMax != m_PrevViewMax || m_ContentMin != m_PrevContentMin || m_ContentMax != m_PrevContentMax || m_Content.anchoredPosition != m_PrevPosition)
             {
-                m_OnValueChanged.Invoke(normalizedPosition);
                 m_PrevPosition = m_Content.anchoredPosition;
                 m_PrevViewMin = m_ViewMin; m_PrevViewMax = m_ViewMax; m_PrevContentMin = m_ContentMin; m_PrevContentMax = m_ContentMax;
             }

@@ -12,13 +12,10 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public virtual Material material { get { return m_Material; } set { m_Material = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -62,33 +59,16 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
         static readonly List<Selectable> s_Selectables = new List<Selectable>();
-        /// <summary>The enabled Selectables.</summary>
-        public static List<Selectable> allSelectables { get { return s_Selectables; } }
 
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] Graphic m_TargetGraphic;
         [SerializeField] bool m_Interactable = true;
-        [NonSerialized] bool m_PointerInside, m_PointerDown, m_HasSelection;
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
         public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-        protected bool isPointerInside { get { return m_PointerInside; } }
-        protected bool isPointerDown { get { return m_PointerDown; } }
-        protected bool hasSelection { get { return m_HasSelection; } }
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set
-            {
-                m_Interactable = value;
-                var es = EventSystem.current;
-                if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
-            }
-        }
 
         /// <summary>Interactable itself and allowed by every CanvasGroup above it.</summary>
         public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Allows(transform, g => g.interactable); }
@@ -102,14 +82,11 @@ namespace UnityEngine.UI
         {
             base.OnEnable();
             s_Selectables.Add(this);
-            var es = EventSystem.current;
-            if (es != null && es.currentSelectedGameObject == gameObject) m_HasSelection = true;
         }
 
         protected override void OnDisable()
         {
             s_Selectables.Remove(this);
-            m_PointerInside = m_PointerDown = m_HasSelection = false;
             base.OnDisable();
         }
 
@@ -180,19 +157,13 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            m_PointerDown = true;
         }
 
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            m_PointerDown = false;
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { m_PointerInside = true; }
-        public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; }
-        public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; }
-        public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
 
         public virtual void Select()
         {
@@ -230,7 +201,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
 
@@ -261,37 +231,29 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
-    /// <summary>Left to right: Left and Right moves step the value (a tenth of the range, or 1 for whole numbers).</summary>
+    /// <summary>Left to right: Left and Right moves step the value by a tenth of the range.</summary>
     public class Slider : Selectable
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
-        public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-
-        float ClampValue(float input)
-        {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            return m_WholeNumbers ? Mathf.Round(v) : v;
-        }
+        public virtual float value { get { return m_Value; } set { Set(value, true); } }
 
         protected virtual void Set(float input, bool sendCallback)
         {
-            float v = ClampValue(input);
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
         }
 
-        float stepSize { get { return m_WholeNumbers ? 1 : (m_MaxValue - m_MinValue) * 0.1f; } }
+        float stepSize { get { return (m_MaxValue - m_MinValue) * 0.1f; } }
 
         public override void OnMove(AxisEventData eventData)
         {
@@ -305,22 +267,16 @@ namespace UnityEngine.UI
         public override Selectable FindSelectableOnRight() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight(); }
     }
 
-    /// <summary>No keyboard editing here: text is set by code; onEndEdit is sent when the edit ends (DeactivateInputField).</summary>
+    /// <summary>No keyboard editing here: text is set by code.</summary>
     public class InputField : Selectable
     {
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] int m_CharacterLimit;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
 
         public string text
         {
@@ -328,13 +284,10 @@ namespace UnityEngine.UI
             set
             {
                 value = value ?? string.Empty;
-                if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
                 if (m_Text == value) return;
                 m_Text = value;
-                m_OnValueChanged.Invoke(m_Text);
             }
         }
 
-        public void DeactivateInputField() { m_OnEndEdit.Invoke(m_Text); }
     }
 }
