@@ -8,7 +8,6 @@ using CalbeVio.MyLake3D;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.Events;
 using CalbeVio.UI.Scrolling;
-using Host;
 using UnityEngine.Events;
 using Xunit;
 
@@ -121,7 +120,7 @@ public class UiTests
     }
 
     [Fact]
-    public void PremiumItems_StayLockedInTheFreeGame_TheirButtonTellsWhyAndOffersThePurchase()
+    public void PremiumItems_StayLockedInTheFreeGame_TheirButtonOffersThePurchase_WhoseWindowTheBackKeyClosesFirst()
     {
         var screen = Open("Customize", "CustomizeGravel");
         for (int i = 0; i < 4 && !screen.Contains("Selection \"Pebbles\""); i++) screen = game.Run("click Pebbles", "frames 60", "screen");
@@ -133,7 +132,13 @@ public class UiTests
         Assert.Contains("windows: CustomizeGravelWindow(Clone), InAppPurchaseWindow(Clone)\n", purchase);
         Assert.DoesNotContain("gravel Pebbles", purchase);
         Assert.Matches("aquarium: tank \\d, free", purchase);
-        game.Run("key Escape", "frames 60", "click Close", "frames 60");
+        // The full-screen purchase window pauses the rendering until it closes; the back key closes only the top window.
+        Assert.Contains("rendering paused", purchase);
+        var back = game.Run("key Escape", "frames 60", "screen");
+        Assert.Contains("windows: CustomizeGravelWindow(Clone)\n", back);
+        Assert.Contains("rendering on", back);
+        Assert.Contains("windows: none", game.Run("key Escape", "frames 60", "screen"));
+        Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
     }
 
     [Fact]
@@ -180,23 +185,6 @@ public class UiTests
     }
 
     // Rules the jobs rest on.
-
-    [Fact]
-    public void WindowStack_BackClosesOnlyTheTop_RenderingWaitsForTheFullScreenOneToClose()
-    {
-        Open("Customize", "CustomizeFish");
-        // The menu lies under the window's modal overlay: the full-screen purchase window opens from the window's own
-        // buttons (the premium-required dialog's OK).
-        Scene.Manager.OpenInAppPurchaseWindow();
-        var both = game.Run("frames 60", "screen");
-        Assert.Contains("windows: CustomizeFishWindow(Clone), InAppPurchaseWindow(Clone)\n", both);
-        Assert.Contains("rendering paused", both);
-        var back = game.Run("key Escape", "frames 60", "screen");
-        Assert.Contains("windows: CustomizeFishWindow(Clone)\n", back);
-        Assert.Contains("rendering on", back);
-        Assert.Contains("windows: none", game.Run("key Escape", "frames 60", "screen"));
-        Assert.Null(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-    }
 
     [Fact]
     public void DataBinding_DottedNamesLiveInTheirGroup_ListenersFireOnChangesOnly()
