@@ -306,16 +306,12 @@ namespace Backend
             }
         }
 
-        // The pictures that picture notifications name: a plain 64x64 RGB PNG.
+        // The pictures that picture notifications and native ads name: a blank RGB PNG (each row: filter 0, black pixels).
         private static byte[] Picture(int width, int height)
         {
             MemoryStream pixels = new MemoryStream();
             using (ZLibStream zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true))
-                for (int y = 0; y < height; y++)
-                {
-                    zlib.WriteByte(0);
-                    for (int x = 0; x < width; x++) zlib.Write(new byte[] { (byte)(x * 2), (byte)(96 + y), 200 });
-                }
+                for (int y = 0; y < height; y++) zlib.Write(new byte[1 + width * 3]);
             byte[] header = new byte[13];
             BinaryPrimitives.WriteInt32BigEndian(header, width);
             BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
