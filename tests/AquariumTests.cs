@@ -71,8 +71,6 @@ public class AquariumTests : IDisposable
 
     // ---- playing
 
-    string Menu(string group, string option) { return game.Menu(group, option); }
-
     /// <summary>A premium item is locked in the free game: the test's own call puts it in as the premium game would.</summary>
     void AsPremium(Action put)
     {
@@ -92,7 +90,7 @@ public class AquariumTests : IDisposable
 
     void AddFish(string name, int count)
     {
-        Menu("Customize", "CustomizeFish");
+        game.Menu("Customize", "CustomizeFish");
         Choose(name, name == "Fish" ? "Clownfish" : name);
         for (int i = 0; i < count; i++) game.Run("click CustomizeFishPlus");
         game.Run("click Close", "frames 30");
@@ -101,7 +99,7 @@ public class AquariumTests : IDisposable
     /// <summary>Enters decoration editing and adds the decorations through the window's plus button.</summary>
     void AddDecorations(params string[] names)
     {
-        if (!game.Run("screen").Contains("edit decorations on")) Menu("Customize", "CustomizeDeco");
+        if (!game.Run("screen").Contains("edit decorations on")) game.Menu("Customize", "CustomizeDeco");
         game.Run("click CustomizeDecoAdd", "frames 30");
         foreach (var name in names)
         {
@@ -139,7 +137,7 @@ public class AquariumTests : IDisposable
     public void FoodDroppedInFeedModeSinksAndFishEatIt()
     {
         AddFish("Fish", 4);
-        Menu("Interact", "InteractFood");
+        game.Menu("Interact", "InteractFood");
         var dropped = game.Run("tap 640 400", "tap 600 420", "tap 680 380", "frames 5", "screen");
         var food = Regex.Matches(dropped, "  - food at " + Vec).Select(m => V(m, 1)).ToList();
         Assert.Equal(3, food.Count);
@@ -156,7 +154,7 @@ public class AquariumTests : IDisposable
     public void AKnockOnTheGlassNearAFishMakesItFlee()
     {
         AddFish("Fish", 3);
-        Menu("Interact", "InteractKnock");
+        game.Menu("Interact", "InteractKnock");
         // The tap's ray meets the glass (z 25) at the knock; the fish's centre (its fourth spine bone, up to 4.5 from the
         // root the screen shows) must be within 20 of it.
         var fish = VisibleFish((at, eye) => (at - (eye + (at - eye) * ((eye.z - 25f) / (eye.z - at.z)))).magnitude < 15f);
@@ -168,7 +166,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void FishAreAddedRemovedClearedRandomisedAndTrimmedToTheMaximum()
     {
-        Menu("Customize", "CustomizeFish");
+        game.Menu("Customize", "CustomizeFish");
         Choose("Starfish");
         Assert.Contains("fish 2: Starfish x2", game.Run("click CustomizeFishPlus", "click CustomizeFishPlus", "screen"));
         Assert.Contains("Selection \"Starfish: 2 in the tank", game.Run("screen"));
@@ -180,13 +178,13 @@ public class AquariumTests : IDisposable
         Assert.Matches("fish \\d+: \\w+ x\\d+, \\w+ x\\d+\n", random);
         Assert.Contains("fish 16:", game.Run(Enumerable.Repeat("click CustomizeFishPlus", 20).Concat(new[] { "screen" }).ToArray()));
         game.Run("click Close", "frames 30");
-        Menu("More", "Settings");
+        game.Menu("More", "Settings");
         game.Run("slide SettingsFishCount 20", "click Close", "frames 30");
-        Menu("Customize", "CustomizeFish");
+        game.Menu("Customize", "CustomizeFish");
         Assert.Contains("fish 20:", game.Run(Enumerable.Repeat("click CustomizeFishPlus", 10).Concat(new[] { "click Close", "frames 30", "screen" }).ToArray()));
-        Menu("More", "Settings");
+        game.Menu("More", "Settings");
         Assert.Contains("fish 17:", game.Run("slide SettingsFishCount 17", "click Close", "frames 30", "screen"));
-        Menu("More", "Settings");
+        game.Menu("More", "Settings");
         Assert.Contains("fish 16:", game.Run("slide SettingsFishCount 16", "click Close", "frames 30", "screen"));
         Assert.Empty(game.Errors);
     }
@@ -194,7 +192,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void DecorationsAreEditedAddedSelectedDraggedTurnedDeletedAndCleared()
     {
-        var screen = Menu("Customize", "CustomizeDeco");
+        var screen = game.Menu("Customize", "CustomizeDeco");
         Assert.Contains("edit decorations on", screen);
         Assert.Contains("fish 0", screen);
         AddDecorations("Rock", "Rock", "Rock");
@@ -244,10 +242,10 @@ public class AquariumTests : IDisposable
             Aquarium.currentAquarium.SetGravel((GravelPrototype)Scene.GameManager.gravelPrototypes.prototypes[1]);
             Aquarium.currentAquarium.SetBackground((BackgroundPrototype)Scene.GameManager.backgroundPrototypes.prototypes[1]);
         });
-        Menu("Customize", "CustomizeGravel");
+        game.Menu("Customize", "CustomizeGravel");
         Choose("Sand");
         Assert.Contains("gravel Sand, background Blue", game.Run("click CustomizeGravelSelect", "frames 30", "screen"));
-        Menu("Customize", "CustomizeBackground");
+        game.Menu("Customize", "CustomizeBackground");
         Choose("Reef");
         Assert.Contains("gravel Sand, background Reef", game.Run("click CustomizeBackgroundSelect", "frames 30", "screen"));
         Assert.Empty(game.Errors);
@@ -258,7 +256,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void TheLightFadesToNightAndBack()
     {
-        var night = Menu("Interact", "InteractLight") + game.Run("frames 120", "screen");
+        var night = game.Menu("Interact", "InteractLight") + game.Run("frames 120", "screen");
         Assert.Contains("night on", night);
         Assert.DoesNotContain("light (1.00, 1.00, 1.00)", game.Run("screen"));
         Assert.Contains("light (1.00, 1.00, 1.00)", game.Run("click InteractLight", "frames 120", "screen"));
@@ -270,7 +268,7 @@ public class AquariumTests : IDisposable
         AddFish("Fish", 3);
         string View(string s) { return Regex.Match(s, "view from .*").Value; }
         var free = View(game.Run("screen"));
-        var auto = Menu("Camera", "CameraAuto") + game.Run("frames 300", "screen");
+        var auto = game.Menu("Camera", "CameraAuto") + game.Run("frames 300", "screen");
         Assert.Contains("camera auto", auto);
         Assert.NotEqual(free, View(game.Run("screen")));
         // Leaving a camera mode for another keeps the view where the first left it (zoomed on a spot the fish may have
@@ -328,7 +326,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void SettingsReachTheGame()
     {
-        Menu("More", "Settings");
+        game.Menu("More", "Settings");
         var screen = game.Run("click SettingsFishShadows", "click SettingsFrameRateHigh", "slide SettingsSfxVolume 0.5", "slide SettingsBubbleVolume 0.25",
             "slide SettingsBubblePitch 0.8", "screen");
         Assert.Contains("settings: shadows on, frame rate 60, volume 0.50, bubbles 0.25, pitch 0.80", screen);
@@ -406,7 +404,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void FoodIsCappedAndLandedFoodGoes()
     {
-        Assert.Contains("feed on", Menu("Interact", "InteractFood"));
+        Assert.Contains("feed on", game.Menu("Interact", "InteractFood"));
         for (int i = 0; i < 12; i++) game.Run("tap " + (400 + 40 * i) + " 360");
         var full = game.Run("screen");
         Assert.True(full.Contains("food 10"), full);
@@ -421,7 +419,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void LeavingDecorationEditingIsRefusedWhileDecorationsOverlap()
     {
-        Menu("Customize", "CustomizeDeco");
+        game.Menu("Customize", "CustomizeDeco");
         var aq = Aquarium.currentAquarium;
         var rock = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[0];
         // 3 apart, their long sides turned away from each other: the first (the one the game reports) is tapped and turned.

@@ -33,8 +33,6 @@ public class UiTests
         return File.ReadLines(file).Select(l => l.Split(new[] { " = " }, 2, StringSplitOptions.None)).First(p => p[0].Trim() == key)[1].Trim();
     }
 
-    string Open(string group, string button) { return game.Menu(group, button); }
-
     [Fact]
     public void Windows_OpenAndClose_BackKeyClosesTheTop_NoWindowAsksBeforeQuitting()
     {
@@ -43,7 +41,7 @@ public class UiTests
             new[] { "Customize", "CustomizeBackground", "CustomizeBackgroundWindow" } };
         for (int i = 0; i < windows.Length; i++)
         {
-            Assert.Contains("windows: " + windows[i][2] + "(Clone)\n", Open(windows[i][0], windows[i][1]));
+            Assert.Contains("windows: " + windows[i][2] + "(Clone)\n", game.Menu(windows[i][0], windows[i][1]));
             Assert.Contains("windows: none", game.Run(i % 2 == 0 ? "click Close" : "key Escape", "frames 60", "screen"));
         }
         var ask = game.Run("key Escape", "frames 60", "screen");
@@ -98,7 +96,7 @@ public class UiTests
     [Fact]
     public void Customise_AnAdCentredHidesSelect_SoNothingThrows()
     {
-        var screen = Open("Customize", "CustomizeGravel");
+        var screen = game.Menu("Customize", "CustomizeGravel");
         for (int i = 0; i < 3 && Line(screen, "ItemActions") != "ItemActions (hidden)"; i++) screen = game.Run("drag Carousel 100 0", "frames 120", "screen");
         Assert.Equal("ItemActions (hidden)", Line(screen, "ItemActions"));
         Assert.Contains("NativeCarouselAd(Clone)", screen);
@@ -113,7 +111,7 @@ public class UiTests
     {
         Assert.StartsWith("can't press InteractLight now", game.Run("click InteractLight"));
         Assert.Contains("night off", game.Run("frames 30", "screen"));
-        Open("More", "Help");
+        game.Menu("More", "Help");
         Assert.StartsWith("can't press GroupInteract now", game.Run("click GroupInteract"));
         Assert.Equal("GroupInteract [Interact]", Line(game.Run("frames 30", "screen"), "GroupInteract"));
         game.Run("click Close", "frames 60");
@@ -122,7 +120,7 @@ public class UiTests
     [Fact]
     public void PremiumItems_StayLockedInTheFreeGame_TheirButtonOffersThePurchase_WhoseWindowTheBackKeyClosesFirst()
     {
-        var screen = Open("Customize", "CustomizeGravel");
+        var screen = game.Menu("Customize", "CustomizeGravel");
         for (int i = 0; i < 4 && !screen.Contains("Selection \"Pebbles\""); i++) screen = game.Run("click Pebbles", "frames 60", "screen");
         Assert.Equal("PremiumRequired [Premium]", Line(screen, "PremiumRequired"));
         Assert.StartsWith("can't press CustomizeGravelSelect now", game.Run("click CustomizeGravelSelect"));
@@ -144,7 +142,7 @@ public class UiTests
     [Fact]
     public void Settings_ShowFrameRateShowsAndHidesTheReadout()
     {
-        Open("More", "Settings");
+        game.Menu("More", "Settings");
         Assert.Matches("^Readout \"FPS: \\d+\\.\\d\"$", Line(game.Run("click SettingsFrameRateShow", "frames 60", "screen"), "Readout"));
         Assert.Equal("", Line(game.Run("click SettingsFrameRateShow", "frames 10", "screen"), "FrameRate"));
         game.Run("click Close", "frames 60");
@@ -153,12 +151,12 @@ public class UiTests
     [Fact]
     public void Localisation_TextBindingsShowTheEnglishStrings_FormatParametersFollowTheirBindings()
     {
-        var open = Open("Customize", "CustomizeFish");
+        var open = game.Menu("Customize", "CustomizeFish");
         Assert.Contains("    Title \"" + English("ui.window.customizefishwindow.title") + "\"\n", open);
         Assert.Contains(": 0 in the tank, 0 fish in all\"", Line(open, "Selection"));
         Assert.Contains(": 1 in the tank, 1 fish in all\"", Line(game.Run("click CustomizeFishPlus", "frames 30", "screen"), "Selection"));
         game.Run("click CustomizeFishMinus", "frames 30", "click Close", "frames 60");
-        var help = Open("More", "Help");
+        var help = game.Menu("More", "Help");
         Assert.Contains("    Title \"" + English("ui.window.help.title") + "\"\n", help);
         Assert.Contains("      Text \"" + English("ui.help.text") + "\"\n", help);
         game.Run("click Close", "frames 60");
@@ -168,13 +166,13 @@ public class UiTests
     public void CoveringWindows_PauseRenderingAndHideBanners_OrientationSwapsPanels()
     {
         Assert.DoesNotContain("banner: none", game.Run("frames 600", "screen"));
-        var covered = Open("More", "Settings");
+        var covered = game.Menu("More", "Settings");
         Assert.Contains("rendering paused", covered);
         Assert.Contains("camera off", covered);
         Assert.Contains("banner: none", covered);
         Assert.Contains("rendering on", game.Run("click Close", "frames 60", "screen"));
         game.Run("screensize 720 1280", "frames 10");
-        var portrait = Open("More", "Help");
+        var portrait = game.Menu("More", "Help");
         game.Run("screensize 1280 720", "frames 10");
         var landscape = game.Run("screen");
         game.Run("click Close", "frames 60");
