@@ -94,17 +94,18 @@ namespace Host
 
             // One placeholder of each kind the code tells apart: a free swimmer and a schooling ground fish, a starfish;
             // a rock with a swim path and a nibble spot, an anemone, a caulerpa and tubeworms; two gravels; an image and
-            // a colour background.
+            // a colour background. One more of each kind, set up as one already there, is premium (the angelfish, the
+            // driftwood, the coral, the lagoon background): locked in the free game.
             gm.creaturePrototypes = Library("CreaturePrototypes", gmGo, Fish(prefabs, "Fish", 1, SwimType.FreeSwimmer, SocialType.Neutral),
-                Fish(prefabs, "Tetra", 2, SwimType.Default, SocialType.School), Starfish(prefabs));
+                Fish(prefabs, "Tetra", 2, SwimType.Default, SocialType.School), Starfish(prefabs), Fish(prefabs, "Angelfish", 4, SwimType.FreeSwimmer, SocialType.Neutral));
             gm.decorationPrototypes = Library("DecorationPrototypes", gmGo, Decoration(prefabs, "Rock", 1, Rock), Decoration(prefabs, "Anemone", 2, Dynamic<AnemoneVerlet>),
-                Decoration(prefabs, "Caulerpa", 3, Dynamic<CaulerpaVerlet>), Decoration(prefabs, "Tubeworms", 4, Tubeworms));
-            gm.gravelPrototypes = Library("GravelPrototypes", gmGo, Gravel(prefabs, "Sand", 1), Gravel(prefabs, "Pebbles", 2));
-            gm.backgroundPrototypes = Library("BackgroundPrototypes", gmGo, Background(prefabs, "Reef", 1, BackgroundType.Image), Background(prefabs, "Blue", 2, BackgroundType.Color));
+                Decoration(prefabs, "Caulerpa", 3, Dynamic<CaulerpaVerlet>), Decoration(prefabs, "Tubeworms", 4, Tubeworms), Decoration(prefabs, "Driftwood", 5, Rock));
+            gm.gravelPrototypes = Library("GravelPrototypes", gmGo, Gravel(prefabs, "Sand", 1), Gravel(prefabs, "Pebbles", 2), Gravel(prefabs, "Coral", 3));
+            gm.backgroundPrototypes = Library("BackgroundPrototypes", gmGo, Background(prefabs, "Reef", 1, BackgroundType.Image), Background(prefabs, "Blue", 2, BackgroundType.Color),
+                Background(prefabs, "Lagoon", 3, BackgroundType.Image));
             gm.foodPrototypes = Library("FoodPrototypes", gmGo, Food(prefabs));
-            // One of each kind is premium (the tetra, the tubeworms, the pebbles, the blue background): locked in the free game.
-            foreach (var premium in new[] { gm.creaturePrototypes.prototypes[1], gm.decorationPrototypes.prototypes[3], gm.gravelPrototypes.prototypes[1], gm.backgroundPrototypes.prototypes[1] })
-                premium.isPremium = true;
+            foreach (var library in new[] { gm.creaturePrototypes, gm.decorationPrototypes, gm.gravelPrototypes, gm.backgroundPrototypes })
+                library.prototypes[library.prototypes.Length - 1].isPremium = true;
             return gm;
         }
 

@@ -71,14 +71,6 @@ public class AquariumTests : IDisposable
 
     // ---- playing
 
-    /// <summary>A premium item is locked in the free game: the test's own call puts it in as the premium game would.</summary>
-    void AsPremium(Action put)
-    {
-        Scene.GameManager._SetPremiumVersion(true);
-        try { put(); }
-        finally { Scene.GameManager._SetPremiumVersion(false); }
-    }
-
     /// <summary>Steps the open window's carousel (a click on an item moves it one step that way) until it has selected the
     /// item; the selection's text shows the item's translated name.</summary>
     void Choose(string item, string shown = null)
@@ -174,8 +166,8 @@ public class AquariumTests : IDisposable
         Assert.Contains("fish 0", game.Run("click CustomizeFishClear", "screen"));
         var random = game.Run("click CustomizeFishRandom", "screen");
         Assert.InRange(Value(random, "fish"), 3, 16);
-        // The random fish are the free kinds: the tetra is premium.
-        Assert.Matches("fish \\d+: \\w+ x\\d+, \\w+ x\\d+\n", random);
+        // The random fish are the three free kinds: the angelfish is premium.
+        Assert.Matches("fish \\d+: ((Fish|Tetra|Starfish) x\\d+(, |\n)){3}", random);
         Assert.Contains("fish 16:", game.Run(Enumerable.Repeat("click CustomizeFishPlus", 20).Concat(new[] { "screen" }).ToArray()));
         game.Run("click Close", "frames 30");
         game.Menu("More", "Settings");
@@ -236,18 +228,12 @@ public class AquariumTests : IDisposable
     [Fact]
     public void GravelAndBackgroundChangeFromTheirCarousels()
     {
-        // The pebbles and the blue background are premium: the test puts them in, the carousels bring the free ones back.
-        AsPremium(() =>
-        {
-            Aquarium.currentAquarium.SetGravel((GravelPrototype)Scene.GameManager.gravelPrototypes.prototypes[1]);
-            Aquarium.currentAquarium.SetBackground((BackgroundPrototype)Scene.GameManager.backgroundPrototypes.prototypes[1]);
-        });
         game.Menu("Customize", "CustomizeGravel");
-        Choose("Sand");
-        Assert.Contains("gravel Sand, background Blue", game.Run("click CustomizeGravelSelect", "frames 30", "screen"));
+        Choose("Pebbles");
+        Assert.Contains("gravel Pebbles, background Reef", game.Run("click CustomizeGravelSelect", "frames 30", "screen"));
         game.Menu("Customize", "CustomizeBackground");
-        Choose("Reef");
-        Assert.Contains("gravel Sand, background Reef", game.Run("click CustomizeBackgroundSelect", "frames 30", "screen"));
+        Choose("Blue");
+        Assert.Contains("gravel Pebbles, background Blue", game.Run("click CustomizeBackgroundSelect", "frames 30", "screen"));
         Assert.Empty(game.Errors);
         Aquarium.currentAquarium.SetGravel((GravelPrototype)Scene.GameManager.gravelPrototypes.prototypes[0]);
         Aquarium.currentAquarium.SetBackground((BackgroundPrototype)Scene.GameManager.backgroundPrototypes.prototypes[0]);
@@ -339,11 +325,7 @@ public class AquariumTests : IDisposable
     [Fact]
     public void CausticsAnimatePlantsSwayAndStarfishCrawl()
     {
-        AddDecorations("Anemone", "Caulerpa");
-        // The tubeworms are premium.
-        var aq = Aquarium.currentAquarium;
-        var tubeworms = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[3];
-        AsPremium(() => { aq.GetAvailableDecoPosition(tubeworms, out var at, out var turn); aq.InsertDecoPrototype(tubeworms, at, turn); });
+        AddDecorations("Anemone", "Caulerpa", "Tubeworms");
         game.Run("click CustomizeDecoExit", "frames 30");
         AddFish("Starfish", 1);
         var before = game.Run("frames 30", "screen");
@@ -374,9 +356,7 @@ public class AquariumTests : IDisposable
     {
         AddDecorations("Rock", "Rock");
         game.Run("click CustomizeDecoExit", "frames 30");
-        // The tetra is premium.
-        var tetra = (CreaturePrototype)Scene.GameManager.creaturePrototypes.prototypes[1];
-        AsPremium(() => { for (int i = 0; i < 4; i++) Aquarium.currentAquarium.InsertCreaturePrototype(tetra); });
+        AddFish("Tetra", 4);
         AddFish("Fish", 3);
         var seen = new HashSet<string>();
         for (int i = 0; i < 60; i++)

@@ -121,14 +121,14 @@ public class UiTests
     public void PremiumItems_StayLockedInTheFreeGame_TheirButtonOffersThePurchase_WhoseWindowTheBackKeyClosesFirst()
     {
         var screen = game.Menu("Customize", "CustomizeGravel");
-        for (int i = 0; i < 4 && !screen.Contains("Selection \"Pebbles\""); i++) screen = game.Run("click Pebbles", "frames 60", "screen");
+        for (int i = 0; i < 4 && !screen.Contains("Selection \"Coral\""); i++) screen = game.Run("click Coral", "frames 60", "screen");
         Assert.Equal("PremiumRequired [Premium]", Line(screen, "PremiumRequired"));
         Assert.StartsWith("can't press CustomizeGravelSelect now", game.Run("click CustomizeGravelSelect"));
         var dialog = game.Run("click PremiumRequired", "frames 60", "screen");
         Assert.Contains("Message \"" + English("ui.dialog.premiumrequired.message") + "\"", dialog);
         var purchase = game.Run("click Button", "frames 60", "screen");
         Assert.Contains("windows: CustomizeGravelWindow(Clone), InAppPurchaseWindow(Clone)\n", purchase);
-        Assert.DoesNotContain("gravel Pebbles", purchase);
+        Assert.DoesNotContain("gravel Coral", purchase);
         Assert.Matches("aquarium: tank \\d, free", purchase);
         // The full-screen purchase window pauses the rendering until it closes; the back key closes only the top window.
         Assert.Contains("rendering paused", purchase);
