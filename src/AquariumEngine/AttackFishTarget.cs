@@ -67,8 +67,16 @@ namespace AquariumEngine
 		
 		public void PositionReached()
 		{
-			// No null check here, unlike the position getter; a creature gone by now fails.
-			_aquarium.getCreatureAt(_targetIdx).TriggerEscape(_fish);
+			// As in the position getter, a creature gone by now invalidates the target.
+			Creature c = _aquarium.getCreatureAt(_targetIdx);
+			if (c != null)
+			{
+				c.TriggerEscape(_fish);
+			}
+			else
+			{
+				Invalidate();
+			}
 		}
 		
 		public void Invalidate()
