@@ -26,15 +26,15 @@ public class DecoGroundSmoother : MonoBehaviour
                 var myMeshRenderer = GetComponent<MeshRenderer>();
                 if(myMeshRenderer != null)
                 {
-                    // sharedMaterial is edited directly, so shader changes affect every object
-                    // using this material.
-                    this._myMaterial = myMeshRenderer.sharedMaterial;
+                    // material gives this renderer its own instance, so shader changes affect
+                    // only this object.
+                    this._myMaterial = myMeshRenderer.material;
                     return _myMaterial;
                 }
                 var mySkinnedRenderer = GetComponent<SkinnedMeshRenderer>();
                 if (mySkinnedRenderer != null)
                 {
-                    this._myMaterial = mySkinnedRenderer.sharedMaterial;
+                    this._myMaterial = mySkinnedRenderer.material;
                 }
             }
             return _myMaterial;
@@ -66,6 +66,11 @@ public class DecoGroundSmoother : MonoBehaviour
         myMaterial.SetTexture("_SandTex", sandTexture);
         myMaterial.SetFloat("_SandStart", this.sandStart);
         myMaterial.SetFloat("_SandRange", this.sandRange);
+    }
+
+    private void OnDestroy()
+    {
+        if (_myMaterial != null) Destroy(_myMaterial);
     }
 
 }
