@@ -396,6 +396,10 @@ namespace AquariumEngine {
 			myTransform.position = lastValidPosition;
 			myTransform.localEulerAngles = lastValidRotation;
 
+			for(int i = 0; i < placeCircles.Length; i++) {
+				placeCircles[i] = Circle2.RotateAroundOriginYAndTranslate(prototype.placeCircles[i], myTransform.eulerAngles.y, new Vector2(lastValidPosition.x, lastValidPosition.z));
+			}
+
 			if(aquarium.IsDecoOverlapping(this)) {
 				SetEnvColor(_invalidPositionColor);
 			}
