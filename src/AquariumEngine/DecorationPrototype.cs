@@ -121,7 +121,6 @@ namespace AquariumEngine
             // Iterates backwards because components are destroyed inside the loop.
             for (int i = componentsInChildren.Length - 1; i >= 0; i--)
             {
-                MeshRenderer meshRenderer = componentsInChildren[i].gameObject.AddComponent<MeshRenderer>();
                 MeshFilter meshFilter = componentsInChildren[i].gameObject.AddComponent<MeshFilter>();
                 Cloth component = componentsInChildren[i].GetComponent<Cloth>();
                 // Cloth meshes use the shared mesh directly; other skinned meshes are baked in
@@ -137,10 +136,13 @@ namespace AquariumEngine
                     componentsInChildren[i].BakeMesh(mesh);
                     meshFilter.mesh = mesh;
                 }
-                meshRenderer.sharedMaterials = componentsInChildren[i].sharedMaterials;
+                Material[] sharedMaterials = componentsInChildren[i].sharedMaterials;
+                GameObject rendererObject = componentsInChildren[i].gameObject;
                 // The skinned renderer is removed only after its mesh and materials have been
-                // copied onto the new MeshRenderer.
+                // taken, and before the new MeshRenderer is added.
                 UnityEngine.Object.DestroyImmediate(componentsInChildren[i]);
+                MeshRenderer meshRenderer = rendererObject.AddComponent<MeshRenderer>();
+                meshRenderer.sharedMaterials = sharedMaterials;
             }
             ParticleSystem[] componentsInChildren2 = gameObject.GetComponentsInChildren<ParticleSystem>();
             for (int j = componentsInChildren2.Length - 1; j >= 0; j--)
