@@ -142,7 +142,7 @@ namespace AquariumEngine
 				// Atan turns the sideways displacement into a slope angle, limiting it to under 90
 				// degrees.
 				float waveAngle = (float)Math.Atan (yMove) * Mathf.Rad2Deg; // angle of this particular part of the spine
-				float bendAngle = (float)Math.Asin (distFromRootReal * bendPhase) * Mathf.Rad2Deg * (1 - distFromRootReal) * 1.3f;
+				float bendAngle = (float)Math.Asin (Mathf.Clamp(distFromRootReal * bendPhase, -1f, 1f)) * Mathf.Rad2Deg * (1 - distFromRootReal) * 1.3f;
 							
 				// When the bend opposes the wave, the wave is damped by the bend strength, so a
 				// full turn suppresses the wave.
