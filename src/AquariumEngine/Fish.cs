@@ -837,8 +837,8 @@ namespace AquariumEngine
 			alignedMoveForce = Vector3.ClampMagnitude(alignedMoveForce, distToTarget);
 			if (avoidInProgress && target.type != TargetType.Nibble) {
 				if (target.type != TargetType.School
-				    || target.type != TargetType.Escape
-				    || target.type != TargetType.Path) {
+				    && target.type != TargetType.Escape
+				    && target.type != TargetType.Path) {
 					alignedMoveForce += obstacleAvoidForce * deltaTime * 0.5f;
 				} else {
 					alignedMoveForce += obstacleAvoidForce * deltaTime;
