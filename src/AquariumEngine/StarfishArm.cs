@@ -26,12 +26,12 @@ namespace AquariumEngine
 				eulerAngles = bones[i].myTransform.localEulerAngles;
 				if(offset > 0)
 				{
-					if(eulerAngles.y < offset)
+					if(Mathf.DeltaAngle(eulerAngles.y, offset) > 0)
 						eulerAngles.y = Mathf.LerpAngle(eulerAngles.y, offset, 0.1f);
 				}
 				else
 				{
-					if(eulerAngles.y > offset)
+					if(Mathf.DeltaAngle(eulerAngles.y, offset) < 0)
 						eulerAngles.y = Mathf.LerpAngle(eulerAngles.y, offset, 0.1f);
 				}
 				bones[i].myTransform.localEulerAngles = eulerAngles;
