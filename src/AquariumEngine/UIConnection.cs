@@ -413,10 +413,10 @@ public class UIConnection : UnityEngine.MonoBehaviour {
 					if (selDeco != null) { selDeco.RefreshAfterChange(); }
 				}
 			} else if (buttonName.Equals("CustomizeBackgroundSelect")) {
-				Aquarium.currentAquarium.SetBackground(selBackground.prototype);
+				if (selBackground != null) { Aquarium.currentAquarium.SetBackground(selBackground.prototype); }
 				UIInterface.CloseCurrentWindow();
 			} else if (buttonName.Equals("CustomizeGravelSelect")) {
-				Aquarium.currentAquarium.SetGravel(selGravel.prototype);
+				if (selGravel != null) { Aquarium.currentAquarium.SetGravel(selGravel.prototype); }
 				UIInterface.CloseCurrentWindow();
 			} else if (buttonName.Equals("CustomizeDecoBumps")) {
 				Aquarium.currentAquarium.RandomGravelHeight();
