@@ -164,9 +164,9 @@ namespace CalbeVio.Ads.Banner
 				}
 			}
 
-			// A null result is stored as it is, and it then breaks ShowNextAvailableBanner's list
-			// copy.
-			PrioritiesBanner = list;
+			// A null result is stored as an empty list, so ShowNextAvailableBanner can still copy
+			// it.
+			PrioritiesBanner = list ?? new List<BannerTypes>(0);
 		}
 
 		public void Init()
