@@ -98,10 +98,12 @@ namespace CalbeVio.Ads.Interstitial.Chartboost
 				Logging.Logging.Log (this, "ShowMoreGamesInternal: " + MoreGamesAvailable + "/" + ChartboostSDK.Chartboost.hasMoreApps(Location));
 			}
 			
-			// Unlike interstitials, the more-games flag stays set after showing and is refreshed
-			// only by close or dismiss handlers.
+			// As for interstitials, the more-games flag is cleared at show time and is refreshed
+			// by close or dismiss handlers, or when the SDK reports a cached ad.
 			if (IsSupportedPlatform() && MoreGamesAvailable && ChartboostSDK.Chartboost.hasMoreApps (Location)) 
 			{
+				MoreGamesAvailable = false;
+
 				ChartboostSDK.Chartboost.showMoreApps (Location);
 				return true;
 			}
