@@ -264,8 +264,7 @@ namespace CalbeVio.Ads.Interstitial {
 
                 var priorities  = ComputePrioritiesFullscreen();
 
-                // A null result is treated as empty for registration, yet null is still stored
-                // below, and GetNextAvailableFullscreen would then throw.
+                // A null result is treated as empty, both for registration and for the stored list.
                 IList <InterstitialTypes>   prioritiesRegister 
                     = (priorities == null) ? 
                         new List<InterstitialTypes> (0) :
@@ -289,7 +288,7 @@ namespace CalbeVio.Ads.Interstitial {
                     if (fullscreen != null) { fullscreen.RegisterSettings (this); }
                 }
 
-                PrioritiesFullscreen = priorities;
+                PrioritiesFullscreen = priorities ?? new List<InterstitialTypes> (0);
             }
 
         }
