@@ -30,6 +30,7 @@ namespace CalbeVio.Ads.Native.PubNative
 		
 		protected bool SentImpression;
 		protected bool SentClick;
+		private bool ImpressionPending;
 		
 		private NativeSettings Settings;
 		
@@ -115,6 +116,11 @@ namespace CalbeVio.Ads.Native.PubNative
 		{
 			// The send is delayed 1 second. The SentImpression check at send time means repeated
 			// calls send once after success.
+			if (SentImpression || ImpressionPending)
+			{
+				return;
+			}
+			ImpressionPending = true;
 			ThreadingHandler.Instance.QueueOnMainThread(InvokeOnImpressionInternal, DELAY_IMPRESSION_IN_SECONDS);
 		}
 		
@@ -138,10 +144,15 @@ namespace CalbeVio.Ads.Native.PubNative
 						{
 							ThreadingHandler.Instance.QueueOnMainThread(InvokeOnImpressionInternal, Settings.PubNativeSettings.ImpressionRetryInSeconds);
 						}
+						else
+						{
+							ImpressionPending = false;
+						}
 					}
 					else
 					{
 						SentImpression = true;
+						ImpressionPending = false;
 						if (Logging.IsDebugging) {
 							Logging.Log(this, "InvokeOnImpression: sent");
 						}
