@@ -21,18 +21,18 @@ namespace CalbeVio.Localisation
         {
             Language = language;
             Mappings = new Dictionary<string, string>();
-            // Test strings load first. A key repeated in the regular file makes Dictionary.Add
-            // throw ArgumentException.
-            Load(true);
+            // Regular strings load first. A key repeated in the test file replaces the regular
+            // phrase.
             Load(false);
+            Load(true);
         }
 
         public SystemLanguage Language { get; private set; }
 
         protected void AddEntry(string key, string phrase)
         {
-            // A duplicate key throws ArgumentException, which ends the load.
-            Mappings.Add(key, phrase);
+            // A duplicate key replaces the earlier phrase.
+            Mappings[key] = phrase;
         }
 
         /// <summary>
