@@ -173,7 +173,9 @@ namespace CalbeVio.Localisation
         /// </summary>
         public bool IsChinese()
         {
-            return Application.systemLanguage == SystemLanguage.Chinese;
+            return Application.systemLanguage == SystemLanguage.Chinese
+                || Application.systemLanguage == SystemLanguage.ChineseSimplified
+                || Application.systemLanguage == SystemLanguage.ChineseTraditional;
         }
     }
 }
