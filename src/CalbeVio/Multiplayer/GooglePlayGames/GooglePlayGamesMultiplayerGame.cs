@@ -107,7 +107,7 @@ namespace CalbeVio.Multiplayer.GooglePlayGames
 			// Each participant gets a last-message time at connection, so abnormal-exit checks
 			// count from now rather than from zero.
 			RepopulateParticipants();
-			foreach (Participant participant in GetParticipants())
+			foreach (Participant participant in KnownParticipantsList)
 			{
 				StoreLastMessageTime(participant);
 			}
