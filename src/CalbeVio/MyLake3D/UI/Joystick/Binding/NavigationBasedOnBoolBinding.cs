@@ -81,7 +81,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Binding
         {
             if (enabled)
             {
-                if (this.NavigationTuple.ResetNotSet)
+                if (this.NavigationTuple.ResetNotSet && !this.RememberedNotSet.HasValue)
                 {
                     // Remembered before the Set navigation is applied, so switching back can
                     // restore it.
@@ -94,6 +94,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Binding
                     if (this.RememberedSet.HasValue)
                     {
                         this.Selectable.navigation = this.RememberedSet.Value;
+                        this.RememberedSet = null;
                     }
                 }
                 else
@@ -103,7 +104,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Binding
             }
             else
             {
-                if (this.NavigationTuple.ResetSet)
+                if (this.NavigationTuple.ResetSet && !this.RememberedSet.HasValue)
                 {
                     this.RememberedSet = this.Selectable.navigation;
                 }
@@ -113,6 +114,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Binding
                     if (this.RememberedNotSet.HasValue)
                     {
                         this.Selectable.navigation = this.RememberedNotSet.Value;
+                        this.RememberedNotSet = null;
                     }
                 }
                 else
