@@ -53,6 +53,11 @@ namespace CalbeVio.MyLake3D.UI.Text
 			DisconnectChangeListener();
 		}
 
+		void OnDestroy()
+		{
+			Destroy();
+		}
+
 		void ConnectChangeListener()
 		{
 			UIInterface.GetBindingSettingsFrameRateShow().OnDataChangedAdvanced += UpdateEnabled;
