@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using CalbeVio.Network.Request;
 using CalbeVio.Logging;
@@ -138,9 +139,9 @@ namespace CalbeVio.Network
 				value = defaultVal;
 			}
 			double result;
-			// Parsing uses the current culture, so "1.5" may not parse where a comma is the
+			// Parsing uses the invariant culture, so "1.5" parses the same whatever the device's
 			// decimal separator.
-			if (double.TryParse(value, out result))
+			if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
 			{
 				return result;
 			}
