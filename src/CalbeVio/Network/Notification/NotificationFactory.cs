@@ -125,7 +125,7 @@ namespace CalbeVio.Network.Notification
         {
             System.Object value;
             var defaultResult = defaultValue;
-            if (result != null && result.TryGetValue(key, out value))
+            if (result != null && result.TryGetValue(key, out value) && value != null)
             {
                 // Any present value is turned into text with ToString, so numbers and booleans are
                 // stringified. Callers pass default values of either an empty string or null; the
@@ -142,7 +142,7 @@ namespace CalbeVio.Network.Notification
         {
             System.Object value;
             Int32 intValue;
-            if (result.TryGetValue(key, out value) && Int32.TryParse(value.ToString(), out intValue))
+            if (result.TryGetValue(key, out value) && value != null && Int32.TryParse(value.ToString(), out intValue))
             {
                 return intValue;
             }
