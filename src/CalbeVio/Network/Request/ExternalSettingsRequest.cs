@@ -175,6 +175,10 @@ namespace CalbeVio.Network.Request
         /// <param name="behaviour">The MonoBehaviour to use.</param>
         public void Send(Action<Response> callback, MonoBehaviour behaviour)
         {
+            string[] functions = getFunctionsBySplittingIfRequired(Settings);
+            int pending = functions.Length;
+            List<Response.Setting> combinedSettings = new List<Response.Setting>();
+            Response firstError = null;
             Action<WWW> callbackFromServer = (www) =>
             {
                 Response response = new Response();
@@ -186,13 +190,28 @@ namespace CalbeVio.Network.Request
                 {
                     PopulateWithErrorOrEmptyResult(response, www);
                 }
+                if (response.Error != null)
+                {
+                    if (firstError == null)
+                    {
+                        firstError = response;
+                    }
+                }
+                else
+                {
+                    combinedSettings.AddRange(response.Settings);
+                }
+                if (--pending > 0)
+                {
+                    return;
+                }
+                Response result = firstError ?? new Response(combinedSettings.ToArray());
                 if (!Cancelled)
                 {
-                    callback(response);
+                    callback(result);
                 }
             };
 
-            string[] functions = getFunctionsBySplittingIfRequired(Settings);
             for(int index = 0; index < functions.Length; ++index)
             {
                 SendInternal(functions[index], behaviour, callbackFromServer);
