@@ -711,7 +711,7 @@ namespace CalbeVio.Persistence.Helper
                             else
                             {
                                 var ownType = OwnType<T>.CreateNew(null);
-                                ownType.ReadFromMemory(queue);
+                                ownType.ReadFromMemory(new Queue<object>(queue));
                                 var nextResult = ownType.Data;
                                 if (nextResult == null)
                                 {
@@ -964,6 +964,7 @@ namespace CalbeVio.Persistence.Helper
                             }
                             else
                             { 
+                                queue = new Queue<object>(queue);
                                 var count = (int)queue.Dequeue();
                                 result = new List<T>(count);
                                 for (int i=0; i < count; ++i)
