@@ -57,7 +57,10 @@ namespace CalbeVio.Persistence
 
 		public void InjectOwnTypes()
 		{
-			Settings.InjectOwnTypes();
+			if (Settings != null)
+			{
+				Settings.InjectOwnTypes();
+			}
 		}
 	}
 }
