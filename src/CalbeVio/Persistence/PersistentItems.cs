@@ -119,11 +119,8 @@ namespace CalbeVio.Persistence
                     }
                     else
                     {
-                        // ReadFromMemory consumes values from the stored queue itself, so the
-                        // dictionary entry is drained by the load and a second load from the same
-                        // dictionary finds an empty queue.
                         OwnType<T2> ownType = OwnType<T2>.CreateNew();
-                        ownType.ReadFromMemory(queue);
+                        ownType.ReadFromMemory(new Queue<object>(queue));
                         T2 data = ownType.Data;
                         // A record that came back as null is replaced by the default, so callers
                         // never see null unless the default is null.
@@ -321,6 +318,7 @@ namespace CalbeVio.Persistence
                     {
                         // The count must be an int at the head of the queue; a count that is not
                         // an int causes InvalidCastException, which falls back to the default.
+                        queue = new Queue<object>(queue);
                         int listCount = (int)queue.Dequeue();
                         // A new list replaces Data, so references to the old list held by callers
                         // are not updated.
