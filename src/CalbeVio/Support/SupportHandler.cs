@@ -123,7 +123,10 @@ namespace CalbeVio.Support
 			if(Logging.Logging.IsDebugging) Logging.Logging.Info(this, "InitOnStart");
 			#endif // CALBEVIO_DEBUG
 
-			NewGuidAndCase();
+			if(Guid == null)
+			{
+				NewGuidAndCase();
+			}
 		}
 
 		/// <summary>
@@ -137,6 +140,11 @@ namespace CalbeVio.Support
 			#endif // CALBEVIO_DEBUG
 
 			Settings = settings;
+
+			if(Settings != null && Guid != null)
+			{
+				SavePersistentState();
+			}
 		}
 		#endregion Init
 
