@@ -315,6 +315,12 @@ namespace CalbeVio.UI.DataBinding
 				return convertedBoolDataBinding.DataValue;
 			}
 			
+			IDataBinding<ObscuredBool> convertedObscuredBoolDataBinding = GetObscuredBoolBinding(bindingName);
+			if(convertedObscuredBoolDataBinding != null)
+			{
+				return convertedObscuredBoolDataBinding.DataValue;
+			}
+			
 			IDataBinding<object> convertedObjectDataBinding = GetObjectBinding(bindingName);
 			if(convertedObjectDataBinding != null)
 			{
@@ -366,6 +372,11 @@ namespace CalbeVio.UI.DataBinding
 						}
 						else
 						{
+							IDataBinding<ObscuredBool> convertedObscuredBoolDataBinding = GetObscuredBoolBinding(bindingName);
+							if(convertedObscuredBoolDataBinding != null)
+							{
+								convertedObscuredBoolDataBinding.OnDataChanged += onDataChanged;
+							}
 							IDataBinding<object> convertedObjectDataBinding = GetObjectBinding(bindingName);
 							if(convertedObjectDataBinding != null)
 							{
@@ -415,6 +426,11 @@ namespace CalbeVio.UI.DataBinding
 						}
 						else
 						{
+							IDataBinding<ObscuredBool> convertedObscuredBoolDataBinding = GetObscuredBoolBinding(bindingName);
+							if(convertedObscuredBoolDataBinding != null)
+							{
+								convertedObscuredBoolDataBinding.OnDataChanged -= onDataChanged;
+							}
 							IDataBinding<object> convertedObjectDataBinding = GetObjectBinding(bindingName);
 							if(convertedObjectDataBinding != null)
 							{
