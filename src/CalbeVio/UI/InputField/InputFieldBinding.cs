@@ -103,7 +103,9 @@ namespace CalbeVio.UI.InputField
             if (!string.IsNullOrEmpty(dataBindingKey))
             {
                 // The same method group is passed to RemoveOnDataChanged, so the pair matches for
-                // removal.
+                // removal. It is removed first, so an UpdateBinding before Start does not leave
+                // it added twice.
+                DataBindingManager.Instance.RemoveOnDataChanged(dataBindingKey, UpdateText);
                 DataBindingManager.Instance.AddOnDataChanged(dataBindingKey, UpdateText);
             }
         }
