@@ -154,7 +154,8 @@ namespace CalbeVio.UI.ThreeD
             {
                 case MatchModes.MatchWidth:
                     newScale.x = GetDimensionMinusMargin(ParentWidth, FixedMargin.x);
-                    // No need to do stuff for newScale.y. Default width.
+                    // newScale.y goes back to the original height.
+                    newScale.y = OriginalScaleInformation.OriginalScale.Value.y;
                     break;
                 case MatchModes.MatchHeight:
                     newScale.y = GetDimensionMinusMargin(ParentHeight, FixedMargin.y);
