@@ -272,6 +272,14 @@ namespace CalbeVio.UI.Window
 			StartCoroutine(WaitUntilFullyShown());
 			// Focus moves now, before the open animation ends.
 			SelectFirstSelectable();
+
+			// Run the Hide, Unhide and Close calls queued before initialisation.
+			List<Action> delayedOperations = DelayedOperationsUntilOpened;
+			DelayedOperationsUntilOpened = new List<Action>();
+			foreach(Action delayedOperation in delayedOperations)
+			{
+				delayedOperation();
+			}
 		}
 
 		public void SelectFirstSelectable()
