@@ -40,6 +40,11 @@ namespace CalbeVio.UI.Window
 		/// window opened.
 		/// </summary>
 		private Stack<OpenWindowInformation> OpenInformation = new Stack<OpenWindowInformation>();
+		/// <summary>
+		/// Whether the last-window-closed event was sent since the stack last became empty, so
+		/// windows closed together send it once.
+		/// </summary>
+		private bool LastWindowClosedSent = true;
 
 		#endregion
 
@@ -113,7 +118,11 @@ namespace CalbeVio.UI.Window
 			if(OpenInformation.Count == 0)
 			{
 				DisableModalOverlay();
-				Singleton<EventManager>.Instance.InvokeListeners(ActionWindowLastWindowClosed);
+				if(!LastWindowClosedSent)
+				{
+					LastWindowClosedSent = true;
+					Singleton<EventManager>.Instance.InvokeListeners(ActionWindowLastWindowClosed);
+				}
 			}
 			else
 			{
@@ -159,6 +168,7 @@ namespace CalbeVio.UI.Window
 			// A count of one means the stack was empty before this push.
 			if(OpenInformation.Count == 1)
 			{
+				LastWindowClosedSent = false;
 				Singleton<EventManager>.Instance.InvokeListeners(ActionWindowFirstWindowOpened);
 			}
 
