@@ -114,8 +114,10 @@ namespace VerletPhysics
 					float cl = d.magnitude;
 					// Splits the length error by inverse mass, so a pinned end (invMass 0) stays
 					// put and the other end takes the whole correction. Two coincident particles
-					// (cl 0) or two pinned ends give a zero divisor.
-					float idcl = (cl - b.length) / (cl * (b.p1.invMass + b.p2.invMass));
+					// (cl 0) or two pinned ends give a zero divisor, and such a bone is skipped.
+					float divisor = cl * (b.p1.invMass + b.p2.invMass);
+					if(divisor == 0.0f){continue;}
+					float idcl = (cl - b.length) / divisor;
 
 					b.p1.pos += d * idcl * b.p1.invMass;
 					b.p2.pos -= d * idcl * b.p2.invMass;
