@@ -1,4 +1,4 @@
-// The aquarium's jobs (issue 6) played through the host's typed commands, then the rules they rest on.
+// The aquarium's jobs played through the host's typed commands, then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Rules of the CalbeVio parts this game does not start (issue 9): multiplayer messages, support codes, survey, DataBindingV2.
+// Rules of the CalbeVio parts this game does not start: multiplayer messages, support codes, survey, DataBindingV2.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The app's UI jobs (issue 7) as a user drives them from the host's start, then the rules they rest on.
+// The app's UI jobs as a user drives them from the host's start, then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
