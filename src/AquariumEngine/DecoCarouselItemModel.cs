@@ -42,8 +42,8 @@ namespace AquariumEngine
 			var g = new GameObject();
 			g.transform.SetParent(carouselItem.RectTransform, false);
 			
-			var gg = prototype.GetUIModel();
-			var d = gg.GetComponent<DecorationPreview>();
+			var uiModel = prototype.GetUIModel();
+			var d = uiModel.GetComponent<DecorationPreview>();
 			// The bounds start as a unit cube at the origin, so the fitted size is never below one
 			// unit on any axis, even with no renderers.
 			var b = new Bounds(Vector3.zero, Vector3.one);
@@ -51,17 +51,17 @@ namespace AquariumEngine
 			{
 				b.Encapsulate(renderer.bounds);
 			}
-			gg.transform.SetParent(g.transform, false);
+			uiModel.transform.SetParent(g.transform, false);
 			
 			var size = carouselItem.GetSize();
 			// Depth is checked against the slot width so a model turned to face sideways still
 			// fits; for a 100x80 slot and a 2x4x5 model, f = min(20, 50, 20) = 20.
 			float f = Mathf.Min(size.x/b.size.z, Mathf.Min(size.x / b.size.x, size.y / b.size.y));
-			gg.transform.localScale = Vector3.one * f;
+			uiModel.transform.localScale = Vector3.one * f;
 			
 			// Drops the model's lowest point to the slot's bottom edge, then lifts it by a fifth
 			// of the slot height; z of -300 puts it in front of the UI plane.
-			gg.transform.localPosition = new Vector3(0f, -size.y*0.5f-d.minYPoint*f+size.y*0.2f, -300f);
+			uiModel.transform.localPosition = new Vector3(0f, -size.y*0.5f-d.minYPoint*f+size.y*0.2f, -300f);
 			
 			carouselItem.name = prototype.name;
 			// Only the wrapper is recorded, so destroying it in RemoveFromUIItem also removes the

@@ -38,20 +38,20 @@ namespace AquariumEngine
 			var g = new GameObject();
 			g.transform.SetParent(carouselItem.RectTransform, false);
 			
-			var gg = prototype.GetUIModel();
-			MeshFilter meshFilter = gg.GetComponentInChildren<MeshFilter>();
+			var uiModel = prototype.GetUIModel();
+			MeshFilter meshFilter = uiModel.GetComponentInChildren<MeshFilter>();
 			
-			gg.transform.SetParent(g.transform, false);
+			uiModel.transform.SetParent(g.transform, false);
 			var size = carouselItem.GetSize();
 			// Uses the mesh's own local bounds, ignoring child transforms and renderer scale.
 			var bounds = meshFilter.sharedMesh.bounds;
 			// Only width and height are fitted; a 100x80 slot and a 2x1 mesh give f = min(50, 80)
 			// = 50.
 			float f = Mathf.Min(size.x/bounds.size.x, size.y/bounds.size.y);
-			gg.transform.localScale = Vector3.one*f;
+			uiModel.transform.localScale = Vector3.one*f;
 
 			// Centred in the slot and pushed to z = -300 to sit in front of the UI.
-			gg.transform.localPosition = new Vector3(0f, 0f, -300f);
+			uiModel.transform.localPosition = new Vector3(0f, 0f, -300f);
 			
 			
 			carouselItem.name = prototype.name;
