@@ -629,7 +629,7 @@ namespace AquariumEngine {
 
         public bool canDecoBeAdded {
             get {
-                return allDecorations.Count < 10;
+                return allDecorations.Count < maxDecorationCount;
             }
         }
 
@@ -852,7 +852,7 @@ namespace AquariumEngine {
             Vector3 dir = target - position;
             float distance = Mathf.Max(dir.magnitude + addedLength, 1f);
             Ray ray = new Ray(position, dir);
-            if (Physics.Raycast(ray, distance, 1536)) {
+            if (Physics.Raycast(ray, distance, decoLayerMask)) {
                 return false;
             }
             return true;
@@ -1050,7 +1050,7 @@ namespace AquariumEngine {
         }
 
         public bool hasDecoCollision(Vector3 point) {
-            return Physics.OverlapSphere(point, 0.5f, 1536).Length > 0;
+            return Physics.OverlapSphere(point, 0.5f, decoLayerMask).Length > 0;
         }
 
         /// <summary>
@@ -1075,7 +1075,7 @@ namespace AquariumEngine {
             Vector3 position2 = position;
             position2.y = dimension.y;
             Ray ray = new Ray(position2, Vector3.down);
-            if (Physics.SphereCast(ray, radius, out var hitInfo, dimension.y, 525824)) {
+            if (Physics.SphereCast(ray, radius, out var hitInfo, dimension.y, starfishHitLayerMask)) {
                 return hitInfo.point.y;
             }
 
@@ -1091,7 +1091,7 @@ namespace AquariumEngine {
                 Vector3 vector = new Vector3(UnityEngine.Random.Range(0f, dimension.x), UnityEngine.Random.Range(distFromGround, dimension.y - distFromSurface), UnityEngine.Random.Range(0f, dimension.z));
                 float heightAtPosition = gravel.GetHeightAtPosition(vector);
                 vector.y = Mathf.Max(heightAtPosition, vector.y);
-                if (!checkDecoCollision || Physics.OverlapSphere(vector, checkRadius, 1536).Length == 0) {
+                if (!checkDecoCollision || Physics.OverlapSphere(vector, checkRadius, decoLayerMask).Length == 0) {
                     return vector;
                 }
             }

@@ -458,7 +458,7 @@ namespace AquariumEngine
 		#endregion // Biology private
 
 		#region Brain private
-		private float stamina = 10f;
+		private float stamina = maxStamina;
 		private float overallSwimSpeed = 0.25f;
 		private float newOverallSwimSpeed = 0.25f;
 		private float overallRotateSpeed = 0.25f;
@@ -488,7 +488,7 @@ namespace AquariumEngine
 
 		private float normalizedStamina {
 			get {
-				return stamina / 10f;
+				return stamina / maxStamina;
 			}
 		}
 
