@@ -180,29 +180,29 @@ namespace AquariumEngine {
 
             // Random.Range(6, 16) gives 6..15 species, capped by how many prototypes are
             // available.
-            int num = Math.Min(UnityEngine.Random.Range(6, 16), fishList.Count);
-            int num2 = maximumCreatureCount;
-            // num3 is the average share per species; each species gets between num3 - 1 (at least
-            // 1) and num3 + 2 fish.
-            int num3 = maximumCreatureCount / num;
+            int speciesCount = Math.Min(UnityEngine.Random.Range(6, 16), fishList.Count);
+            int remainingCreatures = maximumCreatureCount;
+            // averagePerSpecies is the average share per species; each species gets between
+            // averagePerSpecies - 1 (at least 1) and averagePerSpecies + 2 fish.
+            int averagePerSpecies = maximumCreatureCount / speciesCount;
             List<CreaturePrototype> schoolFish = new List<CreaturePrototype>();
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < speciesCount; i++) {
                 CreaturePrototype creaturePrototype;
-                // Redraws until an unused species is found; since num never exceeds fishList.Count
-                // an unused one exists.
+                // Redraws until an unused species is found; since speciesCount never exceeds
+                // fishList.Count an unused one exists.
                 do {
-                    creaturePrototype = (CreaturePrototype)(object)fishList[UnityEngine.Random.Range(0, fishList.Count)];
+                    creaturePrototype = (CreaturePrototype)fishList[UnityEngine.Random.Range(0, fishList.Count)];
                 }
                 while (schoolFish.Contains(creaturePrototype));
                 schoolFish.Add(creaturePrototype);
-                // Never more than the remaining budget num2, so the total stays at the limit.
-                int num4 = Mathf.Min(num2, UnityEngine.Random.Range(Mathf.Max(num3 - 1, 1), num3 + 3));
-                for (int j = 0; j < num4; j++) {
+                // Never more than the remaining budget, so the total stays at the limit.
+                int countForSpecies = Mathf.Min(remainingCreatures, UnityEngine.Random.Range(Mathf.Max(averagePerSpecies - 1, 1), averagePerSpecies + 3));
+                for (int j = 0; j < countForSpecies; j++) {
                     InsertCreature(Creature.GetCreature(creaturePrototype));
                 }
 
-                num2 -= num4;
-                if (num2 <= 0) {
+                remainingCreatures -= countForSpecies;
+                if (remainingCreatures <= 0) {
                     break;
                 }
             }
@@ -347,15 +347,15 @@ namespace AquariumEngine {
         }
 
         public int GetCreatureCountByPrototype(CreaturePrototype creaturePrototype) {
-            int num = 0;
+            int count = 0;
             using (List<Creature>.Enumerator enumerator = allCreatures.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     if (enumerator.Current.prototype == creaturePrototype) {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -371,8 +371,8 @@ namespace AquariumEngine {
                     if (!(current is Fish)) {
                         continue;
                     }
-                    float num = Vector3.SqrMagnitude(center - ((Fish)current).centerPoint.position);
-                    if (num <= radius) {
+                    float sqrDistance = Vector3.SqrMagnitude(center - ((Fish)current).centerPoint.position);
+                    if (sqrDistance <= radius) {
                         list.Add((Fish)current);
                     }
                 }
@@ -422,10 +422,10 @@ namespace AquariumEngine {
             // entry. It holds list indices, which is why every insert and removal clears it.
             if (!upperIndexForChaseTarget.TryGetValue(input.prototype.badassValue, out var value)) {
                 value = -1;
-                int num = allCreatures.IndexOf(input);
-                for (int num2 = num - 1; num2 >= 0; num2--) {
-                    if (allCreatures[num2].prototype.badassValue < input.prototype.badassValue) {
-                        value = num2;
+                int ownIndex = allCreatures.IndexOf(input);
+                for (int index = ownIndex - 1; index >= 0; index--) {
+                    if (allCreatures[index].prototype.badassValue < input.prototype.badassValue) {
+                        value = index;
                         break;
                     }
                 }
@@ -760,15 +760,15 @@ namespace AquariumEngine {
         }
 
         public int GetDecoCountByPrototype(DecorationPrototype decoPrototype) {
-            int num = 0;
+            int count = 0;
             using (List<Decoration>.Enumerator enumerator = allDecorations.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     if (enumerator.Current.prototype == decoPrototype) {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -1058,13 +1058,13 @@ namespace AquariumEngine {
         /// the height of whatever it lands on.
         /// </summary>
         public Vector3 GetRandomStarfishPosition(Starfish starfish) {
-            Vector3 zero = Vector3.zero;
+            Vector3 position = Vector3.zero;
             float radius = starfish.prototype.radius;
-            zero.x = UnityEngine.Random.Range(radius, dimension.x - radius);
-            zero.z = UnityEngine.Random.Range(radius, dimension.z - radius);
-            zero.y = float.MinValue;
-            zero.y = Mathf.Max(zero.y, GetPosForStarfishBone(zero, starfish.prototype.radius));
-            return zero;
+            position.x = UnityEngine.Random.Range(radius, dimension.x - radius);
+            position.z = UnityEngine.Random.Range(radius, dimension.z - radius);
+            position.y = float.MinValue;
+            position.y = Mathf.Max(position.y, GetPosForStarfishBone(position, starfish.prototype.radius));
+            return position;
         }
 
         /// <summary>
@@ -1072,14 +1072,14 @@ namespace AquariumEngine {
         /// is used.
         /// </summary>
         private float GetPosForStarfishBone(Vector3 position, float radius) {
-            Vector3 position2 = position;
-            position2.y = dimension.y;
-            Ray ray = new Ray(position2, Vector3.down);
+            Vector3 castOrigin = position;
+            castOrigin.y = dimension.y;
+            Ray ray = new Ray(castOrigin, Vector3.down);
             if (Physics.SphereCast(ray, radius, out var hitInfo, dimension.y, starfishHitLayerMask)) {
                 return hitInfo.point.y;
             }
 
-            return gravel.GetHeightAtPosition(position2);
+            return gravel.GetHeightAtPosition(castOrigin);
         }
 
         /// <summary>
@@ -1088,11 +1088,11 @@ namespace AquariumEngine {
         /// </summary>
         public Vector3 GetRandomPosition(bool checkDecoCollision = true, float checkRadius = 1.5f, float distFromSurface = 0f, float distFromGround = 0f) {
             while (true) {
-                Vector3 vector = new Vector3(UnityEngine.Random.Range(0f, dimension.x), UnityEngine.Random.Range(distFromGround, dimension.y - distFromSurface), UnityEngine.Random.Range(0f, dimension.z));
-                float heightAtPosition = gravel.GetHeightAtPosition(vector);
-                vector.y = Mathf.Max(heightAtPosition, vector.y);
-                if (!checkDecoCollision || Physics.OverlapSphere(vector, checkRadius, decoLayerMask).Length == 0) {
-                    return vector;
+                Vector3 position = new Vector3(UnityEngine.Random.Range(0f, dimension.x), UnityEngine.Random.Range(distFromGround, dimension.y - distFromSurface), UnityEngine.Random.Range(0f, dimension.z));
+                float heightAtPosition = gravel.GetHeightAtPosition(position);
+                position.y = Mathf.Max(heightAtPosition, position.y);
+                if (!checkDecoCollision || Physics.OverlapSphere(position, checkRadius, decoLayerMask).Length == 0) {
+                    return position;
                 }
             }
         }
@@ -1185,27 +1185,27 @@ namespace AquariumEngine {
             gameObject.transform.parent = transform;
             gameObject.isStatic = true;
             gameObject.layer = 19;
-            float num = 100f;
+            float wallThickness = 100f;
             BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
             boxCollider.sharedMaterial = GameManager.Instance.BorderPhysMaterial;
-            boxCollider.size = new Vector3(dimension.x + num, dimension.y + num, num);
-            boxCollider.center = new Vector3(dimension.x * 0.5f, dimension.y * 0.5f, dimension.z + num * 0.5f);
+            boxCollider.size = new Vector3(dimension.x + wallThickness, dimension.y + wallThickness, wallThickness);
+            boxCollider.center = new Vector3(dimension.x * 0.5f, dimension.y * 0.5f, dimension.z + wallThickness * 0.5f);
             boxCollider = gameObject.AddComponent<BoxCollider>();
             boxCollider.sharedMaterial = GameManager.Instance.BorderPhysMaterial;
-            boxCollider.size = new Vector3(dimension.x + num, dimension.y + num, num);
-            boxCollider.center = new Vector3(dimension.x * 0.5f, dimension.y * 0.5f, (0f - num) * 0.5f);
+            boxCollider.size = new Vector3(dimension.x + wallThickness, dimension.y + wallThickness, wallThickness);
+            boxCollider.center = new Vector3(dimension.x * 0.5f, dimension.y * 0.5f, (0f - wallThickness) * 0.5f);
             boxCollider = gameObject.AddComponent<BoxCollider>();
             boxCollider.sharedMaterial = GameManager.Instance.BorderPhysMaterial;
-            boxCollider.size = new Vector3(num, dimension.y + num, dimension.z + num);
-            boxCollider.center = new Vector3((0f - num) * 0.5f - 2f, dimension.y * 0.5f, dimension.z * 0.5f);
+            boxCollider.size = new Vector3(wallThickness, dimension.y + wallThickness, dimension.z + wallThickness);
+            boxCollider.center = new Vector3((0f - wallThickness) * 0.5f - 2f, dimension.y * 0.5f, dimension.z * 0.5f);
             boxCollider = gameObject.AddComponent<BoxCollider>();
             boxCollider.sharedMaterial = GameManager.Instance.BorderPhysMaterial;
-            boxCollider.size = new Vector3(num, dimension.y + num, dimension.z + num);
-            boxCollider.center = new Vector3(dimension.x + num * 0.5f + 2f, dimension.y * 0.5f, dimension.z * 0.5f);
+            boxCollider.size = new Vector3(wallThickness, dimension.y + wallThickness, dimension.z + wallThickness);
+            boxCollider.center = new Vector3(dimension.x + wallThickness * 0.5f + 2f, dimension.y * 0.5f, dimension.z * 0.5f);
             boxCollider = gameObject.AddComponent<BoxCollider>();
             boxCollider.sharedMaterial = GameManager.Instance.BorderPhysMaterial;
-            boxCollider.size = new Vector3(dimension.x + num, num, dimension.z + num);
-            boxCollider.center = new Vector3(dimension.x * 0.5f, Background.upperAquaBorder + num * 0.5f, dimension.z * 0.5f);
+            boxCollider.size = new Vector3(dimension.x + wallThickness, wallThickness, dimension.z + wallThickness);
+            boxCollider.center = new Vector3(dimension.x * 0.5f, Background.upperAquaBorder + wallThickness * 0.5f, dimension.z * 0.5f);
         }
 
         public void UpdateDynamicShadowBehaviour() {
@@ -1567,15 +1567,15 @@ namespace AquariumEngine {
         /// badassValue.
         /// </summary>
         public AquaPersister GetPersistData() {
-            List<DecoPersister> list = new List<DecoPersister>();
-            foreach (Decoration allDecoration in allDecorations) {
-                list.Add(allDecoration.GetPersistData());
+            List<DecoPersister> decorations = new List<DecoPersister>();
+            foreach (Decoration decoration in allDecorations) {
+                decorations.Add(decoration.GetPersistData());
             }
-            List<CreaturePersister> list2 = new List<CreaturePersister>();
-            foreach (Creature allCreature in allCreatures) {
-                list2.Add(allCreature.GetPersistData());
+            List<CreaturePersister> creatures = new List<CreaturePersister>();
+            foreach (Creature creature in allCreatures) {
+                creatures.Add(creature.GetPersistData());
             }
-            return new AquaPersister(list2, list, background.GetPersistData(), gravel.GetPersistData(), nightMode);
+            return new AquaPersister(creatures, decorations, background.GetPersistData(), gravel.GetPersistData(), nightMode);
         }
 
         private static List<Fish> possibleFish = new List<Fish>();
@@ -1628,14 +1628,14 @@ namespace AquariumEngine {
         /// to 0.5); any other direction uses 0.3 to 0.7.
         /// </summary>
         public void AddFood(MoveDirection direction) {
-            float num = UnityEngine.Random.Range(0.3f, 0.7f);
+            float xFraction = UnityEngine.Random.Range(0.3f, 0.7f);
             if (direction == MoveDirection.Left) {
-                num = UnityEngine.Random.Range(0.5f, 0.7f);
+                xFraction = UnityEngine.Random.Range(0.5f, 0.7f);
             }
             else if (direction == MoveDirection.Right) {
-                num = UnityEngine.Random.Range(0.3f, 0.5f);
+                xFraction = UnityEngine.Random.Range(0.3f, 0.5f);
             }
-            Vector3 position = new Vector3(dimension.x * num, 20f + UnityEngine.Random.Range(-1f, 1f), dimension.z * UnityEngine.Random.Range(0.3f, 0.7f));
+            Vector3 position = new Vector3(dimension.x * xFraction, 20f + UnityEngine.Random.Range(-1f, 1f), dimension.z * UnityEngine.Random.Range(0.3f, 0.7f));
             AddFood(position);
         }
 
