@@ -24,7 +24,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
     {
       CarouselItem childInCenter = this.Carousel.ChildInCenter;
       // Does nothing when no item is centred or the centred item has no model.
-      if (!((Object) childInCenter != (Object) null) || childInCenter.Model == null)
+      if (childInCenter == null || childInCenter.Model == null)
         return;
       childInCenter.Model.OnClick(childInCenter);
     }
@@ -50,7 +50,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
       base.OnDestroy();
       DataBindingManager instance = Singleton<DataBindingManager>.Instance;
       // The Unity null check also catches a manager that is already destroyed during teardown.
-      if (!((Object) instance != (Object) null))
+      if (instance == null)
         return;
       instance.GetBoolBinding(UIInterface.GetBindingNameJoystickConnected()).OnDataChangedAdvanced -= new System.Action<bool>(this.OnJoysticksConnectedChanged);
     }
@@ -73,7 +73,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
       // Selectable's OnEnable also runs in edit mode, where there is no selection to reflect.
       if (!Application.isPlaying)
         return;
-      if ((Object) EventSystem.current.currentSelectedGameObject == (Object) this.gameObject)
+      if (EventSystem.current.currentSelectedGameObject == this.gameObject)
         this.DoSelect();
       else
         this.DoDeselect();
@@ -81,7 +81,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
 
     private void DoSelect()
     {
-      if (!((Object) this.SelectedEffect != (Object) null))
+      if (this.SelectedEffect == null)
         return;
       // Selected without a joystick keeps the effect hidden.
       if (Singleton<UIManager>.Instance.JoystickSettings.GetJoystick().HasJoysticks)
@@ -92,14 +92,14 @@ namespace CalbeVio.MyLake3D.UI.Joystick
 
     private void DoDeselect()
     {
-      if (!((Object) this.SelectedEffect != (Object) null))
+      if (this.SelectedEffect == null)
         return;
       this.SelectedEffect.SetActive(false);
     }
 
     private void OnJoysticksConnectedChanged(bool connected)
     {
-      if (connected && (Object) EventSystem.current.currentSelectedGameObject == (Object) this.gameObject)
+      if (connected && EventSystem.current.currentSelectedGameObject == this.gameObject)
         this.DoSelect();
       else
         this.DoDeselect();

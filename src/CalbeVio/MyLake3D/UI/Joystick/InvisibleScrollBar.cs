@@ -42,7 +42,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
       switch (eventData.moveDir)
       {
         case MoveDirection.Left:
-          if (!((Object) this.SelectOnLeft != (Object) null))
+          if (this.SelectOnLeft == null)
             break;
           EventSystem.current.SetSelectedGameObject(this.SelectOnLeft);
           break;
@@ -51,23 +51,23 @@ namespace CalbeVio.MyLake3D.UI.Joystick
           this.TargetVertical = Mathf.Clamp01(this.ScrollRectVertical.verticalNormalizedPosition + this.ScrollAmount);
           // Only the rect for the current orientation decides whether the top is reached. Example:
           // 0.97 + 0.05 = 1.02 clamps to 1, so this press moves selection to SelectOnUp.
-          float num1 = !Singleton<UIManager>.Instance.IsLandscape() ? this.TargetVertical : this.TargetHorizontal;
-          if ((double) num1 != 1.0 || !((Object) this.SelectOnUp != (Object) null))
+          float targetUp = !Singleton<UIManager>.Instance.IsLandscape() ? this.TargetVertical : this.TargetHorizontal;
+          if (targetUp != 1f || this.SelectOnUp == null)
             break;
           EventSystem.current.SetSelectedGameObject(this.SelectOnUp);
           break;
         case MoveDirection.Right:
-          if (!((Object) this.SelectOnRight != (Object) null))
+          if (this.SelectOnRight == null)
             break;
           EventSystem.current.SetSelectedGameObject(this.SelectOnRight);
           break;
         case MoveDirection.Down:
           this.TargetHorizontal = Mathf.Clamp01(this.ScrollRectHorizontal.verticalNormalizedPosition - this.ScrollAmount);
           this.TargetVertical = Mathf.Clamp01(this.ScrollRectVertical.verticalNormalizedPosition - this.ScrollAmount);
-          float num2 = !Singleton<UIManager>.Instance.IsLandscape() ? this.TargetVertical : this.TargetHorizontal;
+          float targetDown = !Singleton<UIManager>.Instance.IsLandscape() ? this.TargetVertical : this.TargetHorizontal;
           // Selection leaves only when the clamped target is exactly 0, so one extra press is
           // needed after reaching the bottom.
-          if ((double) num2 != 0.0 || !((Object) this.SelectOnDown != (Object) null))
+          if (targetDown != 0f || this.SelectOnDown == null)
             break;
           EventSystem.current.SetSelectedGameObject(this.SelectOnDown);
           break;
@@ -76,7 +76,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
 
     private void Update()
     {
-      if ((double) this.TargetHorizontal >= 0.0)
+      if (this.TargetHorizontal >= 0f)
       {
         // Each frame covers deltaTime * Speed of the remaining distance. At 60 fps and Speed 1,
         // that is about 1/60 per frame, which eases out.
@@ -85,7 +85,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick
         if (Mathf.Abs(this.ScrollRectHorizontal.verticalNormalizedPosition - this.TargetHorizontal) < DISTANCE_FINISHED)
           this.TargetHorizontal = -1f;
       }
-      if ((double) this.TargetVertical < 0.0)
+      if (this.TargetVertical < 0f)
         return;
       this.ScrollRectVertical.verticalNormalizedPosition = Mathf.Lerp(this.ScrollRectVertical.verticalNormalizedPosition, this.TargetVertical, Time.deltaTime * this.Speed);
       if (Mathf.Abs(this.ScrollRectVertical.verticalNormalizedPosition - this.TargetVertical) >= DISTANCE_FINISHED)

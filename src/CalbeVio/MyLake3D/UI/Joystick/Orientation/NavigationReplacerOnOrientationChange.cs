@@ -45,7 +45,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
     {
       Selectable selectable = this.Selectable;
       // There is no RequireComponent here, so an object without a Selectable is simply ignored.
-      if (!((UnityEngine.Object) selectable != (UnityEngine.Object) null))
+      if (selectable == null)
         return;
       selectable.navigation = !landscape ? this.Portrait : this.Landscape;
     }
@@ -53,7 +53,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
     protected void Destroy()
     {
       UIManager instance = Singleton<UIManager>.Instance;
-      if (!((UnityEngine.Object) instance != (UnityEngine.Object) null))
+      if (instance == null)
         return;
       instance.OnOrientationChanged -= new System.Action<bool>(this.OrientationChanged);
     }

@@ -26,7 +26,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
       {
         // Both sides must be set. A selectable listed twice on the same side makes Dictionary.Add
         // throw ArgumentException.
-        if ((UnityEngine.Object) selectableTupleOrientation.Landscape != (UnityEngine.Object) null && (UnityEngine.Object) selectableTupleOrientation.Portrait != (UnityEngine.Object) null)
+        if (selectableTupleOrientation.Landscape != null && selectableTupleOrientation.Portrait != null)
         {
           // The horizontal map is keyed by the landscape element and returns its portrait partner.
           // The vertical map is the reverse.
@@ -39,8 +39,8 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
     public GameObject Get(bool landscape, GameObject selectable)
     {
       // Returns null for a null input or an unmapped selectable.
-      if ((UnityEngine.Object) selectable == (UnityEngine.Object) null)
-        return (GameObject) null;
+      if (selectable == null)
+        return null;
       GameObject gameObject;
       if (landscape)
         this.DictionaryHorizontal.TryGetValue(selectable, out gameObject);

@@ -27,14 +27,14 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
     private void OrientationChanged(bool landscape)
     {
       EventSystem current = EventSystem.current;
-      if ((UnityEngine.Object) current == (UnityEngine.Object) null)
+      if (current == null)
         return;
       GameObject currentSelectedGameObject = current.currentSelectedGameObject;
-      GameObject replacement = (GameObject) null;
-      if ((UnityEngine.Object) currentSelectedGameObject != (UnityEngine.Object) null)
+      GameObject replacement = null;
+      if (currentSelectedGameObject != null)
         replacement = this.Tuples.Get(!landscape, currentSelectedGameObject);
       // Selections not listed in Tuples are left alone.
-      if (!((UnityEngine.Object) replacement != (UnityEngine.Object) null))
+      if (replacement == null)
         return;
       current.SetSelectedGameObject(replacement.gameObject);
     }
@@ -42,7 +42,7 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
     protected void Destroy()
     {
       UIManager instance = Singleton<UIManager>.Instance;
-      if (!((UnityEngine.Object) instance != (UnityEngine.Object) null))
+      if (instance == null)
         return;
       instance.OnOrientationChanged -= new System.Action<bool>(this.OrientationChanged);
     }
