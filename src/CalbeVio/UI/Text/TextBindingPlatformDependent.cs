@@ -103,7 +103,6 @@ namespace CalbeVio.UI.Text
 
 		public void UpdateBinding(TextBindingSpecification newBindingSpecification, TextBindingStringParameter parameter1 = null, TextBindingStringParameter parameter2 = null, TextBindingStringParameter parameter3 = null)
 		{
-			TextBindingSpecification newBindingSpecification1 = newBindingSpecification;
 			TextBindingParameter parameter11 = parameter1 == null ? null : new TextBindingParameter
 			{
 				Parameter = parameter1.Parameter,
@@ -119,7 +118,7 @@ namespace CalbeVio.UI.Text
 				Parameter = parameter3.Parameter,
 				Type = parameter3.Type,
 			};
-			UpdateBinding(newBindingSpecification1, parameter11, parameter21, parameter31);
+			UpdateBinding(newBindingSpecification, parameter11, parameter21, parameter31);
 		}
 
 		public void UpdateBinding(TextBindingSpecification newBindingSpecification, TextBindingParameter parameter1 = null, TextBindingParameter parameter2 = null, TextBindingParameter parameter3 = null)
@@ -144,11 +143,9 @@ namespace CalbeVio.UI.Text
 			Parameter2Object = parameter2;
 			Parameter3Object = parameter3;
 
-			TextBindingStringParameter textBindingStringParameter = null;
-			Parameter3 = textBindingStringParameter;
-			var parameter21 = textBindingStringParameter;
-			Parameter2 = parameter21;
-			Parameter1 = parameter21;
+			Parameter3 = null;
+			Parameter2 = null;
+			Parameter1 = null;
 
 			UpdateText();
 		}
