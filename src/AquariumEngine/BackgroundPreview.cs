@@ -9,18 +9,18 @@ namespace AquariumEngine {
         public Transform myTransform { get { if (_myTransform == null) { _myTransform = transform; } return _myTransform; } }
 
         public void SetBackgroundTexture(Texture tex) {
-            var mc = GetComponentInChildren<MeshRenderer>();
-            if (mc != null) {
+            var meshRenderer = GetComponentInChildren<MeshRenderer>();
+            if (meshRenderer != null) {
                 // Accessing .material makes an instance copy, so each preview tints only itself.
-                var material = mc.material;
+                var material = meshRenderer.material;
                 material.SetTexture("_Photo", tex);
             }
         }
 
         public void SetBackgroundColors(Color top, Color bottom) {
-            var mc = GetComponentInChildren<MeshRenderer>();
-            if (mc != null) {
-                var material = mc.material;
+            var meshRenderer = GetComponentInChildren<MeshRenderer>();
+            if (meshRenderer != null) {
+                var material = meshRenderer.material;
                 material.SetColor("_TopColor", top);
                 material.SetColor("_BottomColor", bottom);
             }

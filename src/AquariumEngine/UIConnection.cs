@@ -433,18 +433,18 @@ public class UIConnection : UnityEngine.MonoBehaviour {
 		// Each carousel starts on the first sorted prototype. The same model instance is placed in
 		// the list and passed as the initial selection, so both refer to one object. Every
 		// prototype list must hold at least one entry, or indexing fails.
-		int ntCreature = 0;
-		CreaturePrototype prototypeCreature = (CreaturePrototype)prototypesCreature[ntCreature];
+		int startIndex = 0;
+		CreaturePrototype prototypeCreature = (CreaturePrototype)prototypesCreature[startIndex];
 		CreatureCarouselItemModel selectedCreatureForStart = new CreatureCarouselItemModel(prototypeCreature);
-		List<CarouselItemModel> creatureModels = new List<CarouselItemModel>();
+		List<CarouselItemModel> carouselModels = new List<CarouselItemModel>();
 		for (var i = 0; i < prototypesCreature.Count; i++) {
-			if (i == ntCreature) {
-				creatureModels.Add(selectedCreatureForStart);
+			if (i == startIndex) {
+				carouselModels.Add(selectedCreatureForStart);
 			} else {
-				creatureModels.Add(new CreatureCarouselItemModel((CreaturePrototype)prototypesCreature[i]));
+				carouselModels.Add(new CreatureCarouselItemModel((CreaturePrototype)prototypesCreature[i]));
 			}
 		}
-		UIInterface.SetFishesForCustomizeFish(creatureModels);
+		UIInterface.SetFishesForCustomizeFish(carouselModels);
 		UIInterface.SetInitialFishForCustomizeFish(selectedCreatureForStart);
 		UIInterface.SetCustomizeFishSelectionChangedHandler(delegate(CarouselItemModel model) {
 			// Models flagged to be ignored do not trigger a refresh.
@@ -456,68 +456,68 @@ public class UIConnection : UnityEngine.MonoBehaviour {
 
 		//Decorations
 		List<Prototype> prototypesDeco = GameManager.Instance.decorationPrototypes.prototypesSorted;
-		ntCreature = 0;
-		DecorationPrototype prototypeDeco = (DecorationPrototype)prototypesDeco[ntCreature];
+		startIndex = 0;
+		DecorationPrototype prototypeDeco = (DecorationPrototype)prototypesDeco[startIndex];
 		DecoCarouselItemModel selectedDecoForStart = new DecoCarouselItemModel(prototypeDeco);
-		creatureModels = new List<CarouselItemModel>();
+		carouselModels = new List<CarouselItemModel>();
 		for (var i = 0; i < prototypesDeco.Count; i++) {
-			if (i == ntCreature) {
-				creatureModels.Add(selectedDecoForStart);
+			if (i == startIndex) {
+				carouselModels.Add(selectedDecoForStart);
 			} else {
-				creatureModels.Add(new DecoCarouselItemModel((DecorationPrototype)prototypesDeco[i]));
+				carouselModels.Add(new DecoCarouselItemModel((DecorationPrototype)prototypesDeco[i]));
 			}
 		}
-		UIInterface.SetDecosForCustomizeDeco(creatureModels);
+		UIInterface.SetDecosForCustomizeDeco(carouselModels);
 		UIInterface.SetInitialDecoForCustomizeDeco(selectedDecoForStart);
 		UIInterface.SetCustomizeDecoSelectionChangedHandler(delegate(CarouselItemModel model) {
 			if (model.ShouldBeIgnoredByLogic()) { return; }
-			DecoCarouselItemModel selCreature = (DecoCarouselItemModel)UIInterface.CustomizeDecoSelection;
-			selCreature = (DecoCarouselItemModel)model;
-			selCreature.RefreshAfterChange();
+			DecoCarouselItemModel selDeco = (DecoCarouselItemModel)UIInterface.CustomizeDecoSelection;
+			selDeco = (DecoCarouselItemModel)model;
+			selDeco.RefreshAfterChange();
 		});
 
 		//Background
 		List<Prototype> prototypesBackground = GameManager.Instance.backgroundPrototypes.prototypesSorted;
-		ntCreature = 0;
-		BackgroundPrototype prototypeBackground = (BackgroundPrototype)prototypesBackground[ntCreature];
+		startIndex = 0;
+		BackgroundPrototype prototypeBackground = (BackgroundPrototype)prototypesBackground[startIndex];
 		BackgroundCarouselItemModel selectedBackgroundForStart = new BackgroundCarouselItemModel(prototypeBackground);
-		creatureModels = new List<CarouselItemModel>();
+		carouselModels = new List<CarouselItemModel>();
 		for (var i = 0; i < prototypesBackground.Count; i++) {
-			if (i == ntCreature) {
-				creatureModels.Add(selectedBackgroundForStart);
+			if (i == startIndex) {
+				carouselModels.Add(selectedBackgroundForStart);
 			} else {
-				creatureModels.Add(new BackgroundCarouselItemModel((BackgroundPrototype)prototypesBackground[i]));
+				carouselModels.Add(new BackgroundCarouselItemModel((BackgroundPrototype)prototypesBackground[i]));
 			}
 		}
-		UIInterface.SetBackgroundsForCustomizeBackground(creatureModels);
+		UIInterface.SetBackgroundsForCustomizeBackground(carouselModels);
 		UIInterface.SetInitialBackgroundForCustomizeBackground(selectedBackgroundForStart);
 		UIInterface.SetCustomizeBackgroundSelectionChangedHandler(delegate(CarouselItemModel model) {
 			if (model.ShouldBeIgnoredByLogic()) { return; }
-			BackgroundCarouselItemModel selCreature = (BackgroundCarouselItemModel)UIInterface.CustomizeBackgroundSelection;
-			selCreature = (BackgroundCarouselItemModel)model;
-			selCreature.RefreshAfterChange();
+			BackgroundCarouselItemModel selBackground = (BackgroundCarouselItemModel)UIInterface.CustomizeBackgroundSelection;
+			selBackground = (BackgroundCarouselItemModel)model;
+			selBackground.RefreshAfterChange();
 		});
 		
 		//Gravel
 		List<Prototype> prototypesGravel = GameManager.Instance.gravelPrototypes.prototypesSorted;
-		ntCreature = 0;
-		GravelPrototype prototypeGravel = (GravelPrototype)prototypesGravel[ntCreature];
+		startIndex = 0;
+		GravelPrototype prototypeGravel = (GravelPrototype)prototypesGravel[startIndex];
 		GravelCarouselItemModel selectedGravelForStart = new GravelCarouselItemModel(prototypeGravel);
-		creatureModels = new List<CarouselItemModel>();
+		carouselModels = new List<CarouselItemModel>();
 		for (var i = 0; i < prototypesGravel.Count; i++) {
-			if (i == ntCreature) {
-				creatureModels.Add(selectedGravelForStart);
+			if (i == startIndex) {
+				carouselModels.Add(selectedGravelForStart);
 			} else {
-				creatureModels.Add(new GravelCarouselItemModel((GravelPrototype)prototypesGravel[i]));
+				carouselModels.Add(new GravelCarouselItemModel((GravelPrototype)prototypesGravel[i]));
 			}
 		}
-		UIInterface.SetGravelsForCustomizeGravel(creatureModels);
+		UIInterface.SetGravelsForCustomizeGravel(carouselModels);
 		UIInterface.SetInitialGravelForCustomizeGravel(selectedGravelForStart);
 		UIInterface.SetCustomizeGravelSelectionChangedHandler(delegate(CarouselItemModel model) {
 			if (model.ShouldBeIgnoredByLogic()) { return; }
-			GravelCarouselItemModel selCreature = (GravelCarouselItemModel)UIInterface.CustomizeGravelSelection;
-			selCreature = (GravelCarouselItemModel)model;
-			selCreature.RefreshAfterChange();
+			GravelCarouselItemModel selGravel = (GravelCarouselItemModel)UIInterface.CustomizeGravelSelection;
+			selGravel = (GravelCarouselItemModel)model;
+			selGravel.RefreshAfterChange();
 		});
 	}
 

@@ -847,7 +847,7 @@ namespace CalbeVio.MyLake3D
         /// </summary>
         public void SetupBackKeyQuitApp()
         {
-            OnBackKeyPressedDelegate onbk = () =>
+            OnBackKeyPressedDelegate onBackKeyPressed = () =>
             {
                 if (!UIInterface.IsInEditDecoMode())
                 {
@@ -868,7 +868,7 @@ namespace CalbeVio.MyLake3D
                     EventManager.Instance.InvokeListeners("ActionPressed", "CustomizeDecoExit");
                 }
             };
-            BackKeyHandler.Instance.PushDelegate(onbk);
+            BackKeyHandler.Instance.PushDelegate(onBackKeyPressed);
         }
 
         /// <summary>

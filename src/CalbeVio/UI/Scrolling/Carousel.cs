@@ -83,17 +83,17 @@ namespace CalbeVio.UI.Scrolling
         /// </summary>
         public CarouselItemModel GetChildModelInCenterNotIgnoredByLogic()
         {
-            var tmpChildIndex = ChildInCenter.Model;
+            var childModel = ChildInCenter.Model;
             int limit = 10;
-            while (tmpChildIndex.ShouldBeIgnoredByLogic())
+            while (childModel.ShouldBeIgnoredByLogic())
             {
-                tmpChildIndex = ModelInfo.GetNext(tmpChildIndex);
+                childModel = ModelInfo.GetNext(childModel);
                 if (limit-- == 0)
                 {
                     return null;
                 }
             }
-            return tmpChildIndex;
+            return childModel;
         }
         #endregion
 
