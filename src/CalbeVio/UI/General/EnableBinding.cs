@@ -102,6 +102,7 @@ namespace CalbeVio.UI.General
 		{
 			if (string.IsNullOrEmpty(dataBindingKey) == false)
 			{
+				DataBindingManager.Instance.RemoveOnDataChanged(dataBindingKey, this.DataBindingChanged);
 				DataBindingManager.Instance.AddOnDataChanged(dataBindingKey, this.DataBindingChanged);
 			}
 		}

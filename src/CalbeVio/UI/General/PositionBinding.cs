@@ -82,6 +82,7 @@ namespace CalbeVio.UI.General
     	{
     		if (!string.IsNullOrEmpty(dataBindingKey))
     		{
+    			DataBindingManager.Instance.RemoveOnDataChanged(dataBindingKey, UpdatePosition);
     			DataBindingManager.Instance.AddOnDataChanged(dataBindingKey, UpdatePosition);
     		}
     	}

@@ -82,6 +82,7 @@ namespace CalbeVio.UI.Toggle
         {
             if (!string.IsNullOrEmpty(dataBindingKey))
             {
+                DataBindingManager.Instance.RemoveOnDataChanged(dataBindingKey, UpdateToggle);
                 DataBindingManager.Instance.AddOnDataChanged(dataBindingKey, UpdateToggle);
             }
         }
