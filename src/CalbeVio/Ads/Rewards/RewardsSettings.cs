@@ -100,7 +100,7 @@ namespace CalbeVio.Ads.Rewards
 				if(reward!=null)reward.RegisterSettings(this);
 			}
 
-			Priorities=newPriorities;
+			Priorities=newPriorities ?? new List<RewardTypes>(0);
 		}
 
 		public void Init()

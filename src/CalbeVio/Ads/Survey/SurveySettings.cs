@@ -79,7 +79,7 @@ namespace CalbeVio.Ads.Survey {
                 if (survey != null) survey.RegisterSettings(this);
             }
 
-            Priorities = newPriorities;
+            Priorities = newPriorities ?? new List<SurveyTypes>(0);
         }
 
         /// <summary>

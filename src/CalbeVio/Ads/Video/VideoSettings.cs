@@ -207,9 +207,9 @@ namespace CalbeVio.Ads.Video
                     video.RegisterSettings(this);
                 }
             }
-            // Stores the raw result, which may be null; a null list makes the next Init or
-            // GetNextAvailableVideo throw.
-            Priorities = newPriorities;
+            // A null result is stored as an empty list, so the next Init or GetNextAvailableVideo
+            // can still read it.
+            Priorities = newPriorities ?? new List<VideoTypes>(0);
         }
 
         /// <summary>
