@@ -50,6 +50,8 @@ namespace CalbeVio.Ads.Video.Chartboost {
             if (Logging.Logging.IsDebugging) CalbeVio.Logging.Logging.Log(this, "ShowVideoInternal: " + Available + "/" + ChartboostSDK.Chartboost.hasRewardedVideo(Location));
 
             if (IsSupportedPlatform() && Available && ChartboostSDK.Chartboost.hasRewardedVideo(Location)) {
+                // Cleared at show time, so the close or dismiss handler caches the next video.
+                Available = false;
                 ChartboostSDK.Chartboost.showRewardedVideo(Location);
 
                 return true;
