@@ -49,6 +49,11 @@ namespace CalbeVio.MyLake3D.UI.Joystick
       this.DisconnectPremiumListener();
     }
 
+    private void OnDestroy()
+    {
+      this.Destroy();
+    }
+
     private void PremiumChanged()
     {
       if (!(UIInterface.GetBindingPremiumVersion() is CalbeVio.UI.DataBinding.IDataBinding<CodeStage.AntiCheat.ObscuredTypes.ObscuredBool> bindingPremiumVersion))

@@ -46,5 +46,10 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Orientation
         return;
       instance.OnOrientationChanged -= new System.Action<bool>(this.OrientationChanged);
     }
+
+    private void OnDestroy()
+    {
+      this.Destroy();
+    }
   }
 }

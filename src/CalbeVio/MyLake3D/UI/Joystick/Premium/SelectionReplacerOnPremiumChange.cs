@@ -31,6 +31,11 @@ namespace CalbeVio.MyLake3D.UI.Joystick.Premium
       this.DisconnectPremiumListener();
     }
 
+    private void OnDestroy()
+    {
+      this.Destroy();
+    }
+
     private void PremiumChanged()
     {
       // Does nothing unless the premium binding holds an ObscuredBool.
