@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using CalbeVio.MyLake3D;
+using CalbeVio.MyLake3D.UI;
 using CalbeVio.UI.DataBinding;
 using CalbeVio.UI.Events;
 using CalbeVio.UI.Scrolling;
@@ -58,6 +59,10 @@ public class UiTests
         Assert.Contains("YesNoCancelDialog(Clone)", game.Run("key Escape", "frames 60", "screen"));
         var closed = game.Run("click CloseButton", "frames 60", "screen");
         Assert.Contains("windows: none", closed);
+        // Closed before its deferred opening has run, a dialog stays closed.
+        UIInterface.OpenDialog("Title", "Message", null, "OK", null);
+        UIInterface.CloseCurrentWindow();
+        Assert.DoesNotContain("YesNoCancelDialog(Clone)", game.Run("frames 60", "screen"));
     }
 
     [Fact]
