@@ -416,6 +416,24 @@ public class AquariumTests : IDisposable
     }
 
     [Fact]
+    public void ADecorationDroppedOnAnotherGoesBack_AndNewOnesAreKeptOffItsPlace()
+    {
+        game.Menu("Customize", "CustomizeDeco");
+        var aq = Aquarium.currentAquarium;
+        var rock = (DecorationPrototype)Scene.GameManager.decorationPrototypes.prototypes[0];
+        var first = aq.InsertDecoPrototype(rock, Aquarium.center, 0f);
+        var second = aq.InsertDecoPrototype(rock, Aquarium.center + new Vector3(8f, 0, 0), 0f);
+        var start = first.transform.position;
+        // What a drag onto the other rock and the drop do (AquariumCamera.OnPan).
+        first.SetPosition(second.transform.position);
+        first.SetToLastValidPosition();
+        Assert.True((first.transform.position - start).magnitude < 0.1f, "the rock did not go back: " + first.transform.position);
+        // The place that GetAvailableDecoPosition keeps new decorations off is where the rock is again.
+        Assert.True(first.CheckPlacementCollision(new List<Circle2> { new Circle2 { position = new Vector2(start.x, start.z), radius = 0.5f } }, 0f));
+        Assert.False(first.CheckPlacementCollision(new List<Circle2> { new Circle2 { position = new Vector2(second.transform.position.x, second.transform.position.z), radius = 0.5f } }, 0f));
+    }
+
+    [Fact]
     public void TheTankIsSavedWhenTheAppGoesToTheBackground()
     {
         var save = Path.Combine(game.DataDir, "save");
