@@ -117,88 +117,88 @@ namespace AquariumEngine
         public override GameObject GetUIModel()
         {
             GameObject gameObject = Object.Instantiate<GameObject>(base.gameObject);
-            SkinnedMeshRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer[] skinnedRenderers = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
             // Iterates backwards because components are destroyed inside the loop.
-            for (int i = componentsInChildren.Length - 1; i >= 0; i--)
+            for (int i = skinnedRenderers.Length - 1; i >= 0; i--)
             {
-                MeshFilter meshFilter = componentsInChildren[i].gameObject.AddComponent<MeshFilter>();
-                Cloth component = componentsInChildren[i].GetComponent<Cloth>();
+                MeshFilter meshFilter = skinnedRenderers[i].gameObject.AddComponent<MeshFilter>();
+                Cloth component = skinnedRenderers[i].GetComponent<Cloth>();
                 // Cloth meshes use the shared mesh directly; other skinned meshes are baked in
                 // their current pose into a fresh mesh.
                 if (component != null)
                 {
                     UnityEngine.Object.DestroyImmediate(component);
-                    meshFilter.mesh = componentsInChildren[i].sharedMesh;
+                    meshFilter.mesh = skinnedRenderers[i].sharedMesh;
                 }
                 else
                 {
                     Mesh mesh = new Mesh();
-                    componentsInChildren[i].BakeMesh(mesh);
+                    skinnedRenderers[i].BakeMesh(mesh);
                     meshFilter.mesh = mesh;
                 }
-                Material[] sharedMaterials = componentsInChildren[i].sharedMaterials;
-                GameObject rendererObject = componentsInChildren[i].gameObject;
+                Material[] sharedMaterials = skinnedRenderers[i].sharedMaterials;
+                GameObject rendererObject = skinnedRenderers[i].gameObject;
                 // The skinned renderer is removed only after its mesh and materials have been
                 // taken, and before the new MeshRenderer is added.
-                UnityEngine.Object.DestroyImmediate(componentsInChildren[i]);
+                UnityEngine.Object.DestroyImmediate(skinnedRenderers[i]);
                 MeshRenderer meshRenderer = rendererObject.AddComponent<MeshRenderer>();
                 meshRenderer.sharedMaterials = sharedMaterials;
             }
-            ParticleSystem[] componentsInChildren2 = gameObject.GetComponentsInChildren<ParticleSystem>();
-            for (int j = componentsInChildren2.Length - 1; j >= 0; j--)
+            ParticleSystem[] particleSystems = gameObject.GetComponentsInChildren<ParticleSystem>();
+            for (int j = particleSystems.Length - 1; j >= 0; j--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren2[j]);
+                UnityEngine.Object.DestroyImmediate(particleSystems[j]);
             }
-            ParticleSystemRenderer[] componentsInChildren22 = gameObject.GetComponentsInChildren<ParticleSystemRenderer>();
-            for (int k = componentsInChildren22.Length - 1; k >= 0; k--)
+            ParticleSystemRenderer[] particleRenderers = gameObject.GetComponentsInChildren<ParticleSystemRenderer>();
+            for (int k = particleRenderers.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren22[k]);
+                UnityEngine.Object.DestroyImmediate(particleRenderers[k]);
             }
-            Renderer[] componentsInChildren3 = gameObject.GetComponentsInChildren<Renderer>();
-            foreach (Renderer childRenderer in componentsInChildren3)
+            Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>();
+            foreach (Renderer childRenderer in renderers)
             {
                 // Layer 5 is Unity's built-in UI layer, so only UI cameras render the preview.
                 childRenderer.gameObject.layer = 5;
             }
             DecorationPreview decorationPreview = gameObject.AddComponent<DecorationPreview>();
-            decorationPreview.renderers = componentsInChildren3;
+            decorationPreview.renderers = renderers;
             // A deco with nothing visible gets a bubble icon instead, and the icon is not rotated.
-            if (componentsInChildren3.Length == 0)
+            if (renderers.Length == 0)
             {
                 GameObject bubbleIcon = Object.Instantiate<GameObject>(GameManager.Instance.BubbleIconPrefab);
                 bubbleIcon.transform.SetParent(gameObject.transform, false);
                 decorationPreview.doRotate = false;
             }
-            float num = float.MaxValue;
+            float minY = float.MaxValue;
             foreach (Vector3 vector in bottomPoints)
             {
-                num = Mathf.Min(num, vector.y);
+                minY = Mathf.Min(minY, vector.y);
             }
             // Clamped to 0 so the preview is never raised when all bottom points lie above the
             // pivot; with no bottom points this stays 0.
-            decorationPreview.minYPoint = Mathf.Min(0f, num);
+            decorationPreview.minYPoint = Mathf.Min(0f, minY);
             DecorationPrototype prototype = gameObject.GetComponent<DecorationPrototype>();
             // Removing the prototype keeps the clone from acting as a live library entry.
             Object.DestroyImmediate(prototype);
-            DecoMover[] componentsInChildren5 = gameObject.GetComponentsInChildren<DecoMover>();
-            for (int k = componentsInChildren5.Length - 1; k >= 0; k--)
+            DecoMover[] movers = gameObject.GetComponentsInChildren<DecoMover>();
+            for (int k = movers.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren5[k]);
+                UnityEngine.Object.DestroyImmediate(movers[k]);
             }
-            Joint[] componentsInChildren6 = gameObject.GetComponentsInChildren<Joint>();
-            for (int k = componentsInChildren6.Length - 1; k >= 0; k--)
+            Joint[] joints = gameObject.GetComponentsInChildren<Joint>();
+            for (int k = joints.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren6[k]);
+                UnityEngine.Object.DestroyImmediate(joints[k]);
             }
-            Rigidbody[] componentsInChildren7 = gameObject.GetComponentsInChildren<Rigidbody>();
-            for (int k = componentsInChildren7.Length - 1; k >= 0; k--)
+            Rigidbody[] rigidbodies = gameObject.GetComponentsInChildren<Rigidbody>();
+            for (int k = rigidbodies.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren7[k]);
+                UnityEngine.Object.DestroyImmediate(rigidbodies[k]);
             }
-            Collider[] componentsInChildren4 = gameObject.GetComponentsInChildren<Collider>();
-            for (int k = componentsInChildren4.Length - 1; k >= 0; k--)
+            Collider[] colliders = gameObject.GetComponentsInChildren<Collider>();
+            for (int k = colliders.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren4[k]);
+                UnityEngine.Object.DestroyImmediate(colliders[k]);
             }
             return gameObject;
         }

@@ -15,8 +15,8 @@ namespace AquariumEngine
         public override GameObject GetUIModel()
         {
             GameObject model = Object.Instantiate<GameObject>(gameObject);
-            Renderer[] componentsInChildren = model.GetComponentsInChildren<Renderer>();
-            foreach (Renderer childRenderer in componentsInChildren)
+            Renderer[] renderers = model.GetComponentsInChildren<Renderer>();
+            foreach (Renderer childRenderer in renderers)
             {
                 childRenderer.gameObject.layer = 5;
             }
@@ -49,10 +49,10 @@ namespace AquariumEngine
             Object.DestroyImmediate(prototype);
             Rigidbody body = model.GetComponent<Rigidbody>();
             Object.DestroyImmediate(body);
-            Collider[] componentsInChildren2 = model.GetComponentsInChildren<Collider>();
-            for (int k = componentsInChildren2.Length - 1; k >= 0; k--)
+            Collider[] colliders = model.GetComponentsInChildren<Collider>();
+            for (int k = colliders.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren2[k]);
+                UnityEngine.Object.DestroyImmediate(colliders[k]);
             }
             return model;
         }

@@ -30,12 +30,12 @@ namespace AquariumEngine
             // Ties on sortIndex are broken by uniqueId, so the order is deterministic.
             prototypesSorted.Sort(delegate (Prototype p1, Prototype p2)
             {
-                int num = p1.sortIndex.CompareTo(p2.sortIndex);
-                if (num == 0)
+                int order = p1.sortIndex.CompareTo(p2.sortIndex);
+                if (order == 0)
                 {
-                    num = p1.uniqueId.CompareTo(p2.uniqueId);
+                    order = p1.uniqueId.CompareTo(p2.uniqueId);
                 }
-                return num;
+                return order;
             });
         }
 
@@ -43,23 +43,23 @@ namespace AquariumEngine
         {
             // An item not in the list gives IndexOf -1, so this returns the first item. Stepping
             // past the last item wraps to 0.
-            int num = prototypesSorted.IndexOf(p) + 1;
-            if (num >= prototypesSorted.Count)
+            int nextIndex = prototypesSorted.IndexOf(p) + 1;
+            if (nextIndex >= prototypesSorted.Count)
             {
-                num = 0;
+                nextIndex = 0;
             }
-            return prototypesSorted[num];
+            return prototypesSorted[nextIndex];
         }
 
         public Prototype PrevPrototype(Prototype p)
         {
             // Wraps to the last item. An unknown item gives -2, which throws.
-            int num = prototypesSorted.IndexOf(p) - 1;
-            if (num < 0)
+            int previousIndex = prototypesSorted.IndexOf(p) - 1;
+            if (previousIndex < 0)
             {
-                num = prototypesSorted.Count - 1;
+                previousIndex = prototypesSorted.Count - 1;
             }
-            return prototypesSorted[num];
+            return prototypesSorted[previousIndex];
         }
     }
 }

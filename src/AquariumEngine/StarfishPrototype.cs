@@ -15,8 +15,8 @@ namespace AquariumEngine
         public override GameObject GetUIModel()
         {
             GameObject model = Object.Instantiate<GameObject>(gameObject);
-            Renderer[] componentsInChildren = model.GetComponentsInChildren<Renderer>();
-            foreach (Renderer childRenderer in componentsInChildren)
+            Renderer[] renderers = model.GetComponentsInChildren<Renderer>();
+            foreach (Renderer childRenderer in renderers)
             {
                 childRenderer.gameObject.layer = 5;
             }
@@ -32,48 +32,48 @@ namespace AquariumEngine
             Object.DestroyImmediate(prototype);
             // The bone components are destroyed before the joints and rigidbodies, keeping the
             // order used in the deco preview.
-            StarfishBone[] componentsInChildren2 = model.GetComponentsInChildren<StarfishBone>();
-            for (int k = componentsInChildren2.Length - 1; k >= 0; k--)
+            StarfishBone[] bones = model.GetComponentsInChildren<StarfishBone>();
+            for (int k = bones.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren2[k]);
+                UnityEngine.Object.DestroyImmediate(bones[k]);
             }
             // Reusing the StarfishBone[] array for the root and apex types relies on those types
             // deriving from StarfishBone.
-            componentsInChildren2 = model.GetComponentsInChildren<StarfishBoneRoot>();
-            for (int k = componentsInChildren2.Length - 1; k >= 0; k--)
+            bones = model.GetComponentsInChildren<StarfishBoneRoot>();
+            for (int k = bones.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren2[k]);
+                UnityEngine.Object.DestroyImmediate(bones[k]);
             }
-            componentsInChildren2 = model.GetComponentsInChildren<StarfishBoneApex>();
-            for (int k = componentsInChildren2.Length - 1; k >= 0; k--)
+            bones = model.GetComponentsInChildren<StarfishBoneApex>();
+            for (int k = bones.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren2[k]);
+                UnityEngine.Object.DestroyImmediate(bones[k]);
             }
-            StarfishBoneUprighter[] componentsInChildren3 = model.GetComponentsInChildren<StarfishBoneUprighter>();
-            for (int k = componentsInChildren3.Length - 1; k >= 0; k--)
+            StarfishBoneUprighter[] uprighters = model.GetComponentsInChildren<StarfishBoneUprighter>();
+            for (int k = uprighters.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren3[k]);
+                UnityEngine.Object.DestroyImmediate(uprighters[k]);
             }
             // Only hinge and fixed joints are removed here; other joint types remain.
-            Joint[] componentsInChildren4 = model.GetComponentsInChildren<HingeJoint>();
-            for (int k = componentsInChildren4.Length - 1; k >= 0; k--)
+            Joint[] joints = model.GetComponentsInChildren<HingeJoint>();
+            for (int k = joints.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren4[k]);
+                UnityEngine.Object.DestroyImmediate(joints[k]);
             }
-            componentsInChildren4 = model.GetComponentsInChildren<FixedJoint>();
-            for (int k = componentsInChildren4.Length - 1; k >= 0; k--)
+            joints = model.GetComponentsInChildren<FixedJoint>();
+            for (int k = joints.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren4[k]);
+                UnityEngine.Object.DestroyImmediate(joints[k]);
             }
-            Rigidbody[] componentsInChildren5 = model.GetComponentsInChildren<Rigidbody>();
-            for (int k = componentsInChildren5.Length - 1; k >= 0; k--)
+            Rigidbody[] rigidbodies = model.GetComponentsInChildren<Rigidbody>();
+            for (int k = rigidbodies.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren5[k]);
+                UnityEngine.Object.DestroyImmediate(rigidbodies[k]);
             }
-            Collider[] componentsInChildren6 = model.GetComponentsInChildren<Collider>();
-            for (int k = componentsInChildren6.Length - 1; k >= 0; k--)
+            Collider[] colliders = model.GetComponentsInChildren<Collider>();
+            for (int k = colliders.Length - 1; k >= 0; k--)
             {
-                UnityEngine.Object.DestroyImmediate(componentsInChildren6[k]);
+                UnityEngine.Object.DestroyImmediate(colliders[k]);
             }
             return model;
         }
