@@ -389,7 +389,7 @@ namespace AquariumEngine
 
                 for (int i = 1; i < boneCountPerStem + 1; i++)
                 {
-                    if ((int)(cnt + i) >= engine.particles.Count)
+                    if (cnt + i >= engine.particles.Count)
                         continue;
 
                     particle = engine.particles[cnt + i];

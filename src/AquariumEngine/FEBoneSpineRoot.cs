@@ -135,7 +135,7 @@ namespace AquariumEngine
 				// calculate the amplitude at this position of the spine
 				float localAmplitude = distFromRootReal*swimAmplitude;
 				// calculate the position on the y to get a smooth wave movement						
-				float yMove = (float)(localAmplitude * (float)Math.Sin(swimReduce * (distFromRootReal*10 - swimMoveReduce)));
+				float yMove = localAmplitude * (float)Math.Sin(swimReduce * (distFromRootReal*10 - swimMoveReduce));
 				
 				eulAng = spineBones[i].myTransform.localEulerAngles;
 				

@@ -96,7 +96,7 @@ namespace CalbeVio.Infrastructure
         {
             if (SurveyTypes.Pollfish.IsInstantiated())
             {
-                PollfishSingleton aPollfishSurvey = (PollfishSingleton)(object)SurveyTypes.Pollfish.GetSurvey();
+                PollfishSingleton aPollfishSurvey = (PollfishSingleton)SurveyTypes.Pollfish.GetSurvey();
                 // A false result passes the press on to the application handler. A true result
                 // ends it here.
                 if (!aPollfishSurvey.BackKeyPressed())
