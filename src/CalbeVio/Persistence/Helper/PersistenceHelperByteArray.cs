@@ -2,6 +2,7 @@ using CalbeVio.Persistence.OwnType;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using CalbeVio.Logging;
 
@@ -40,6 +41,7 @@ namespace CalbeVio.Persistence.Helper
                 using (var stream = new MemoryStream(bytes))
                 {
                     var deserializer = new BinaryFormatter();
+                    deserializer.Binder = new SavedTypesBinder();
                     HackMono();
 
                     var theObject = deserializer.Deserialize(stream) as List<KeyValuePair<string, List<KeyValuePair<string, object>>>>;
@@ -49,6 +51,28 @@ namespace CalbeVio.Persistence.Helper
                         TransformFromSerializable(theObject);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Lets the formatter build only the types this helper writes: the lists and pairs of the
+        /// saved dictionary and the primitive, string, list and queue values of its entries.
+        /// </summary>
+        private class SavedTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsSavedType(type)) throw new SerializationException("Type not allowed in saved data: " + typeName);
+                return type;
+            }
+
+            private static bool IsSavedType(Type type)
+            {
+                if (type.IsPrimitive || type == typeof(string) || type == typeof(object)) return true;
+                if (!type.IsGenericType) return false;
+                var definition = type.GetGenericTypeDefinition();
+                return (definition == typeof(List<>) || definition == typeof(Queue<>) || definition == typeof(KeyValuePair<,>)) && Array.TrueForAll(type.GetGenericArguments(), IsSavedType);
             }
         }
 
