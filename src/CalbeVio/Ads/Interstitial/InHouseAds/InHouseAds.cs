@@ -51,14 +51,14 @@ namespace CalbeVio.Ads.Interstitial.InHouseAds {
             if (Logging.Logging.IsDebugging) { Logging.Logging.Log (this, "ShowFullscreenInternal: " + IsFullscreenOpen ()); }
 
             if (IsSupportedPlatform ()) {
+                // Opened is raised and the open flag set before the request, whether or not the
+                // game's delegate actually shows anything, so a close called at once clears them.
+                Settings.InvokeInterstitialOpened ();
+                FullscreenOpen = true;
+
                 // The game receives CloseFullscreen as onClose and must call it to clear
                 // FullscreenOpen and raise the closed event.
                 Settings.InHouseSettings.InvokeShowInterstitialAd(CloseFullscreen);
-
-                // Opened is raised and the open flag set right after the request, whether or not
-                // the game's delegate actually showed anything.
-                Settings.InvokeInterstitialOpened ();
-                FullscreenOpen = true;
                 return true;
             } else {
                 return false;

@@ -53,12 +53,12 @@ namespace CalbeVio.Ads.Interstitial.PubNative {
             // A ready native interstitial is required here, unlike the in-house ad, which shows
             // unconditionally.
             if (IsSupportedPlatform () && HasFullscreen ()) {
-                Settings.PubNativeSettings.InvokeShowInterstitialAd (CloseFullscreen);
-
-                // Treated as opened as soon as the delegate is invoked, even if no display
-                // delegate was supplied.
+                // Treated as opened before the delegate is invoked, even if no display delegate was
+                // supplied, so a close called at once clears it.
                 Settings.InvokeInterstitialOpened ();
                 FullscreenOpen = true;
+
+                Settings.PubNativeSettings.InvokeShowInterstitialAd (CloseFullscreen);
                 return true;
             } else {
                 return false;
