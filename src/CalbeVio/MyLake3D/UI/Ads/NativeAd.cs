@@ -74,8 +74,8 @@ namespace CalbeVio.MyLake3D.UI.Ads
 
         public virtual void Show()
         {
-            Repopulate();
             gameObject.SetActive(true);
+            Repopulate();
         }
 
         /// <summary>
