@@ -385,10 +385,9 @@ namespace CalbeVio.MyLake3D.UI.Button
             if (openerStateBinding != null)
             {
                 openerStateBinding.OnDataChangedAdvanced += this.OpenerStateChanged;
+                // Applies the current state at once, since the handler only fires on later changes.
+                this.OpenerStateChanged(openerStateBinding.DataValue);
             }
-            // Applies the current state at once, since the handler only fires on later changes;
-            // this throws if the binding is null, despite the check above.
-            this.OpenerStateChanged(openerStateBinding.DataValue);
 
             var groupBinding = UIInterface.GetBindingOptionGroupOpened();
             if (groupBinding != null)

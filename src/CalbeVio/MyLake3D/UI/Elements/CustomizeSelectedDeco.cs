@@ -100,9 +100,9 @@ namespace CalbeVio.MyLake3D.UI.Elements
             if (customizeSelectedDecoBinding != null)
             {
                 customizeSelectedDecoBinding.OnDataChangedAdvanced += this.ItemChanged;
+                // Pushes the current value once, because the handler only runs on later changes.
+                this.ItemChanged(customizeSelectedDecoBinding.DataValue);
             }
-            // Pushes the current value once, because the handler only runs on later changes.
-            this.ItemChanged(customizeSelectedDecoBinding.DataValue);
         }
     }
 }

@@ -98,9 +98,9 @@ namespace CalbeVio.MyLake3D.UI.Elements
             if (openerStateBinding != null)
             {
                 openerStateBinding.OnDataChangedAdvanced += this.OpenerStateChanged;
+                // Applies the current state once, because the handler only fires on later changes.
+                this.OpenerStateChanged(openerStateBinding.DataValue);
             }
-            // Applies the current state once, because the handler only fires on later changes.
-            this.OpenerStateChanged(openerStateBinding.DataValue);
         }
     }
 }
