@@ -33,7 +33,7 @@ namespace CalbeVio.Input
         /// </summary>
         public bool HandleTouches()
         {
-            if (Settings.BlockingSettings.BlockModalOverlay)
+            if (Settings.BlockingSettings.BlockModalOverlay && Settings.BlockingSettings.BlockSelectedGameObjects)
             {
                 UnityEngine.EventSystems.EventSystem aEventSystem = UnityEngine.EventSystems.EventSystem.current;
                 if (aEventSystem != null && aEventSystem.currentSelectedGameObject != null)
