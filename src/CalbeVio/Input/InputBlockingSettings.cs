@@ -6,8 +6,8 @@ namespace CalbeVio.Input
     public class InputBlockingSettings
     {
         /// <summary>
-        /// With BlockModalOverlay and BlockSelectedGameObjects on, a null or empty tag blocks touches whenever any UI object is
-        /// selected. A tag limits this to selected objects with that tag.
+        /// With BlockModalOverlay and BlockSelectedGameObjects on, a null or empty tag blocks touches
+        /// whenever any UI object is selected. A tag limits this to selected objects with that tag.
         /// </summary>
         public InputBlockingSettings(bool blockModalOverlay = true, bool blockSelectedGameObjects = true, string blockSelectedGameObjectsWithThisTagOnly = null)
         {
